@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Support.Design.Widget;
+using Android.Support.V7.App;
+using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
+using BrideTia.Data;
+using BrideTia.Fragments;
+
+namespace BrideTia
+{
+    [Activity(Icon = "@drawable/elogo", Theme = "@style/Theme.DesignDemo")]
+    public class AppoTFolderSettTab : AppCompatActivity
+    {
+        FrameLayout simpleFrameLayout;
+
+        TabLayout tabLayout;
+
+        public FragmentManager fm;
+        public FragmentTransaction ft;
+        public Android.App.Fragment fragment;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            SetContentView(Resource.Layout.AppoTFoldSttTab);
+
+            var toolbar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
+            SetSupportActionBar(toolbar);
+            SupportActionBar.Title = "Evlerix";
+
+            simpleFrameLayout = FindViewById<FrameLayout>(Resource.Id.simpleFrameLayout);
+
+            tabLayout = FindViewById<TabLayout>(Resource.Id.simpleTabLayout);
+
+            TabLayout.Tab firstTab = tabLayout.NewTab();
+            firstTab.SetText("Appointments");
+            tabLayout.AddTab(firstTab);
+
+            TabLayout.Tab secondTab = tabLayout.NewTab();
+            secondTab.SetText("Transcriptions");
+
+            tabLayout.AddTab(secondTab);
+
+            // Attach all tabs to tablayout
+            TabLayout.Tab Settings = tabLayout.NewTab();
+            Settings.SetText("Settings");
+            tabLayout.AddTab(Settings);
+
+            if (GlobalSession.ForLanding == "Login")
+            {
+                fragment = new Appointment();
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
+            }
+
+            else if (GlobalSession.ForLanding == "TransInfo")
+            {
+                int statusId = Convert.ToInt32(GlobalSession.tStatusId);
+                tabLayout.GetTabAt(1).Select();
+                var fa = new AppoTFolderSettTab();
+                fa.fragment = new ListTranscription(GlobalSession.ClientStaffID, null, null, null, null, null, null, null, null, null, statusId);
+                fa.fm = this.FragmentManager;
+                fa.ft = fa.fm.BeginTransaction();
+                fa.ft.Replace(Resource.Id.simpleFrameLayout, fa.fragment);
+                fa.ft.Commit();
+            }
+            else
+            {
+                tabLayout.GetTabAt(1).Select();
+                fragment = new TranscriptionFolderList();
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
+            }
+
+
+            tabLayout.TabSelected += (object sender, TabLayout.TabSelectedEventArgs e) =>
+            {
+                var tab = e.Tab;
+                switch (tab.Position)
+                {
+                    case 0:
+                        fragment = new Appointment();
+                        break;
+                    case 1:
+                        fragment = new TranscriptionFolderList();
+                        break;
+                    case 2:
+                        fragment = new Settings();
+                        break;
+                }
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
+            };
+
+        }
+
+        public override void OnBackPressed()
+        {
+            if (GlobalSession.pageName == "TranscriptionList")
+            {
+                var fr = new AppoTFolderSettTab();
+                fr.fragment = new TranscriptionFolderList();
+                fr.fm = this.FragmentManager;
+                fr.ft = fr.fm.BeginTransaction();
+
+                fr.ft.Replace(Resource.Id.simpleFrameLayout, fr.fragment);
+                fr.ft.Commit();
+            }
+            if (GlobalSession.pageName == "ChangePassword")
+            {
+                var fs = new AppoTFolderSettTab();
+                fs.fragment = new Settings();
+                fs.fm = this.FragmentManager;
+                fs.ft = fs.fm.BeginTransaction();
+
+                fs.ft.Replace(Resource.Id.simpleFrameLayout, fs.fragment);
+                fs.ft.Commit();
+            }
+
+            if (GlobalSession.pageName == "SearchTranscription")
+            {
+                var fs = new AppoTFolderSettTab();
+                fs.fragment = new TranscriptionFolderList();
+                fs.fm = this.FragmentManager;
+                fs.ft = fs.fm.BeginTransaction();
+
+                fs.ft.Replace(Resource.Id.simpleFrameLayout, fs.fragment);
+                fs.ft.Commit();
+            }
+        }
+
+        public override bool OnSupportNavigateUp()
+        {
+            OnBackPressed();
+            return true;
+        }
+    }
+}

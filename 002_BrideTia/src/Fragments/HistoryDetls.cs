@@ -1,0 +1,109 @@
+using System;
+
+using Android.App;
+
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using eRecordBusiness.Model;
+using System.Net.Http;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using Android.Webkit;
+using BrideTia.Adapter;
+using Android.Support.V7.App;
+
+namespace BrideTia.Fragments
+{
+    /// <summary>
+    /// Shows a single past transcription, fetched by ID from the web service, with its HTML body in
+    /// a WebView.
+    /// </summary>
+    public class HistoryDetls : Android.App.Fragment
+    {
+        AppCompatActivity activit;
+
+
+        int tid;
+
+        TextView txtTrnsId, txtPtId, txtPtName, txtDocType, txtClinician;
+        WebView webview;
+        List<ErecorderHistory> ErHistory;
+        ProgressDialog progress;
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+        }
+
+        /// <summary>
+        /// The ID is passed only through this constructor, with no Bundle arguments, so the
+        /// fragment depends on being created by this call.
+        /// </summary>
+        public HistoryDetls(int _tid)
+        {
+            tid = _tid;
+        }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            View v = inflater.Inflate(Resource.Layout.fragHistoryDetls, container, false);
+            GlobalSession.pageName = "History Details";
+            activit = (AppCompatActivity)Activity;
+
+            activit.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            activit.SupportActionBar.Title = GlobalSession.PatientName;
+
+            txtTrnsId = v.FindViewById<TextView>(Resource.Id.txtTrsId);
+            txtPtId = v.FindViewById<TextView>(Resource.Id.txtPtId);
+            txtPtName = v.FindViewById<TextView>(Resource.Id.txtPtName);
+            txtDocType = v.FindViewById<TextView>(Resource.Id.txtDocType);
+            txtClinician = v.FindViewById<TextView>(Resource.Id.txtClinician);
+            webview = v.FindViewById<WebView>(Resource.Id.webView1);
+
+            GetPatientHistryDetailsByTransriptionId(tid);
+
+            return v;
+        }
+
+
+        /// <summary>
+        /// Runs as async void, so an exception from the request or JSON parsing is not caught here,
+        /// and the progress dialog stays up.
+        /// </summary>
+        public async void GetPatientHistryDetailsByTransriptionId(int TranscriptionId)
+        {
+
+            progress = new ProgressDialog(Activity);
+            progress.Indeterminate = true;
+            progress.SetProgressStyle(ProgressDialogStyle.Spinner);
+            progress.SetMessage("Loading... ");
+            // The dialog cannot be cancelled, so the user is blocked until the request finishes.
+            progress.SetCancelable(false);
+            progress.Show();
+
+
+            ErHistory = new List<ErecorderHistory>();
+            HttpClient client = new HttpClient();
+            HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetPatientHistryDetailsByTranscriptionId?transcriptionId=" + TranscriptionId);
+            string responseContent = await response.Content.ReadAsStringAsync();
+
+            // Only the first record is shown; an empty list leaves the labels and the WebView
+            // blank.
+            ErHistory = JsonConvert.DeserializeObject<List<ErecorderHistory>>(responseContent);
+
+            if (ErHistory.Count > 0)
+            {
+                txtTrnsId.Text = ErHistory[0].TranscriptionID + "";
+                txtPtId.Text = ErHistory[0].PatientID + "";
+                txtPtName.Text = ErHistory[0].PatientName;
+                txtDocType.Text = ErHistory[0].DocType;
+                txtClinician.Text = ErHistory[0].FirstName + " " + ErHistory[0].LastName;
+
+                // LoadData takes the HTML directly, with no base URL and a null encoding.
+                webview.LoadData(ErHistory[0].Transcription, "text/html", null);
+            }
+
+            progress.Hide();
+        }
+    }
+}

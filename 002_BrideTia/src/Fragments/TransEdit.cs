@@ -1,0 +1,178 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Support.V7.App;
+using Android.Support.V7.Widget;
+using Android.Text;
+using Android.Text.Style;
+using Android.Util;
+using Android.Views;
+using Android.Webkit;
+using Android.Widget;
+using Com.Github.Aakira.Expandablelayout;
+using eRecordBusiness.Model;
+using Newtonsoft.Json;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+using TEditor;
+using AlertDialog = Android.App.AlertDialog;
+
+namespace BrideTia.Fragments
+{
+    /// <summary>
+    /// Shows the delivered letter for a transcription and lets the user edit its HTML in TEditor,
+    /// then saves it back to the server.
+    /// </summary>
+    [Activity(Label = "TransEdit")]
+    public class TransEdit : Android.App.Fragment
+    {
+        ProgressDialog progress;
+        string transcription = string.Empty;
+        /// <summary>
+        /// tId is never set here, so it stays 0: both fetches ask for id 0, and the save in
+        /// ShowTEditor is skipped by its tId &gt; 0 check.
+        /// </summary>
+        int tId;
+        WebView webview;
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+        }
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            View view = inflater.Inflate(Resource.Layout.fragment_transcription_edit, container, false);
+            Android.Support.V7.Widget.Toolbar toolbar = view.FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
+            progress = new ProgressDialog(Activity);
+            progress.Indeterminate = true;
+            progress.SetProgressStyle(ProgressDialogStyle.Spinner);
+            progress.SetMessage("Loading... ");
+            progress.SetCancelable(false);
+            progress.Show();
+            AppCompatActivity abc = (AppCompatActivity)this.Activity;
+            abc.SetSupportActionBar(toolbar);
+            abc.SupportActionBar.Title = GlobalSession.PatientName;
+            SetHasOptionsMenu(true);
+            webview = (WebView)view.FindViewById(Resource.Id.webview_content);
+            // Both loads start without being awaited and run side by side; the spinner is hidden
+            // by GetLetter, or by whichever one fails.
+            GetTranscription();
+            GetLetter();
+            return view;
+        }
+
+        public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
+        {
+            menu.Clear();
+            inflater.Inflate(Resource.Menu.edit, menu);
+            base.OnCreateOptionsMenu(menu, inflater);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.action_edit)
+            {
+                // The task is not awaited, so the menu event returns at once while the editor
+                // stays open.
+                ShowTEditor();
+                return true;
+            }
+            return base.OnOptionsItemSelected(item);
+        }
+
+        private async System.Threading.Tasks.Task ShowTEditor()
+        {
+            var editorResponse = await CrossTEditor.Current.ShowTEditor(transcription);
+            if (editorResponse.IsSave)
+            {
+                if (editorResponse.HTML != null)
+                {
+                    transcription = editorResponse.HTML;
+                    // The server is updated only for a positive id, and the screen moves to
+                    // Transcription only when the server returns 1; any other result keeps the
+                    // user on this screen.
+                    if (tId > 0)
+                    {
+                        var result = await UpdateTranscriptionByTranscriptionId(tId, transcription);
+                        if (result == 1)
+                        {
+                            InfoTransCommentTab tfol = new InfoTransCommentTab();
+                            tfol.fragment = new Transcription();
+                            tfol.fm = this.FragmentManager;
+                            tfol.ft = tfol.fm.BeginTransaction();
+                            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
+                            tfol.ft.Commit();
+                        }
+                    }
+                }
+            }
+        }
+
+        public async void GetTranscription()
+        {
+            try
+            {
+                var client = new HttpClient();
+                var response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetTranscription?tid=" + tId);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                // The response body is a JSON string, so it is deserialized to get the plain HTML
+                // text.
+                var tData = JsonConvert.DeserializeObject<string>(jsonString);
+                this.transcription = tData;
+            }
+            catch (Exception ex)
+            {
+                progress.Hide();
+                AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
+                alertDialog.SetTitle("Error");
+                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetNeutralButton("Ok", (a, c) =>
+                {
+                    alertDialog.Dispose();
+                });
+                alertDialog.Show();
+                Log.Error("Get Transcription", ex.Message);
+            }
+        }
+        public async void GetLetter()
+        {
+            try
+            {
+                var client = new HttpClient();
+                var response = await client.GetAsync("https://records.example/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                string path = JsonConvert.DeserializeObject<string>(jsonString);
+                // The service reply is loaded as the page's HTML markup itself, not opened as a
+                // path or URL.
+                webview.LoadData(path, "text/html", null);
+                progress.Hide();
+            }
+            catch (Exception ex)
+            {
+                progress.Hide();
+                AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
+                alertDialog.SetTitle("Error");
+                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetNeutralButton("Ok", (a, c) =>
+                {
+                    alertDialog.Dispose();
+                });
+                alertDialog.Show();
+                Log.Error("Get Transcription", ex.Message);
+            }
+        }
+        public async System.Threading.Tasks.Task<int> UpdateTranscriptionByTranscriptionId(int transcriptionId, string transcription)
+        {
+            var client = new HttpClient();
+            // The text is percent-escaped and wrapped in single quotes, so the server receives the
+            // quotes as part of the value. A very large transcription lengthens the GET URL to
+            // match.
+            var response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
+            var jsonString = await response.Content.ReadAsStringAsync();
+            // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
+            var commData = JsonConvert.DeserializeObject<int>(jsonString);
+            return commData;
+        }
+    }
+}
