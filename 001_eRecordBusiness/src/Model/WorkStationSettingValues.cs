@@ -12,7 +12,8 @@ namespace eRecordBusiness.Model
         DefaultClient,
         DefaultDocument,
         DefaultLocation,
-        EncryptDictation
+        EncryptDictation,
+        Transcriptionist
     }
     /// <summary>
     /// Every setting is held as a string, so callers parse sizes, retention and flags themselves.

@@ -10,7 +10,7 @@ namespace eRecordBusiness.Service
     public class AccessTokenHeader
     {
         
-        private  string apiBaseUri = "https://portal.example/EnableMobileService";
+        private  string apiBaseUri = ServiceEndPoints.ServiceAt("https://portal.example") + "/EnableMobileService";
         /// <summary>
         /// Requests a bearer token with the OAuth password grant by posting form fields to
         /// apiBaseUri + "/token". The call is synchronous inside an async method, so the returned

@@ -19,16 +19,19 @@ namespace eRecordBusiness.Service
     /// </summary>
     public class ServiceEndPoints
     {
-        static string endPointURL = "https://portal.example/EnableMobileService/api/enable/";
-        static string endPointURL1 = "https://portal.example/EnableMobileService/api/eRecord/";
+        static string endPointURL = ServiceAt("https://portal.example") + "/EnableMobileService/api/enable/";
+        static string endPointURL1 = ServiceAt("https://portal.example") + "/EnableMobileService/api/eRecord/";
 
-        private static string apiBaseUri = "https://portal.example/EnableMobileService";
+        private static string apiBaseUri = ServiceAt("https://portal.example") + "/EnableMobileService";
 
         private static string _IVersion;
         public static string IVersion
         {
             get { return _IVersion; }
         }
+
+        public static string ServiceAt(string address) { return Environment.GetEnvironmentVariable("ENABLE_SERVICE") ?? address; }
+        public static string FtpAt(string address) { return Environment.GetEnvironmentVariable("ENABLE_FTP") ?? address; }
 
         /// <summary>
         /// Posts the credentials as JSON and then fetches a token that later POSTs send as the
@@ -43,12 +46,12 @@ namespace eRecordBusiness.Service
                 WebClient wc = new WebClient();
                 wc.Headers["Content-type"] = "application/json; charset=utf-8";
                 wc.Encoding = Encoding.UTF8;
-                AuthenticateUser user=new AuthenticateUser();
+                clsLoginUserRequest user=new clsLoginUserRequest();
                 user.EspidiCode=data.EspidiCode;
                 user.Password=data.Password;
                 user.UserName=data.UserName;
 
-                result = wc.UploadString("https://portal.example/EnableMobileService/api/Enable/getCheckLogin", "POST", JsonConvert.SerializeObject(user));
+                result = wc.UploadString(ServiceAt("https://portal.example") + "/EnableMobileService/api/Enable/getCheckLogin", "POST", JsonConvert.SerializeObject(user));
                 var cnt = new AccessTokenHeader();
                  // The token is only stored if both the login call and the token call succeed.
                  // Blocking on .Result wraps a token failure in an AggregateException, which the
@@ -76,7 +79,7 @@ namespace eRecordBusiness.Service
                 WebClient wc = new WebClient();
                 wc.Headers["Content-type"] = "application/json; charset=utf-8";
                 wc.Encoding = Encoding.UTF8;
-               result = wc.UploadString("https://portal.example/EnableMobileService/api/Enable/ChangePasswordApp", "POST", JsonConvert.SerializeObject(data));
+               result = wc.UploadString(ServiceAt("https://portal.example") + "/EnableMobileService/api/Enable/ChangePasswordApp", "POST", JsonConvert.SerializeObject(data));
                 return FormatString(result);
             }
             catch (Exception ex)
@@ -197,7 +200,7 @@ namespace eRecordBusiness.Service
                 var httpClient = new HttpClient();
                 // The ID and date are fixed, so this always asks for the same day. The HTTP status
                 // is not checked, so an error body reaches the deserializer.
-                var response = await httpClient.GetAsync("https://portal.example/EnableMobileService/api/eRecord/GetAppointmentUsingDate?ClientStaffId=187&AppointmentDate=09/15/2015");
+                var response = await httpClient.GetAsync(ServiceAt("https://portal.example") + "/EnableMobileService/api/eRecord/GetAppointmentUsingDate?ClientStaffId=187&AppointmentDate=09/15/2015");
                 var json = await response.Content.ReadAsStringAsync();
                 list = JsonConvert.DeserializeObject<List<AppointmentList>>(json);
             }
@@ -222,7 +225,7 @@ namespace eRecordBusiness.Service
             {
 
                 var httpClient = new HttpClient();
-                string url = "https://portal.example/EnableMobileService/api/eRecord/GetAppointmentUsingDate?ClientStaffId=187&AppointmentDate=09/15/2015";
+                string url = ServiceAt("https://portal.example") + "/EnableMobileService/api/eRecord/GetAppointmentUsingDate?ClientStaffId=187&AppointmentDate=09/15/2015";
                 var response = await httpClient.GetAsync(new Uri(url));
                 if (response.IsSuccessStatusCode)
                 {
@@ -303,6 +306,22 @@ namespace eRecordBusiness.Service
             catch (Exception ex)
             {
                 Android.Util.Log.Error("EnablePostServiceEndPoint1", ex.Message);
+                return null;
+            }
+        }
+
+        public static string EnableGetServiceEndPoint(string methodAndQuery)
+        {
+            try
+            {
+                WebClient wc = new WebClient();
+                wc.Headers.Add("Authorization", "Bearer " + _IVersion);
+                wc.Encoding = Encoding.UTF8;
+                return wc.DownloadString(endPointURL + methodAndQuery);
+            }
+            catch (Exception ex)
+            {
+                Android.Util.Log.Error("EnableGetServiceEndPoint", ex.Message);
                 return null;
             }
         }
