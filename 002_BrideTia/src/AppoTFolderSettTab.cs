@@ -9,7 +9,6 @@ using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using BrideTia.Data;
 using BrideTia.Fragments;
 
 namespace BrideTia

@@ -118,7 +118,7 @@ namespace BrideTia
             GlobalSession.isAbleToDelte = false;
             var client = new HttpClient();
 
-            HttpResponseMessage response = await client.GetAsync("https://transcription.example/EnableMobileService/api/eRecord/RemoveAppointment?Appoid=" + appoid + "");
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://transcription.example") + "/EnableMobileService/api/eRecord/RemoveAppointment?Appoid=" + appoid + "");
             var content = response.Content;
             string result = await content.ReadAsStringAsync();
 
@@ -176,7 +176,7 @@ namespace BrideTia
             {
 
                 var client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://transcription.example/EnableMobileService/api/eRecord/CheckAppointmentForUpdate?appoid=" + appoid + "");
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://transcription.example") + "/EnableMobileService/api/eRecord/CheckAppointmentForUpdate?appoid=" + appoid + "");
 
                 var content = response.Content;
                 string result = await content.ReadAsStringAsync();
@@ -188,7 +188,7 @@ namespace BrideTia
                 {
                     GlobalSession.CustomAdptAppoid = appoid;
                     GlobalSession.AppointmentTime = appotime;
-                    var intent = new Intent(activity, typeof(eRecordBusiness.Model.PatientSearch));
+                    var intent = new Intent(activity, typeof(Fragments.SearchPatient));
                     activity.StartActivity(intent);
                 }
                 else

@@ -20,7 +20,6 @@ using Java.Util;
 using TEditor;
 using TEditor.Abstractions;
 using Android.Support.V7.Widget;
-using MrEram.AndroidTutorialShowCaseLibrary.Impl.Listeners;
 using SmartDevelop.Ir.Eram.ShowCaseViewLib;
 using SmartDevelop.Ir.Eram.ShowCaseViewLib.Listeners;
 using Android.Graphics;
@@ -296,7 +295,7 @@ namespace BrideTia
                 try
                 {
                     HttpClient client = new HttpClient();
-                    HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetTranscription?tid=" + tId);
+                    HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetTranscription?tid=" + tId);
                     var content = await response.Content.ReadAsStringAsync();
 
                     var contentstr = content.ToString();
@@ -334,7 +333,7 @@ namespace BrideTia
                 webview.ClearCache(true);
 
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://records.example/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
                 var content = await response.Content.ReadAsStringAsync();
 
                 var contentstr = content.ToString();
@@ -467,7 +466,7 @@ namespace BrideTia
             {
 
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
                 var content = await response.Content.ReadAsStringAsync();
 
                 var contentstr = content.ToString();
@@ -491,7 +490,7 @@ namespace BrideTia
             {
 
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/UpdateTranscription?transId=" + transcriptionId+ "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTranscription?transId=" + transcriptionId+ "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
                 var content = await response.Content.ReadAsStringAsync();
 
                 var contentstr = content.ToString();
@@ -544,7 +543,7 @@ namespace BrideTia
         {
 
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
             var contentstr = content.ToString();
 
@@ -602,7 +601,7 @@ namespace BrideTia
                 int? statusid = Convert.ToInt32(GlobalSession.tStatusId);
                 lstSource1 = new List<SearchTranscriptions>();
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptname + "&ptId=" + ptid + "&DocTypeId=" + doctypeid + "&LocId=" + locateid + "&TID=" + tid + "&Appo1=" + appo1 + "&Appo2=" + appo2 + "&CreatedON=" + rep1 + "&CreatedON1=" + rep2 + "&statusID=" + statusid);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptname + "&ptId=" + ptid + "&DocTypeId=" + doctypeid + "&LocId=" + locateid + "&TID=" + tid + "&Appo1=" + appo1 + "&Appo2=" + appo2 + "&CreatedON=" + rep1 + "&CreatedON1=" + rep2 + "&statusID=" + statusid);
                 var content = await response.Content.ReadAsStringAsync();
 
                 var contentstr = content.ToString();
@@ -770,7 +769,7 @@ namespace BrideTia
         public async Task<int> CompleteViewNextTranscription() // added for complete view next functionality
         {
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tId + "&csid=" + csid);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tId + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
             var contentstr = content.ToString();
 

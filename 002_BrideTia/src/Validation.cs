@@ -92,7 +92,7 @@ namespace BrideTia
 						try
 						{
 							FtpWebRequest request = (FtpWebRequest)
-								 WebRequest.Create(new Uri("ftp://203.0.113.10/" + mainDir + "/" + userID + "/" + item.FileName));
+								 WebRequest.Create(new Uri(eRecordBusiness.Service.ServiceEndPoints.FtpAt("ftp://203.0.113.10") + "/" + mainDir + "/" + userID + "/" + item.FileName));
 							request.Credentials = new NetworkCredential("<ftp-user>",
 									"<ftp-password>");
 							request.UseBinary = true;
@@ -158,7 +158,7 @@ namespace BrideTia
 		public static bool  createDirectory1(string DirToCreate)
 		{
 			// get the object used to communicate with the server  
-			FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri("ftp://ftp.Smarterasp.net/" + DirToCreate));
+			FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri(eRecordBusiness.Service.ServiceEndPoints.FtpAt("ftp://ftp.Smarterasp.net") + "/" + DirToCreate));
 			request.Method = WebRequestMethods.Ftp.MakeDirectory;
 			request.UseBinary = true;
 			request.UsePassive = true;
@@ -187,7 +187,7 @@ namespace BrideTia
 		{
 
 			// get the object used to communicate with the server  
-			FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri("ftp://203.0.113.10/" + DirToCreate));
+			FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri(eRecordBusiness.Service.ServiceEndPoints.FtpAt("ftp://203.0.113.10") + "/" + DirToCreate));
 			request.Method = WebRequestMethods.Ftp.MakeDirectory;
 			request.UseBinary = true;
 			request.UsePassive = true;

@@ -57,7 +57,7 @@ namespace BrideTia.Fragments
         private ProgressDialog progress;
         public PatientVM Patient { get; set; }
         string _message = string.Empty;
-        string _newLine = Environment.NewLine;
+        string _newLine = System.Environment.NewLine;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -292,7 +292,7 @@ namespace BrideTia.Fragments
                         alertDialog.Dispose();
                         // Opens the search screen as a new activity on top; this screen is not
                         // finished.
-                        Intent searchPt = new Intent(this, typeof(eRecordBusiness.Model.PatientSearch));
+                        Intent searchPt = new Intent(this, typeof(SearchPatient));
                         this.StartActivity(searchPt);
 
                     });
@@ -325,7 +325,7 @@ namespace BrideTia.Fragments
             {
                 progress.Show();
                 HttpClient httpClient = new HttpClient();
-                var response = await httpClient.GetAsync("https://mobile.example/EnableMobileService/api/eRecord/GetFilteredPatient?csid=" + GlobalSession.ClientStaffID + "&piId=" + piId);
+                var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/GetFilteredPatient?csid=" + GlobalSession.ClientStaffID + "&piId=" + piId);
                 var stringContent = await response.Content.ReadAsStringAsync();
                 var data = stringContent;
                 Patient = JsonConvert.DeserializeObject<PatientVM>(data);
@@ -423,7 +423,7 @@ namespace BrideTia.Fragments
                         client.Headers["Content-type"] = "application/json; charset=utf-8";
                     client.Encoding = Encoding.UTF8;
                     string dataToSend = JsonConvert.SerializeObject(inf);
-                    var response = client.UploadString("https://mobile.example/EnableMobileService/api/eRecord/UpdatePatientInfo", "POST", dataToSend);
+                    var response = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo", "POST", dataToSend);
                     return Convert.ToInt32(response);
                 }
             }

@@ -35,7 +35,7 @@ namespace BrideTia.Fragments
 		Button BtnCancle;
 		CheckBox cbAddToDb;
 		string _message = string.Empty;
-		string _newLine = Environment.NewLine;
+		string _newLine = System.Environment.NewLine;
 		public RefferDetailsVM Refferer { get; set; }
 		private ProgressDialog progress;
 
@@ -110,7 +110,7 @@ namespace BrideTia.Fragments
 			{
 				progress.Show();
 				HttpClient client = new HttpClient();
-				var requestUri = "https://records.example/EnableMobileService/api/eRecord/GetFilteredRefferer?csid=" + GlobalSession.ClientStaffID + "&refId=" + refid;
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferer?csid=" + GlobalSession.ClientStaffID + "&refId=" + refid;
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var reffererResponse = response;
@@ -271,7 +271,7 @@ namespace BrideTia.Fragments
 					alertDialog.SetNeutralButton("Ok", (c, ev) =>
 					{
 						alertDialog.Dispose();
-						Intent intntInfo = new Intent(this, typeof(PatientSearch));
+						Intent intntInfo = new Intent(this, typeof(SearchPatient));
 						StartActivity(intntInfo);
 					});
 					alertDialog.Show();
@@ -339,7 +339,7 @@ namespace BrideTia.Fragments
 				client.Headers["Content-type"] = "application/json; charset=utf-8";
 				client.Encoding = Encoding.UTF8;
 
-				var data = client.UploadString("https://records.example/EnableMobileService/api/eRecord/UpdateRefInfo", "POST", JsonConvert.SerializeObject(inf));
+				var data = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateRefInfo", "POST", JsonConvert.SerializeObject(inf));
 				return Convert.ToInt32(data);
 			}
 			catch (Exception)

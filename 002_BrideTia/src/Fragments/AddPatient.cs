@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Support.V7.App;
 using Android.Widget;
-using BrideTia.Adapter;
 using eRecordBusiness.Model;
 using Newtonsoft.Json;
 using System;
@@ -109,7 +108,7 @@ namespace BrideTia.Fragments
 				HttpClient client = new HttpClient();
 				// The names go into the query string without URL encoding, so an '&' or space in
 				// them changes the request.
-				var requestUri = "https://records.example/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var DtlsResponse = response;

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Android.Support.V7.App;
 using Android.Widget;
-using BrideTia.Adapter;
 using eRecordBusiness.Model;
 using Newtonsoft.Json;
 using System;
@@ -92,7 +91,7 @@ namespace BrideTia.Fragments
 				var fnm = etRefFirstname.Text;
 				var lnm = etRefLstname.Text;
 				HttpClient client = new HttpClient();
-				var requestUri = "https://records.example/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var DtlsResponse = response;

@@ -24,8 +24,6 @@ using SmartDevelop.Ir.Eram.ShowCaseViewLib.Listeners;
 using Configs = SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs;
 using TEditor;
 using Android.Graphics;
-using eRecordBusiness.Common;
-using evlerixModelAndroid;
 using Android.Text.Style;
 using BrideTia.Helpers;
 using Android.Media;
@@ -55,9 +53,9 @@ namespace BrideTia.Fragments
         IMenu menu1;
         IMenu imenu;
         private AppCompatActivity activit;
-        public List<SearchTranscriptions> lstSource1;
+        public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
 
-        public List<SearchTranscriptions> newList;
+        public List<eRecordBusiness.Model.SearchTranscriptions> newList;
 
         /// <summary>
         /// Defaults to 0, which is appointment-date order, when no sort has been saved.
@@ -146,9 +144,9 @@ namespace BrideTia.Fragments
 
             // The saved sort index is a string setting, and an empty value keeps sortIndex at 0,
             // which is appointment-date order.
-            if (!string.IsNullOrEmpty(Settings.LastSortTransListIndxSetting))
+            if (!string.IsNullOrEmpty(BrideTia.Helpers.Settings.LastSortTransListIndxSetting))
             {
-                this.sortIndex = Convert.ToInt32(Settings.LastSortTransListIndxSetting);
+                this.sortIndex = Convert.ToInt32(BrideTia.Helpers.Settings.LastSortTransListIndxSetting);
             }
 
             GetTranscriptionListByFolder();
@@ -174,7 +172,7 @@ namespace BrideTia.Fragments
         public async Task<int> CompleteTranscription(int? tid,int csid)
         {
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync("https://records-api.example/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             // processes responses
             HttpResponseMessage message = response;
             var responseText = await message.Content.ReadAsStringAsync();
@@ -302,15 +300,15 @@ namespace BrideTia.Fragments
                 // A null or empty tStatusId converts to 0 here; the same status decides which menu
                 // items are visible.
                 int? statusId = Convert.ToInt32(GlobalSession.tStatusId);
-                lstSource1 = new List<SearchTranscriptions>();
+                lstSource1 = new List<eRecordBusiness.Model.SearchTranscriptions>();
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://records-api.example/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptName + "&ptId=" + ptId + "&DocTypeId=" + docTypeId + "&LocId=" + locId + "&TID=" + tid + "&Appo1=" + appDate + "&Appo2=" + appDate1 + "&CreatedON=" + createdOn + "&CreatedON1=" + createdOn1 + "&statusID=" + statusId);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptName + "&ptId=" + ptId + "&DocTypeId=" + docTypeId + "&LocId=" + locId + "&TID=" + tid + "&Appo1=" + appDate + "&Appo2=" + appDate1 + "&CreatedON=" + createdOn + "&CreatedON1=" + createdOn1 + "&statusID=" + statusId);
                 // processes responses
                 HttpResponseMessage message = response;
                 var responseText = await message.Content.ReadAsStringAsync();
                 string content = responseText;
 
-                lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(content);
+                lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(content);
 
                 // Appointment-date order is the default and stays in place if no branch below
                 // replaces it.
@@ -354,7 +352,7 @@ namespace BrideTia.Fragments
         public async Task<int> CompleteViewNextTranscription(int? tid,int csid)
         {
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync("https://records-api.example/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             // processes responses
             HttpResponseMessage message = response;
             var responseText = await message.Content.ReadAsStringAsync();
@@ -532,7 +530,7 @@ namespace BrideTia.Fragments
             try
             {
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync("https://records-api.example/EnableMobileService/api/eRecord/GetComment?tid="+tId);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/GetComment?tid="+tId);
                 // processes responses
                 HttpResponseMessage message = response;
                 var responseText = await message.Content.ReadAsStringAsync();
@@ -565,7 +563,7 @@ namespace BrideTia.Fragments
             HttpClient client = new HttpClient();
             // The comment is escaped so that characters such as & or # can't break the query
             // string. A null comment is sent as empty.
-            HttpResponseMessage response = await client.GetAsync("https://records-api.example/EnableMobileService/api/eRecord/UpdateCommentByTId?transId=" + tid + "&comment=" + Uri.EscapeDataString(comment ?? string.Empty));
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/UpdateCommentByTId?transId=" + tid + "&comment=" + Uri.EscapeDataString(comment ?? string.Empty));
             // processes responses
             HttpResponseMessage message = response;
             var responseText = await message.Content.ReadAsStringAsync();

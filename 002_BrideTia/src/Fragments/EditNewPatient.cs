@@ -184,7 +184,7 @@ namespace BrideTia.Fragments
                 progress.Show();
                  var httpClient = new HttpClient();
 
-                var response = await httpClient.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetFilteredPatient?csid="
+                var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatient?csid="
                     + GlobalSession.ClientStaffID + "&piId=" + piId);
                 var responseContent = await response.Content.ReadAsStringAsync();
 
@@ -385,7 +385,7 @@ namespace BrideTia.Fragments
                 {
                     webClient.Headers["Content-type"] = "application/json; charset=utf-8";
                     webClient.Encoding = System.Text.Encoding.UTF8;
-                    var result = webClient.UploadString("https://records.example/EnableMobileService/api/eRecord/UpdatePatientInfo",
+                    var result = webClient.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo",
                        "POST", JsonConvert.SerializeObject(inf));
                     return Convert.ToInt32(result);
                 }

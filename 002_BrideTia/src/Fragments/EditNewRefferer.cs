@@ -132,7 +132,7 @@ namespace BrideTia.Fragments
                 progress.Show();
                  var httpClient = new HttpClient();
 
-                var response = await httpClient.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetFilteredRefferer?csid="
+                var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferer?csid="
                     + GlobalSession.ClientStaffID + "&refId=" + refid);
                 var responseContent = await response.Content.ReadAsStringAsync();
 
@@ -319,7 +319,7 @@ namespace BrideTia.Fragments
                 {
                     webClient.Headers["Content-type"] = "application/json; charset=utf-8";
                     webClient.Encoding = System.Text.Encoding.UTF8;
-                    var result = webClient.UploadString("https://records.example/EnableMobileService/api/eRecord/UpdateRefInfo",
+                    var result = webClient.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateRefInfo",
                        "POST", JsonConvert.SerializeObject(inf));
                     return Convert.ToInt32(result);
                 }

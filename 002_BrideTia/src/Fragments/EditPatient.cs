@@ -13,7 +13,6 @@ using BrideTia.Helpers;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Android.Views.InputMethods;
-using BrideTia.Adapter;
 using Android.Support.V4.Widget;
 
 namespace BrideTia.Fragments

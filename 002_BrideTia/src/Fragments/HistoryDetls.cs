@@ -10,7 +10,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Android.Webkit;
-using BrideTia.Adapter;
 using Android.Support.V7.App;
 
 namespace BrideTia.Fragments
@@ -84,7 +83,7 @@ namespace BrideTia.Fragments
 
             ErHistory = new List<ErecorderHistory>();
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetPatientHistryDetailsByTranscriptionId?transcriptionId=" + TranscriptionId);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetPatientHistryDetailsByTranscriptionId?transcriptionId=" + TranscriptionId);
             string responseContent = await response.Content.ReadAsStringAsync();
 
             // Only the first record is shown; an empty list leaves the labels and the WebView

@@ -13,13 +13,11 @@ using Android.Widget;
 using eRecordBusiness.Model;
 using eRecordBusiness.Service;
 using BrideTia.Helpers;
-using BrideTia.Interface;
 using Java.IO;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Android.Media;
 
-using Syncfusion.SfCalendar.Android;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -263,7 +261,7 @@ namespace BrideTia.Fragments
             // dt is kept as "MMMM dd, yyyy" text, because imgCalender_Click parses it back with
             // DateTime.Parse. The last date picked is saved in Settings and reused on the next
             // open.
-            dt = Settings.LastAppoDtSetting;
+            dt = Helpers.Settings.LastAppoDtSetting;
             if (!string.IsNullOrEmpty(dt))
             {
                 dt = DateTime.Parse(dt).ToString("MMMM dd, yyyy");
@@ -342,7 +340,7 @@ namespace BrideTia.Fragments
             appoDtSet = false;
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
             textAppoDt.Text = DateTime.Now.ToString("MM/dd/yyyy");
-            Settings.LastAppoDtSetting = dt;
+            Helpers.Settings.LastAppoDtSetting = dt;
             var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
             GlobalSession.AppointmentDateTime = date;
             GlobalSession.AppointmentDate = dt;
@@ -363,7 +361,7 @@ namespace BrideTia.Fragments
             {
                 dt = e.Date.ToString("MMMM dd, yyyy");
                 textAppoDt.Text = e.Date.ToString("MM/dd/yyyy");
-                Settings.LastAppoDtSetting = dt;
+                Helpers.Settings.LastAppoDtSetting = dt;
                 var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
                 GlobalSession.AppointmentDateTime = date;
                 GlobalSession.AppointmentDate = dt;
@@ -656,7 +654,7 @@ namespace BrideTia.Fragments
                     // Prepare here is synchronous, so the UI thread waits for the network.
                     if (GlobalSession.AudioPath != null)
                     {
-                        var fullPath = "https://dictation.example/EnableMobileService/Audio/" + GlobalSession.AudioPath;
+                        var fullPath = ServiceEndPoints.ServiceAt("https://dictation.example") + "/EnableMobileService/Audio/" + GlobalSession.AudioPath;
                         mp.Reset();
                         mp.SetDataSource(fullPath);
                         mp.Prepare();
@@ -961,7 +959,7 @@ namespace BrideTia.Fragments
             {
                 AppoInfo apnmts = null;
                 HttpClient client = new HttpClient();   
-                var response = await client.GetAsync("https://dictation.example/EnableMobileService/api/eRecord/GetAPpointmentInFo?appoId=" + appID);
+                var response = await client.GetAsync(ServiceEndPoints.ServiceAt("https://dictation.example") + "/EnableMobileService/api/eRecord/GetAPpointmentInFo?appoId=" + appID);
                 string strContent = await response.Content.ReadAsStringAsync();
                 apnmts = JsonConvert.DeserializeObject<AppoInfo>(strContent);
 
@@ -979,7 +977,7 @@ namespace BrideTia.Fragments
                             txtAge.Text = Convert.ToString(DateTime.Now.Year - apnmts.patientdtlsappo.DOB.Value.Year);
                         }
                         txtGender.Text = apnmts.patientdtlsappo.Gender;
-                        string tempDt = apnmts.AppointmentDate;
+                        string tempDt = apnmts.AppointmentDate.ToString();
                         textAppoDt.Text = Convert.ToDateTime(apnmts.AppointmentDate).ToShortDateString();
                         txtStatus.Text = apnmts.patientdtlsappo.StatusName;
                         txTranscriptionist.Text = apnmts.patientdtlsappo.Transcriptionist;
@@ -1103,7 +1101,7 @@ namespace BrideTia.Fragments
                         txtAge.Text = Convert.ToString(DateTime.Now.Year - Appointment.DOB.Value.Year);
                     }
                     txtGender.Text = Appointment.Gender;
-                    string tempDt = Appointment.AppointmentDate;
+                    string tempDt = Appointment.AppointmentDate.ToString();
                     textAppoDt.Text = Convert.ToDateTime(Appointment.AppointmentDate).ToShortDateString();
                     BindTranscriptionData();
                     GlobalSession.AudioPath = Appointment.Path;

@@ -7,7 +7,6 @@ using System.Linq;
 using Android.Runtime;
 using Android.Widget;
 using Android.Support.V7.App;
-using BrideTia.Domain;
 using Android.Content;
 using eRecordBusiness.Model;
 using Android.Util;
@@ -292,7 +291,7 @@ namespace BrideTia.Fragments
 
                 // The query values are concatenated without URL encoding. Nullable dates use the
                 // device culture's ToString format.
-                HttpResponseMessage httpResponse = await client.GetAsync("https://records-api.example/EnableMobileService/api/eRecord/SearchTranscription?csId="
+                HttpResponseMessage httpResponse = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId="
                     + GlobalSession.ClientStaffID + "&ptName=" + ptName + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId
                     + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Appo1 + "&Appo2=" + Appo2 + "&CreatedON=" + CreatedON
                     + "&CreatedON1=" + CreatedON1 + "&statusID=" + statID + "");

@@ -69,7 +69,7 @@ namespace BrideTia.Fragments
                 HttpClient client = new HttpClient();
 
                 // Names are appended as typed, so an empty field is sent as an empty parameter.
-                HttpResponseMessage response = await client.GetAsync("https://evlerix.example/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + firstName + "&lnm=" + lastname + "");
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + firstName + "&lnm=" + lastname + "");
                 var result = await response.Content.ReadAsStringAsync();
                 var listResult = result;
                 // PatientList is what LvCustomListView_ItemClick indexes, so it must be replaced

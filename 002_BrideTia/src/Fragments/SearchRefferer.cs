@@ -72,7 +72,7 @@ namespace BrideTia.Fragments
                 HttpClient client = new HttpClient();
 
                 // Names go into the query unencoded; empty fields are sent as empty parameters.
-                HttpResponseMessage response = await client.GetAsync("https://evlerix.example/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + firstName + "&lnm=" + lastname + "");
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + firstName + "&lnm=" + lastname + "");
 
                 var result = await response.Content.ReadAsStringAsync();
                 var listResult = result;

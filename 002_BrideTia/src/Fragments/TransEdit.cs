@@ -114,7 +114,7 @@ namespace BrideTia.Fragments
             try
             {
                 var client = new HttpClient();
-                var response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetTranscription?tid=" + tId);
+                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetTranscription?tid=" + tId);
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // The response body is a JSON string, so it is deserialized to get the plain HTML
                 // text.
@@ -140,7 +140,7 @@ namespace BrideTia.Fragments
             try
             {
                 var client = new HttpClient();
-                var response = await client.GetAsync("https://records.example/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
+                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
                 var jsonString = await response.Content.ReadAsStringAsync();
                 string path = JsonConvert.DeserializeObject<string>(jsonString);
                 // The service reply is loaded as the page's HTML markup itself, not opened as a
@@ -168,7 +168,7 @@ namespace BrideTia.Fragments
             // The text is percent-escaped and wrapped in single quotes, so the server receives the
             // quotes as part of the value. A very large transcription lengthens the GET URL to
             // match.
-            var response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
+            var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
             var jsonString = await response.Content.ReadAsStringAsync();
             // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
             var commData = JsonConvert.DeserializeObject<int>(jsonString);

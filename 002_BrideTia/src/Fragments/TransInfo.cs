@@ -24,7 +24,6 @@ using System.Linq;
 using SmartDevelop.Ir.Eram.ShowCaseViewLib;
 using SmartDevelop.Ir.Eram.ShowCaseViewLib.Listeners;
 using BrideTia.Fragments;
-using BrideTia.Adptrs;
 using AlertDialog = Android.App.AlertDialog;
 
 
@@ -95,8 +94,8 @@ namespace BrideTia.Fragments
         public List<dictatorDetails> CoAuthList { get; set; }
         public List<dictatorDetails> CoAuthListNew { get; set; }
 
-        public List<SearchTranscriptions> lstSource1;
-        public List<SearchTranscriptions> newList;
+        public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
+        public List<eRecordBusiness.Model.SearchTranscriptions> newList;
 
         private AlertDialog.Builder builder;
         private AlertDialog alert;
@@ -305,9 +304,9 @@ namespace BrideTia.Fragments
 
             #endregion
 
-            if (!string.IsNullOrEmpty(Settings.LastSortTransListIndxSetting))
+            if (!string.IsNullOrEmpty(Helpers.Settings.LastSortTransListIndxSetting))
             {
-                sortIndex = Convert.ToInt32(Settings.LastSortTransListIndxSetting);
+                sortIndex = Convert.ToInt32(Helpers.Settings.LastSortTransListIndxSetting);
             }
 
 
@@ -582,7 +581,7 @@ namespace BrideTia.Fragments
         {
             // The query string is built by concatenation. A null tid becomes an empty value.
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(@"https://records-host.example/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             var serializer = await response.Content.ReadAsStringAsync();
             var result = JsonConvert.DeserializeObject<int>(serializer);
             if (result > 0)
@@ -644,7 +643,7 @@ namespace BrideTia.Fragments
         public async Task<int> CompleteTranscription(int? tid, int csid)
         {
             HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(@"https://records-host.example/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
+            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             var serializer = await response.Content.ReadAsStringAsync();
             var result = JsonConvert.DeserializeObject<int>(serializer);
             // A result of 0 or less shows no dialog. The caller gets the raw value.
@@ -751,14 +750,14 @@ namespace BrideTia.Fragments
                 DateTime? CreatedON1 = null;
                 int? StatusId = Convert.ToInt32(GlobalSession.tStatusId);
 
-                lstSource1 = new List<SearchTranscriptions>();
+                lstSource1 = new List<eRecordBusiness.Model.SearchTranscriptions>();
 
                 HttpClient client = new HttpClient();
                 // The null filters concatenate as empty strings, so only csId and statusID carry
                 // values.
-                HttpResponseMessage response = await client.GetAsync(@"https://records-host.example/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + sPtName + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Appo1 + "&Appo2=" + Appo2 + "&CreatedON=" + CreatedON + "&CreatedON1=" + CreatedON1 + "&statusID=" + StatusId);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + sPtName + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Appo1 + "&Appo2=" + Appo2 + "&CreatedON=" + CreatedON + "&CreatedON1=" + CreatedON1 + "&statusID=" + StatusId);
                 var serializer = await response.Content.ReadAsStringAsync();
-                lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(serializer);
+                lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(serializer);
 
                 // The sortIndex comes from the saved setting: 1 orders by patient, 2 by TID, and
                 // any other value ends up ordered by AudioId.
@@ -1077,7 +1076,7 @@ namespace BrideTia.Fragments
             try
             {
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(@"https://records-host.example/EnableMobileService/api/eRecord/GetAllDictators?csid=" + GlobalSession.ClientStaffID);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/GetAllDictators?csid=" + GlobalSession.ClientStaffID);
                 var serializer = await response.Content.ReadAsStringAsync();
                 CoAuthList = JsonConvert.DeserializeObject<List<dictatorDetails>>(serializer);
             }
@@ -1209,7 +1208,7 @@ namespace BrideTia.Fragments
 
                 // The whole UpdateTransInfo object goes as a JSON body, including the session
                 // referrer and patient lists.
-                var document = client.UploadString(@"https://records-host.example/EnableMobileService/api/eRecord/UpdateTransInfo", "POST", JsonConvert.SerializeObject(inf));
+                var document = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/UpdateTransInfo", "POST", JsonConvert.SerializeObject(inf));
                 return FormatString(document);
             }
             catch (System.Exception ex)
@@ -1312,7 +1311,7 @@ namespace BrideTia.Fragments
                 // null result skips the UI update, and only the progress dialog is hidden.
                 audioinfo = new AudioInfo();
                 HttpClient client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(@"https://records-host.example/EnableMobileService/api/eRecord/GetAudioInFo?audioid=" + audioid + "&tid=" + Tid);
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/GetAudioInFo?audioid=" + audioid + "&tid=" + Tid);
                 var serializer = await response.Content.ReadAsStringAsync();
                 audioinfo = JsonConvert.DeserializeObject<AudioInfo>(serializer);
 
@@ -1475,10 +1474,10 @@ namespace BrideTia.Fragments
 
         void LogOut()
         {
-            string r = Settings.SaveSkipPtSetting;
+            string r = Helpers.Settings.SaveSkipPtSetting;
             // The prompt only appears while the setting is "Yes". Ticking "Do not ask me this
             // again" clears it, so later logouts skip the dialog.
-            if (Settings.SaveSkipPtSetting == "Yes")
+            if (Helpers.Settings.SaveSkipPtSetting == "Yes")
             {
                 logoutbuilder = new AlertDialog.Builder(Activity);
                 logoutbuilder.SetTitle("Are you sure you want to logout ?");
@@ -1514,11 +1513,11 @@ namespace BrideTia.Fragments
             if (isChecked)
             {
                 // Unticking the box restores "Yes" before the dialog closes.
-                Settings.SaveSkipPtSetting = "";
+                Helpers.Settings.SaveSkipPtSetting = "";
             }
             else
             {
-                Settings.SaveSkipPtSetting = "Yes";
+                Helpers.Settings.SaveSkipPtSetting = "Yes";
             }
         }
 

@@ -162,7 +162,7 @@ namespace BrideTia.Fragments
             {
                 #region using httpclient
                 var client = new System.Net.Http.HttpClient();
-                var response = await client.GetAsync("https://records.example/EnableMobileService/api/eRecord/GetTransStatusForDVM1?csid=" + GlobalSession.ClientStaffID);
+                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetTransStatusForDVM1?csid=" + GlobalSession.ClientStaffID);
                 var jsonString = await response.Content.ReadAsStringAsync();
 
                 // The list is replaced only when deserialization succeeds; if it throws, the
