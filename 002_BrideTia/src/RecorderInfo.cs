@@ -10,9 +10,8 @@ using Toolbar = Android.Support.V7.Widget.Toolbar;
 namespace BrideTia
 {
     /// <summary>
-    /// Hosts the recorder (Fragments.Info). All its state is in GlobalSession: a pick from a search
-    /// or a patient/associate save (CallingFromAppo false) makes a dictation with no appointment.
-    /// Its menu opens the patient and associate screens, which come back here.
+    /// Hosts the recorder (Fragments.Info). A pick from a search or a patient/associate save
+    /// (CallingFromAppo false) makes a dictation with no appointment.
     /// </summary>
     [Activity(Icon = "@drawable/elogo", Theme = "@style/Theme.DesignDemo")]
     public class RecorderInfo : AppCompatActivity
@@ -85,10 +84,7 @@ namespace BrideTia
             return base.OnOptionsItemSelected(item);
         }
 
-        /// <summary>
-        /// Back and Up go to the tabs; Info has set ForLanding to "Login", so they open on
-        /// Appointments with the list loaded again.
-        /// </summary>
+        // Info has set ForLanding to "Login": the tabs open on Appointments.
         public override void OnBackPressed()
         {
             StartActivity(typeof(AppoTFolderSettTab));

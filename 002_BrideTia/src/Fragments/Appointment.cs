@@ -102,10 +102,7 @@ namespace BrideTia.Fragments
             }
         }
 
-        /// <summary>
-        /// Fills the GlobalSession values Info reads; with no appointment (appo null) it is a new
-        /// dictation without patient on the date shown. AppointmentDate must be dd/MM/yyyy.
-        /// </summary>
+        // Fills what Info reads; appo null is a dictation with no appointment and no patient.
         private void StartRecorder(Appointments appo)
         {
             GlobalSession.CallingFromAppo = appo != null;
