@@ -234,7 +234,7 @@ namespace Launcher
                 case Android.Support.V7.Widget.Toolbar _: return null;
                 case CompoundButton c: val = Q(c.Text) + (c.Checked ? " [on]" : " [off]"); break;
                 case TextView t: val = Q(t.Text) + (t.Text == "" && t.Hint != null ? " hint " + Q(t.Hint) : ""); if (id == null && t.Text == "") return null; break;
-                case ImageView i: val = i.Image != 0 ? "@drawable/" + Res.Name("Drawable", i.Image) : ""; break;
+                case ImageView i: int img = i.Image != 0 ? i.Image : i.Background; val = img != 0 ? "@drawable/" + Res.Name("Drawable", img) : ""; break;
                 case ProgressBar p: val = p.Progress + "/" + p.Max; break;
                 case Spinner sp: val = sp.Rows().Count + " rows, selected " + sp.Selection; break;
                 case AdapterView a: val = a.Rows().Count + " rows"; break;
