@@ -145,7 +145,7 @@ namespace BrideTia
 
             // The sort choice saved in the settings has to be read before
             // GetTranscriptionListByFolder, so that previous and next follow the same order. An
-            // empty setting leaves sortIndex at 0, which sorts by patient.
+            // empty setting leaves sortIndex at 0, which sorts by date.
             if (!String.IsNullOrEmpty(Settings.LastSortTransListIndxSetting))
             {
 
@@ -608,14 +608,18 @@ namespace BrideTia
                 lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(contentstr);
 
                 // The first ordering by AudioId is always replaced by the sortIndex branch below:
-                // 0 sorts by patient, 1 by TID, and any other value by AudioId.
+                // 0 sorts by date, 1 by patient, 2 by TID, and any other value by AudioId.
                 newList = lstSource1.OrderBy(x => x.AudioId).ToList();
 
                 if (sortIndex == 0)
                 {
-                    newList = lstSource1.OrderBy(x => x.Patient).ToList();
+                    newList = lstSource1.OrderBy(x => x.ApointmentDate).ToList();
                 }
                 else if (sortIndex == 1)
+                {
+                    newList = lstSource1.OrderBy(x => x.Patient).ToList();
+                }
+                else if (sortIndex == 2)
                 {
                     newList = lstSource1.OrderBy(x => x.TID).ToList();
                 }

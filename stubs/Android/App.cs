@@ -171,6 +171,7 @@ namespace Android.App
     {
         internal bool HasMenu;
         internal int ContainerId;
+        internal View Root;
         public Activity Activity { get; internal set; }
         public Context Context => Activity;
         public FragmentManager FragmentManager => Activity?.FragmentManager;
@@ -206,19 +207,22 @@ namespace Android.App
         internal FragmentTransaction(FragmentManager fm) { this.fm = fm; }
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) { ops.Add((containerViewId, fragment)); return this; }
         public int Commit() { Device.Post(Run); return 0; }
+        static bool Shown(View v, View root) => v == root || v.Parent is View p && Shown(p, root);
         void Run()
         {
             foreach (var (id, f) in ops)
             {
                 var a = fm.Owner;
                 var container = a.FindViewById(id) as ViewGroup ?? throw new InvalidOperationException("No view found for id 0x" + id.ToString("x") + " (" + Res.Name("Id", id) + ") for fragment " + f.GetType().Name);
-                foreach (var old in fm.Added.Where(x => x.ContainerId == id).ToList()) fm.Remove(old);
+                // The fragment whose own view is the container, and any whose view has left the screen, are no longer shown.
+                foreach (var old in fm.Added.Where(x => x.ContainerId == id || x.Root == container).ToList()) fm.Remove(old);
                 container.RemoveAllViews();
                 f.Activity = a; f.ContainerId = id; fm.Added.Add(f);
                 f.OnCreate(null);
-                var v = f.OnCreateView(a.LayoutInflater, container, null);
+                var v = f.Root = f.OnCreateView(a.LayoutInflater, container, null);
                 if (v != null) container.AddView(v);
                 if (f.HasMenu) a.InvalidateMenu();
+                foreach (var gone in fm.Added.Where(x => x.Root != null && !Shown(x.Root, a.Content)).ToList()) fm.Remove(gone);
             }
         }
     }

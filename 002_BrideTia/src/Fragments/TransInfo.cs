@@ -759,14 +759,14 @@ namespace BrideTia.Fragments
                 var serializer = await response.Content.ReadAsStringAsync();
                 lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(serializer);
 
-                // The sortIndex comes from the saved setting: 1 orders by patient, 2 by TID, and
-                // any other value ends up ordered by AudioId.
+                // The sortIndex comes from the saved setting: 0 orders by date, 1 by patient, 2 by
+                // TID, and any other value by AudioId.
                 newList = lstSource1.OrderBy(x => x.ApointmentDate).ToList();
                 if (sortIndex == 0)
                 {
                     newList = lstSource1.OrderBy(x => x.ApointmentDate).ToList();
                 }
-                if (sortIndex == 1)
+                else if (sortIndex == 1)
                 {
                     newList = lstSource1.OrderBy(x => x.Patient).ToList();
                 }
