@@ -1149,7 +1149,7 @@ namespace BrideTia.Fragments
 
             // If the date and time shown still match what the server sent, empty strings are sent
             // for both. The server then gets no appointment change.
-            if (txtAppodate.Text == audioinfo.AppointmentDate.Value.ToString("MM/dd/yyyy") && textAppoTime.Text == audioinfo.AppoTime)
+            if (txtAppodate.Text == audioinfo.AppointmentDate.Value.ToString("MM/dd/yyyy") && textAppoTime.Text == (audioinfo.AppoTime ?? ""))
             {
                 updattr.AppointmentDate = string.Empty;
                 updattr.AppoTime = string.Empty;
@@ -1388,7 +1388,7 @@ namespace BrideTia.Fragments
                         {
                             // Normalizes a missing time to an empty string so the unchanged-check
                             // in PreparedForUpdate can compare strings.
-                            audioinfo.AppoTime = "";
+                            GlobalSession.TransInfoAppoTime = audioinfo.AppoTime = "";
                         }
 
                         // Co-signers are copied into new Cosigne objects, so later edits to the
