@@ -1,25 +1,24 @@
-// Test helper: for each test a fresh replacement service and FTP server (stubs/serve, on the same two ports all run
-// long, since the app keeps the service's address once read), a fresh phone data folder, and the app started in the
-// launcher's Phone.
+// Test helper: for each test a fresh replacement service and FTP server (stubs/serve), a fresh phone data folder, and
+// the app started in the launcher's Phone, loaded with the app into a load context of its own, so that each start has
+// fresh static state as a new process on a phone would.
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
-using Launcher;
+using System.Reflection;
+using System.Runtime.Loader;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public sealed class App : IDisposable
 {
     static readonly string Root = FindRoot(AppContext.BaseDirectory);
-    static readonly int ServicePort = FreePort(), FtpPort = FreePort();
     readonly Process serve;
     public readonly string DataDir = Directory.CreateTempSubdirectory("phone").FullName;
-    public Phone Phone;
+    object phone;
+    AssemblyLoadContext context;
     public string Screen;
 
     public App()
     {
-        serve = Process.Start(new ProcessStartInfo("bash", $"\"{Root}/stubs/serve\" {ServicePort} {FtpPort}")
+        serve = Process.Start(new ProcessStartInfo("bash", $"\"{Root}/stubs/serve\"")
             { RedirectStandardInput = true, RedirectStandardOutput = true });
         for (int i = 0; i < 2; i++)
         {
@@ -27,13 +26,26 @@ public sealed class App : IDisposable
             Environment.SetEnvironmentVariable(kv[0], kv[1]);
         }
         Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", DataDir);
-        Phone = Phone.Start();
+        Start();
     }
+
+    void Start()
+    {
+        context = new PhoneContext();
+        phone = Type("Launcher.Phone").GetMethod("Start").Invoke(null, null);
+    }
+
+    Type Type(string name) => context.LoadFromAssemblyName(new AssemblyName(name.StartsWith("Launcher") ? "Launcher" : "BrideTia")).GetType(name, true);
+
+    // A static value of the app's GlobalSession, for what the screen doesn't show.
+    public object Session(string name) => Type("BrideTia.GlobalSession").GetProperty(name).GetValue(null);
+
+    void Stop() => phone.GetType().GetMethod("Stop").Invoke(phone, null);
 
     // Runs the commands in turn and returns the last screen.
     public string Do(params string[] commands)
     {
-        foreach (var c in commands) Screen = Phone.Run(c);
+        foreach (var c in commands) Screen = (string)phone.GetType().GetMethod("Run").Invoke(phone, new object[] { c });
         return Screen;
     }
 
@@ -43,26 +55,25 @@ public sealed class App : IDisposable
     // The app closed and started again on the same phone.
     public void Restart()
     {
-        Phone.Stop();
-        Phone = Phone.Start();
+        Stop();
+        Start();
     }
 
     public void Dispose()
     {
-        Phone.Stop();
+        Stop();
         serve.StandardInput.Close();
         serve.WaitForExit(10000);
         Directory.Delete(DataDir, true);
     }
 
-    static string FindRoot(string dir) => File.Exists(Path.Combine(dir, "BrideTia.sln")) ? dir : FindRoot(Path.GetDirectoryName(dir));
-
-    static int FreePort()
+    sealed class PhoneContext : AssemblyLoadContext
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
+        static readonly string[] Own = { "Launcher", "BrideTia", "eRecordBusiness", "Mono.Android" };
+
+        protected override Assembly Load(AssemblyName name) =>
+            Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
     }
+
+    static string FindRoot(string dir) => File.Exists(Path.Combine(dir, "BrideTia.sln")) ? dir : FindRoot(Path.GetDirectoryName(dir));
 }

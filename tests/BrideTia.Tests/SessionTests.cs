@@ -18,7 +18,7 @@ public class SessionTests
         Assert.Contains("dialog \"Internet\": Device han no internet connection", s);
         s = app.Do("button Ok", "online", "menu login");
         Assert.Contains("(BrideTia.AppoTFolderSettTab)", s);
-        Assert.Equal("10", BrideTia.GlobalSession.DictationFileSize);
+        Assert.Equal("10", app.Session("DictationFileSize"));
     }
 
     [Fact]
@@ -57,7 +57,7 @@ public class SessionTests
             Assert.Contains("dialog \"Are you sure you want to logout ?\": items: [ ] Do not ask me this again buttons: No, Yes", s);
             s = app.Do("button Yes");
             Assert.Contains("(BrideTia.MainActivity)", s);
-            Assert.Equal(0, BrideTia.GlobalSession.ClientStaffID);
+            Assert.Equal(0, app.Session("ClientStaffID"));
         }
         app.Login();
         app.Do("tab 1", "nav navigation_logout", "choose 0", "button No");
