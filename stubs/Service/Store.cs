@@ -4,7 +4,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 
 public class Client { public int ClientId; public string ClientName, ClientCode; }
-public class Staff { public int ClientStaffID; public string UserName, Password, FirstName, LastName, DisplayName; public bool IsDictator; public Dictionary<string, string> Settings; }
+public class Staff { public int ClientStaffID; public string UserName, Password, FirstName, LastName, DisplayName; public bool IsDictator; public Dictionary<string, string> Settings; public List<int> Locations; }
 public class Loc { public int LocationID; public string Location; }
 public class Doc { public int DocumentTypeID; public string DocumentType; }
 public record Patient { public int PatientID; public string EMRID, FirstName, LastName, Gender; public DateTime? DOB; public string Mobile, WorkPhone, Email, Address1, Address2, Suburb, Country, State, PostalCode; public bool? IsAddToDB; }
@@ -184,7 +184,7 @@ public class Store
             case "getdictationretaintime": return J(St(I("ClientStaffID"))?.Settings);
             case "getclientstafflist":
                 return J(Staff.Where(x => x.IsDictator).Select(x => new { x.UserName, UserFullName = x.DisplayName, ClientStaffId = x.ClientStaffID }));
-            case "getlocations": return J(Locations);
+            case "getlocations": return J(Locations.Where(l => St(I("ClientStaffID"))?.Locations?.Contains(l.LocationID) != false));
             case "getdocumenttypes": return J(DocumentTypes);
             case "gettranscriptions":
                 return J(Transcriptions.Where(j => j.AppointmentID == I("CurrentAppointment"))

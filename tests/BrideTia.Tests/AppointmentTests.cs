@@ -93,6 +93,15 @@ public class AppointmentTests
     }
 
     [Fact]
+    public void UploadWithNoLocationToPickIsRefused()
+    {
+        using var app = new App();
+        app.Login("rpatel", "Patel#2024");
+        var s = app.Do("tap btnNewDictation", "tap btnRecord", "wait 2000", "tap btnStopRecord", "menu nav_append");
+        Assert.Contains("dialog \"Required\": Select location", s);
+    }
+
+    [Fact]
     public void AnAppointmentDictationIsUploadedWithDateTimeTypeAndLocation()
     {
         using var app = new App();
