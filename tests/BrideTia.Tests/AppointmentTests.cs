@@ -125,7 +125,8 @@ public class AppointmentTests
     {
         using var app = new App();
         app.Login();
-        var s = app.Do("tap btnNewDictation", "menu menuSearchPt", "type etPtFirstname Ja", "tap imgPtSearch");
+        var s = app.Do("tap btnNewDictation", "tap imgCalender", $"date {DateTime.Today:yyyy-MM-dd}", "button OK",
+            "menu menuSearchPt", "type etPtFirstname Ja", "tap imgPtSearch");
         Assert.Contains("#0 TextView txtPtName \"James Nguyen\"  TextView txtPtId \"202\"", s);
         s = app.Do("tap txtPtName#0", "menu menuSearchRef", "type etRefLstname Le", "tap imgRefSearch", "tap txtRefName#0");
         Assert.Contains("(BrideTia.RecorderInfo)", s);

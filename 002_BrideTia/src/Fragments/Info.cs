@@ -343,7 +343,7 @@ namespace BrideTia.Fragments
             Helpers.Settings.LastAppoDtSetting = dt;
             var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
             GlobalSession.AppointmentDateTime = date;
-            GlobalSession.AppointmentDate = dt;
+            GlobalSession.AppointmentDate = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
         }
         void OnCancel(object sender, DialogClickEventArgs e)
         {
@@ -352,8 +352,8 @@ namespace BrideTia.Fragments
         }
         
         /// <summary>
-        /// The date is saved in three places: the label as MM/dd/yyyy, and Settings and
-        /// GlobalSession.AppointmentDate as "MMMM dd, yyyy".
+        /// The date is saved in three places: the label as MM/dd/yyyy, Settings as "MMMM dd, yyyy"
+        /// and GlobalSession.AppointmentDate as dd/MM/yyyy, the form Info reads it back in.
         /// </summary>
         void OnDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
         {
@@ -364,7 +364,7 @@ namespace BrideTia.Fragments
                 Helpers.Settings.LastAppoDtSetting = dt;
                 var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
                 GlobalSession.AppointmentDateTime = date;
-                GlobalSession.AppointmentDate = dt;
+                GlobalSession.AppointmentDate = e.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 appoDtSet = false;
             }
         }
