@@ -226,7 +226,7 @@ namespace Android.Widget
         public ISpinnerAdapter Adapter { set { SetSource(value); Selection = Source.Count > 0 ? 0 : -1; fired = -1; Layout(); } }
         public void SetSelection(int position) { Selection = position; Layout(); }
         // As on a phone, ItemSelected fires when the list is next laid out and the selection has changed.
-        void Layout() => Device.Post(() => { if (Selection != fired && Selection >= 0) { fired = Selection; Selected(Selection); } });
+        void Layout() => Device.Post(() => { if (Selection != fired && Selection >= 0 && Selection < Source.Count) { fired = Selection; Selected(Selection); } });
         internal override void Pick(int position) { SetSelection(position); }
     }
 

@@ -97,7 +97,10 @@ public class AppointmentTests
     {
         using var app = new App();
         app.Login("rpatel", "Patel#2024");
-        var s = app.Do("tap btnNewDictation", "tap btnRecord", "wait 2000", "tap btnStopRecord", "menu nav_append");
+        var s = app.Do("tap AppoName#0");
+        Assert.Contains("Spinner spinner2 0 rows", s);
+        Assert.DoesNotContain("\n!", "\n" + s);
+        s = app.Do("back", "tap btnNewDictation", "tap btnRecord", "wait 2000", "tap btnStopRecord", "menu nav_append");
         Assert.Contains("dialog \"Required\": Select location", s);
     }
 
@@ -164,6 +167,8 @@ public class AppointmentTests
     {
         using var app = new App();
         app.Login();
+        // Transcription 901's associates (Peter Hall among them) don't stay chosen for the recorder.
+        app.Do("tab 1", "item Productionlistview 3", "item myList 1", "tab 0", "back", "back", "tab 0");
         var s = app.Do("tap btnNewDictation", "menu menuNewRef", "tap btnRefSave");
         Assert.Contains("Please provide required information. * First Name. * Last Name.", s);
         s = app.Do("button Ok", "type etFirstName Nina", "type etLastName Ross", "tap btnRefSave");

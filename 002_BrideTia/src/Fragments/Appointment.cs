@@ -113,6 +113,7 @@ namespace BrideTia.Fragments
             GlobalSession.InfoPtDob = appo?.DOB?.ToString("MMMM dd, yyyy");
             GlobalSession.InfoReffererId = null;
             GlobalSession.InfoReffererName = null;
+            GlobalSession.reffrs = null;
             GlobalSession.AppointmentTime = appo?.AppointmentTime;
             GlobalSession.AppointmentDate = (appo?.AppointmentDate ?? appoDate).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
             GlobalSession.IsUploaded = appo?.Uploaded ?? false;
