@@ -41,6 +41,9 @@ public class TranscriptionTests
         Assert.Contains("dialog \"Currently visible by\": items: (o) Date | ( ) Patient Name | ( ) Transcription Id | ( ) Audio id", s);
         Assert.Equal("901,905", Tids(app.Do("choose 2")));
         Assert.DoesNotContain("dialog", app.Screen);
+        Assert.Equal("901,905", Tids(app.Do("nav action_refresh")));
+        Assert.Equal("905,901", Tids(app.Do("nav action_sort", "choose 0", "nav action_refresh")));
+        app.Do("nav action_sort", "choose 2");
         app.Restart();
         app.Login();
         Assert.Equal("901,905", Tids(app.Do("tab 1", Folder(3))));

@@ -438,6 +438,7 @@ namespace BrideTia.Fragments
         {
 
             string choosedItem = items[e.Which];
+            sortIndex = e.Which;
 
             if (choosedItem == "Date")
             {
