@@ -1,5 +1,5 @@
 // The launcher: plays the phone for the app. It runs the app on one UI thread, hands it the user's commands,
-// waits until the app is idle and prints what the screen shows (see HOST.md).
+// waits until the app is idle and prints what the screen shows (see README's command list).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -53,7 +53,7 @@ namespace Launcher
         // Prints the screen as it is now.
         public string Screen() => Run("screen");
 
-        // Runs one command line (HOST.md), waits until the app is idle, and returns the printed screen.
+        // Runs one command line (README's command list), waits until the app is idle, and returns the printed screen.
         public string Run(string line)
         {
             string said = null;
@@ -101,7 +101,7 @@ namespace Launcher
             }
             if (ed != null)
             {
-                if (cmd == "type") { ed.Html = rest; return null; }
+                if (cmd == "type") { ed.Html = line.Substring(cmd.Length).TrimStart(); return null; }
                 if (cmd == "button" && (arg == "Save" || arg == "Cancel")) { ed.Close(arg == "Save"); return null; }
                 if (cmd == "back") { ed.Close(false); return null; }
                 return "! the editor is open (type, button Save, button Cancel)";

@@ -112,9 +112,9 @@ public class TranscriptionTests
     {
         using var app = Open(Folder(3), "item myList 1");
         Assert.Contains("editor: \"<p>Thank you for referring Mrs Wilson,", app.Do("menu action_edit"));
-        var s = app.Do("type x <p>Seen & reassured.</p>", "button Save");
+        var s = app.Do("type <p>Seen & reassured.</p>", "button Save");
         Assert.Contains("<p>Dear Peter</p><p>Seen & reassured.</p>", s);
-        s = app.Do("menu action_edit", "type x <p>Dropped.</p>", "button Cancel");
+        s = app.Do("menu action_edit", "type <p>Dropped.</p>", "button Cancel");
         Assert.Contains("<p>Dear Peter</p><p>Seen & reassured.</p>", s);
         Assert.Contains("editor: \"<p>Seen & reassured.</p>\"", app.Do("menu action_edit"));
     }
