@@ -56,6 +56,7 @@ public class TransInfoTests
         Assert.Contains("txtPtName \"\"", s);
         s = app.Do("tap addPt", "type etPtFirstname so", "tap imgPtSearch", "item list 0");
         Assert.Contains("txtPtName \"Sophie Taylor\"", s);
+        Assert.Contains("(BrideTia.InfoTransCommentTab)", app.Do("tap editPt", "tap BtnSave"));
         s = app.Do("tap editPt", "type etEmail sophie@mail", "tap BtnSave");
         Assert.Contains("Email id is not valid", s);
         s = app.Do("button Ok", "type etEmail sophie@mail.com", "type etLastName Reed", "tap BtnSave");
@@ -86,7 +87,8 @@ public class TransInfoTests
         using var app = new App();
         app.Login();
         Open(app, "905");
-        var s = app.Do("menu editTrans", "item lvAssociates 1", "tap primaryRef");
+        Assert.Contains("(BrideTia.InfoTransCommentTab)", app.Do("menu editTrans", "item lvAssociates 1", "tap editRef", "tap BtnSave"));
+        var s = app.Do("item lvAssociates 1", "tap primaryRef");
         Assert.Contains("#1 TextView txtRefName \"*Peter Hall\"", s);
         Assert.Contains("#0 TextView txtRefName \"Susan Lee\"", s);
         s = app.Do("item lvAssociates 0", "tap deleteRef", "tap addRef", "tap imgRefSearch");
