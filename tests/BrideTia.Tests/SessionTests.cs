@@ -100,7 +100,8 @@ public class SessionTests
         Assert.Contains("imgAccept @drawable/cross_small", s);
         Assert.Contains("imgAccept @drawable/accept_small", app.Do("type txtCurrentPassord Jones@2024"));
         Assert.Contains("ProgressBar1 0/100\nTextView progressStatus \"Strength : Unacceptable\"", app.Do("type txtPassword abc").Replace("\r", ""));
-        Assert.Contains("ProgressBar1 25/100\nTextView progressStatus \"Strength : Weak\"", app.Do("type txtPassword abcdefgh12").Replace("\r", ""));
+        Assert.Contains("ProgressBar1 25/100\nTextView progressStatus \"Strength : Weak\"", app.Do("type txtPassword Abcd-1234").Replace("\r", ""));
+        Assert.Contains("ProgressBar1 50/100\nTextView progressStatus \"Strength : Ok\"", app.Do("type txtPassword Abcd#1234").Replace("\r", ""));
         Assert.Contains("ProgressBar1 75/100\nTextView progressStatus \"Strength : Strong\"", app.Do("type txtPassword Newpass#99").Replace("\r", ""));
         Assert.Contains("New and confirmPassword does not match", app.Do("type txtConfirmPassword Newpass#98", "tap btnChangePass"));
         Assert.Contains("Password does not meet complexity critera.", app.Do("button Ok", "type txtPassword abcdefgh", "type txtConfirmPassword abcdefgh", "tap btnChangePass"));
