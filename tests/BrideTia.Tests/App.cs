@@ -37,6 +37,9 @@ public sealed class App : IDisposable
 
     Type Type(string name) => context.LoadFromAssemblyName(new AssemblyName(name.StartsWith("Launcher") ? "Launcher" : "BrideTia")).GetType(name, true);
 
+    // The service unreachable from now on (a refused connection), as on a network that fails while the phone is online.
+    public void ServiceDown() => Environment.SetEnvironmentVariable("ENABLE_SERVICE", "http://127.0.0.1:9");
+
     // A static value of the app's GlobalSession, for what the screen doesn't show.
     public object Session(string name) => Type("BrideTia.GlobalSession").GetProperty(name).GetValue(null);
 
