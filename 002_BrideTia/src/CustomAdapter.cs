@@ -70,6 +70,10 @@ namespace BrideTia
                     imgUploaded.Visibility = ViewStates.Invisible;
                 }
             }
+            else
+            {
+                imgUploaded.Visibility = ViewStates.Invisible;
+            }
 
 
 
@@ -116,14 +120,30 @@ namespace BrideTia
         public async void DeleteAppo(int appoid)
         {
             GlobalSession.isAbleToDelte = false;
-            var client = new HttpClient();
+            bool result1;
+            try
+            {
+                using (var client = new HttpClient())
+                {
 
-            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://transcription.example") + "/EnableMobileService/api/eRecord/RemoveAppointment?Appoid=" + appoid + "");
-            var content = response.Content;
-            string result = await content.ReadAsStringAsync();
+                    HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://transcription.example") + "/EnableMobileService/api/eRecord/RemoveAppointment?Appoid=" + appoid + "");
+                    var content = response.Content;
+                    string result = await content.ReadAsStringAsync();
 
 
-            var result1 = JsonConvert.DeserializeObject<bool>(result);
+                    result1 = JsonConvert.DeserializeObject<bool>(result);
+                }
+            }
+            catch (System.Exception ex)
+            {
+                GlobalSession.isAbleToDelte = true;
+                AlertDialog.Builder alertDialog = new AlertDialog.Builder(activity);
+                alertDialog.SetTitle("Error");
+                alertDialog.SetMessage(ex.Message);
+                alertDialog.SetNeutralButton("Ok", (c, ev) => { alertDialog.Dispose(); });
+                alertDialog.Show();
+                return;
+            }
 
             if (result1)
             {
@@ -175,14 +195,30 @@ namespace BrideTia
             else
             {
 
-                var client = new HttpClient();
-                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://transcription.example") + "/EnableMobileService/api/eRecord/CheckAppointmentForUpdate?appoid=" + appoid + "");
+                bool result1;
+                try
+                {
+                    using (var client = new HttpClient())
+                    {
+                        HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://transcription.example") + "/EnableMobileService/api/eRecord/CheckAppointmentForUpdate?appoid=" + appoid + "");
 
-                var content = response.Content;
-                string result = await content.ReadAsStringAsync();
+                        var content = response.Content;
+                        string result = await content.ReadAsStringAsync();
 
 
-                var result1 = JsonConvert.DeserializeObject<bool>(result);
+                        result1 = JsonConvert.DeserializeObject<bool>(result);
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    GlobalSession.isAbleToDelte = true;
+                    AlertDialog.Builder alertDialog = new AlertDialog.Builder(activity);
+                    alertDialog.SetTitle("Error");
+                    alertDialog.SetMessage(ex.Message);
+                    alertDialog.SetNeutralButton("Ok", (c, ev) => { alertDialog.Dispose(); });
+                    alertDialog.Show();
+                    return;
+                }
 
                 if (result1)
                 {

@@ -29,6 +29,11 @@ public class AppointmentTests
         await new HttpClient().GetStringAsync(Environment.GetEnvironmentVariable("ENABLE_SERVICE") + "/EnableMobileService/api/eRecord/RemoveAppointment?Appoid=1003");
         s = app.Do("tap appoDelete#1");
         Assert.Contains("dialog \"Invalid\": This appointment is being processed and cannot be deleted", s);
+        // With the service unreachable the delete fails with a message, and a later delete still runs.
+        app.Do("button Ok");
+        app.ServiceDown();
+        Assert.Contains("dialog \"Error\"", app.Do("tap appoDelete#1"));
+        Assert.Contains("dialog \"Error\"", app.Do("button Ok", "tap appoDelete#1"));
     }
 
     [Fact]
