@@ -108,6 +108,9 @@ public class SessionTests
         Assert.Contains("Current password is incorrect", app.Do("button Ok", "type txtCurrentPassord x", "tap btnChangePass"));
         app.Do("button Ok", "back", "nav navigation_logout");
         Assert.Contains("(BrideTia.AppoTFolderSettTab)", app.Login());
+        app.Do("tab 2", "tap imgChangPass", "type txtCurrentPassord Jones@2024", "type txtPassword Newpass#99", "type txtConfirmPassword Newpass#99");
+        app.ServiceDown();
+        Assert.Contains("dialog \"Fail\": Password not changed", app.Do("tap btnChangePass"));
     }
 
     [Fact]

@@ -151,20 +151,17 @@ namespace BrideTia.Fragments
             UserPassword userPassword = new UserPassword();
             userPassword.ClientStassid = csId;
             userPassword.Password = password;
-            string[] result = ServiceEndPoints.PasswordChange(userPassword).Split(new[] { ',' });
-            if (result.Length == 2)
+            string[] result = (ServiceEndPoints.PasswordChange(userPassword) ?? string.Empty).Split(new[] { ',' });
+            if (result.Length == 2 && Convert.ToInt32(result[0]) > 0)
             {
-                if (Convert.ToInt32(result[0]) > 0)
+                alertDialog.SetTitle("Success");
+                alertDialog.SetMessage("Password changed. Please login with new password.");
+                alertDialog.SetNeutralButton("Ok", delegate
                 {
-                    alertDialog.SetTitle("Success");
-                    alertDialog.SetMessage("Password changed. Please login with new password.");
-                    alertDialog.SetNeutralButton("Ok", delegate
-                    {
-                        alertDialog.Dispose();
-                        LogOut();
-                    });
-                    alertDialog.Show();
-                }
+                    alertDialog.Dispose();
+                    LogOut();
+                });
+                alertDialog.Show();
             }
             else
             {
