@@ -62,7 +62,7 @@ public class Store
 
     static IResult J(object o) => Results.Json(o, Json);
     static string Hms(string t) => TimeSpan.Parse(t).ToString(@"hh\:mm\:ss");
-    static string Unquote(string s) => s != null && s.Length > 1 && s[0] == '\'' && s[^1] == '\'' ? s[1..^1] : s;
+    static string Unquote(string s) => s != null && s.Length > 1 && s[0] == '\'' && s[^1] == '\'' ? s[1..^1].Replace("\\'", "'") : s;
     static T Body<T>(string b) => JsonSerializer.Deserialize<T>(Unquote(b.Trim()), Json);
 
     // The forms the app sends: d~M~yyyy~H~m~s, dd/MM/yyyy H:m, MMMM dd, yyyy H:m, MM/dd/yyyy, device DateTime.ToString().

@@ -110,8 +110,7 @@ namespace eRecordBusiness.Service
         /// <param name="param">Object for holding parameters</param>
         public static string EndPointGetQueryString(string MethodName, Dictionary<string, string> param)
         {
-            // Keys and values are joined as given, with no URL encoding. A value containing '&' or
-            // '=' splits into extra parameters. An empty dictionary gives "Method/?".
+            // Keys are joined as given and values URL-encoded. An empty dictionary gives "Method/?".
             string Str = string.Empty;
             //Query string should be of form
             //address/?parma1=val1&param2=val2
@@ -121,11 +120,11 @@ namespace eRecordBusiness.Service
                 // empty, so the next pair also gets no leading '&'.
                 if (Str == string.Empty)
                 {
-                    Str = p.Key + "=" + Convert.ToString(p.Value);
+                    Str = p.Key + "=" + Uri.EscapeDataString(p.Value ?? string.Empty);
                 }
                 else
                 {
-                    Str = Str + "&" + p.Key + "=" + p.Value;
+                    Str = Str + "&" + p.Key + "=" + Uri.EscapeDataString(p.Value ?? string.Empty);
                 }
             }
             return MethodName + "/?" + Str;
@@ -145,11 +144,11 @@ namespace eRecordBusiness.Service
             {
                 if (Str == string.Empty)
                 {
-                    Str = p.Key + "=" + Convert.ToString(p.Value);
+                    Str = p.Key + "=" + Uri.EscapeDataString(p.Value ?? string.Empty);
                 }
                 else
                 {
-                    Str = Str + "&" + p.Key + "=" + p.Value;
+                    Str = Str + "&" + p.Key + "=" + Uri.EscapeDataString(p.Value ?? string.Empty);
                 }
             }
             return MethodName + "?" + Str;
@@ -268,8 +267,9 @@ namespace eRecordBusiness.Service
                 wc.Headers.Add("Authorization", "Bearer " + _IVersion);
                 wc.Headers["Content-type"] = "application/json";
                 // The JSON is wrapped in single quotes, so the server receives it as one string
-                // literal rather than an object. The server side must accept that form.
-                string json = "'" + bodyText1 + "'";
+                // literal rather than an object. The server side must accept that form. An
+                // apostrophe in the text is escaped so that it does not end the literal.
+                string json = "'" + bodyText1.Replace("'", "\\'") + "'";
                 return wc.UploadString(endPointURL + methodName, "POST", json);
             }
             catch (Exception ex)
@@ -300,7 +300,7 @@ namespace eRecordBusiness.Service
                 wc.Headers.Clear();
                 wc.Headers.Add("Authorization", "Bearer " + _IVersion);
                 wc.Headers["Content-type"] = "application/json";
-                string json = "'" + bodyText1 + "'";
+                string json = "'" + bodyText1.Replace("'", "\\'") + "'";
                 return wc.UploadString(endPointURL1 + methodName, "POST", json);
             }
             catch (Exception ex)
