@@ -132,6 +132,7 @@ namespace BrideTia
 										item.UploadStatus = response.StatusCode.ToString();
 									}
 								}
+								return false;
 							}
 							else
 							{

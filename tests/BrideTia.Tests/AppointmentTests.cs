@@ -124,6 +124,45 @@ public class AppointmentTests
     }
 
     [Fact]
+    public void AFailedUploadIsReportedAndTheTakeCanBeSentAgain()
+    {
+        using var app = new App();
+        app.Login();
+        app.Do("tap AppoName#2", "tap btnRecord", "wait 2000", "tap btnStopRecord");
+        var ftp = Environment.GetEnvironmentVariable("ENABLE_FTP");
+        Environment.SetEnvironmentVariable("ENABLE_FTP", "ftp://127.0.0.1:9");
+        var s = app.Do("menu nav_append");
+        Assert.Contains("dialog \"Upload Failed\": Dictation upload failed!", s);
+        Assert.DoesNotContain("progress:", s);
+        Environment.SetEnvironmentVariable("ENABLE_FTP", ftp);
+        s = app.Do("button Ok", "menu nav_append");
+        Assert.Contains("dialog \"Uploaded\": Dictation uploaded successfully!", s);
+    }
+
+    [Fact]
+    public async Task AnUploadTheServiceDoesNotRecordIsReportedAsFailed()
+    {
+        using var app = new App();
+        app.Login();
+        app.Do("tap AppoName#2", "tap btnRecord", "wait 2000", "tap btnStopRecord");
+        // Meanwhile the appointment (1003) is removed elsewhere, so the service refuses the dictation's record.
+        await new HttpClient().GetStringAsync(Environment.GetEnvironmentVariable("ENABLE_SERVICE") + "/EnableMobileService/api/eRecord/RemoveAppointment?Appoid=1003");
+        var s = app.Do("menu nav_append");
+        Assert.Contains("dialog \"Upload Failed\": Dictation upload failed!", s);
+    }
+
+    [Fact]
+    public void ATakeOverTheSizeLimitIsRefusedWithAMessage()
+    {
+        using var app = new App();
+        app.Login();
+        // 50 min at 4000 bytes a second is over ajones's 10 MB limit.
+        var s = app.Do("tap AppoName#2", "tap btnRecord", "wait 3000000", "tap btnStopRecord", "menu nav_append");
+        Assert.Contains("dialog \"Upload\": Dictation file is over the 10 MB size limit", s);
+        Assert.DoesNotContain("progress:", s);
+    }
+
+    [Fact]
     public void APatientAndAnAssociateArePickedForADictationWithNoAppointment()
     {
         using var app = new App();

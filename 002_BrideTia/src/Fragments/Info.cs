@@ -1236,8 +1236,8 @@ namespace BrideTia.Fragments
                             {
                                 if (System.IO.File.Exists(fl))
                                 {
-                                    // A file above the configured size limit skips the upload, and
-                                    // no message is shown.
+                                    // A file above the configured size limit skips the upload with
+                                    // a message.
                                     bool success = CheckFileForSize(fl);
                                     if (success)
                                     {
@@ -1326,6 +1326,32 @@ namespace BrideTia.Fragments
                                                 });
                                                 alertDialog.Show();
                                             }
+                                        }
+                                        else
+                                        {
+                                            progress.Hide();
+                                            {
+                                                Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
+                                                alertDialog.SetTitle("Upload Failed");
+                                                alertDialog.SetMessage("Dictation upload failed!");
+                                                alertDialog.SetNeutralButton("Ok", delegate {
+                                                    alertDialog.Dispose();
+                                                });
+                                                alertDialog.Show();
+                                            }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        progress.Hide();
+                                        {
+                                            Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
+                                            alertDialog.SetTitle("Upload");
+                                            alertDialog.SetMessage("Dictation file is over the " + GlobalSession.DictationFileSize + " MB size limit");
+                                            alertDialog.SetNeutralButton("Ok", delegate {
+                                                alertDialog.Dispose();
+                                            });
+                                            alertDialog.Show();
                                         }
                                     }
                                 }
@@ -1441,8 +1467,8 @@ namespace BrideTia.Fragments
         }
         /// <summary>
         /// The recording is moved, not copied, to the upload folder as "0_" plus the clock down to
-        /// milliseconds, for example "0_20240307_142501123.mp3". After this the path in waveFile no
-        /// longer exists.
+        /// milliseconds, for example "0_20240307_142501123.mp3". After an upload the path in waveFile
+        /// no longer exists.
         /// </summary>
         private bool ConvertFileAndUpload(string waveFile, string mp3File)
         {
@@ -1466,16 +1492,17 @@ namespace BrideTia.Fragments
                 FolderType = selectedLoc
 
             });
-            // The database record is written only after the file upload reports success. Its own
-            // result is not returned here, so the method reports true once the file is up.
+            // The database record is written only after the file upload reports success, and the
+            // method reports true only once both are done. Otherwise the recording is moved back, so
+            // that it can be played and uploaded again.
             var response = Validation.UploadDictation(lstObjectToUpload, selectedClient);
-            if (response)
+            if (response && SaveChangesAndUpload(lstObjectToUpload.FirstOrDefault()))
             {                
-                SaveChangesAndUpload(lstObjectToUpload.FirstOrDefault());
                 return true;
             }
             else
             {
+                System.IO.File.Move(filePathForUpload, waveFile);
                 return false;
             }
         }
