@@ -100,17 +100,20 @@ namespace BrideTia
 							request.KeepAlive = true;
 							request.Method = WebRequestMethods.Ftp.UploadFile;
 							// Create buffer to hold the file.
-							Stream requestStream = request.GetRequestStream();
-							FileStream fileStream = File.OpenRead(item.FilePathForUpload);
-							byte[] buffer = new byte[fileStream.Length];
-							//Read the file to the buffer and send to server.
-							fileStream.Read(buffer, 0, buffer.Length);
-							requestStream.Write(buffer, 0, buffer.Length);
-							fileStream.Close();
-							requestStream.Close();
+							using (Stream requestStream = request.GetRequestStream())
+							using (FileStream fileStream = File.OpenRead(item.FilePathForUpload))
+							{
+								byte[] buffer = new byte[fileStream.Length];
+								//Read the file to the buffer and send to server.
+								fileStream.Read(buffer, 0, buffer.Length);
+								requestStream.Write(buffer, 0, buffer.Length);
+								fileStream.Close();
+								requestStream.Close();
+							}
 							//Get the response to see if the command worked.
 							response = (FtpWebResponse)request.GetResponse();
 							item.UploadStatus = response.StatusCode.ToString();
+							response.Close();
 							request = null;
 						}
 						catch (Exception e)
@@ -175,12 +178,12 @@ namespace BrideTia
 			catch (WebException ex)
 			{
 				FtpWebResponse response = (FtpWebResponse)ex.Response;
-				if (response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
+				if (response?.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
 				{
 					response.Close();
 					return true;
 				}
-				response.Close();
+				response?.Close();
 				return false;
 			}
 		}
@@ -204,12 +207,12 @@ namespace BrideTia
 			catch (WebException ex)
 			{
 				FtpWebResponse response = (FtpWebResponse)ex.Response;
-				if (response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
+				if (response?.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
 				{
 					response.Close();
 					return true;
 				}
-				response.Close();
+				response?.Close();
 				return false;
 			}
 		}
