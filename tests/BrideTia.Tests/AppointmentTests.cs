@@ -163,6 +163,15 @@ public class AppointmentTests
     }
 
     [Fact]
+    public void ATimePickedForADictationWithNoAppointmentIsSent()
+    {
+        using var app = new App();
+        app.Login();
+        var s = app.Do("tap btnNewDictation", "tap imgTimer", "time 08:05", "button OK", "tap btnRecord", "wait 2000", "tap btnStopRecord", "menu nav_append", "button Ok");
+        Assert.Contains("AppoTime \"08:05\"  TextView AppoName \"New Appo\"  TextView AppoId \"1009\"", Row(s, 0));
+    }
+
+    [Fact]
     public void APatientAndAnAssociateArePickedForADictationWithNoAppointment()
     {
         using var app = new App();

@@ -246,8 +246,8 @@ namespace BrideTia.Fragments
                 }
             }
 
-            // With no session time, the label shows "00:00" and time stays null, so the upload
-            // sends no AppoTime.
+            // With no session time, the label shows "00:00" and time stays null until a time is
+            // picked, so the upload sends no AppoTime.
             if (!string.IsNullOrEmpty(GlobalSession.AppointmentTime) && GlobalSession.AppointmentTime != "")
             {
                 textAppoTime.Text = GlobalSession.AppointmentTime;
@@ -1531,13 +1531,14 @@ namespace BrideTia.Fragments
                 
             };
             var uploadRes = "false";
-            if (!string.IsNullOrEmpty(GlobalSession.AppointmentTime))
+            if (!string.IsNullOrEmpty(time))
             {
-                // The appointment date and time are combined only when a session time exists. The
-                // date part is whatever text GlobalSession.AppointmentDate holds at that point.
-                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + Convert.ToString(GlobalSession.AppointmentTime);
+                // The appointment date and time are combined only when a time is set, from the
+                // session or the picker. The date part is whatever text GlobalSession.AppointmentDate
+                // holds at that point.
+                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + Convert.ToString(time);
             }
-            if (!string.IsNullOrEmpty(GlobalSession.AppointmentTime))
+            if (!string.IsNullOrEmpty(time))
             {
                 dictationMobile.AppoTime = time;
             }            
