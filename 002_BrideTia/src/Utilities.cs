@@ -64,7 +64,7 @@ namespace BrideTia
 			long totalSeconds = (int)(totalDuration / 1000);
 
 			// calculating percentage
-			percentage = (((double)currentSeconds) / totalSeconds) * 100;
+			percentage = totalSeconds > 0 ? (((double)currentSeconds) / totalSeconds) * 100 : 0;
 
 			// return percentage
 			return Convert.ToInt32(percentage);

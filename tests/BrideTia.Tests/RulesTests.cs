@@ -10,6 +10,7 @@ public class RulesTests
         Assert.Equal("1:2:03", u.milliSecondsToTimer(3723000));
         Assert.Equal("0:59", u.milliSecondsToTimer(59999));
         Assert.Equal(25, u.getProgressPercentage(10000, 40000));
+        Assert.Equal(0, u.getProgressPercentage(400, 900));
         Assert.Equal(10000, u.progressToTimer(25, 40000));
     }
 
