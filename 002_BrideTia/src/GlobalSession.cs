@@ -68,9 +68,9 @@ namespace BrideTia
 
         public static String AudioEdit = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath
                                + "/Espidi_Enable/AudioEdit";
-        public static String DictationFiles = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
+        public static String DictationFiles = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)
                                               + "/Espidi_Enable/DictationFiles";
-        public static String DycryptedDictations = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
+        public static String DycryptedDictations = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)
                                                    + "/Espidi_Enable/DycryptedDictations";
 
         public static String AudioToUpload = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath
