@@ -27,30 +27,29 @@ namespace BrideTia
                 RMCrypto.Key = pdb.GetBytes(32);
 
 
-                FileStream fsCrypt = new FileStream(cryptFile,
-                    FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
-
-                CryptoStream cs = new CryptoStream(fsCrypt,
+                using (FileStream fsCrypt = new FileStream(cryptFile,
+                    FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
+                using (CryptoStream cs = new CryptoStream(fsCrypt,
                     RMCrypto.CreateEncryptor(RMCrypto.Key, RMCrypto.IV),
-                    CryptoStreamMode.Write);
-
-                FileStream fsIn = new FileStream(inputFile,
-                    FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
-
-
-                int data;
-                while ((data = fsIn.ReadByte()) != -1)
-                    cs.WriteByte((byte)data);
+                    CryptoStreamMode.Write))
+                using (FileStream fsIn = new FileStream(inputFile,
+                    FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                {
+                    int data;
+                    while ((data = fsIn.ReadByte()) != -1)
+                        cs.WriteByte((byte)data);
 
 
-                cs.Flush();
-                fsIn.Close();
-                cs.Close();
-                fsCrypt.Close();
+                    cs.Flush();
+                    fsIn.Close();
+                    cs.Close();
+                    fsCrypt.Close();
+                }
             }
             catch (Exception ex)
             {
                 Log.Error("File Encription", ex.Message);
+                throw;
             }
 
         }
@@ -100,7 +99,8 @@ namespace BrideTia
             }
             catch (CryptographicException ex)
             {
-                Log.Error("Decreption File", ex.Message); }
+                Log.Error("Decreption File", ex.Message);
+                throw; }
         }
 
     }
