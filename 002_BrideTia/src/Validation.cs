@@ -45,6 +45,7 @@ namespace BrideTia
 					+ " -m j \"" + EscapeArgument(waveFileName) + "\" \"" + EscapeArgument(destFilePath) + "\"";
 
 				System.Diagnostics.Process process = System.Diagnostics.Process.Start(startInfo);
+				process.WaitForExit();
 				process.Close();
 				process.Dispose();
 
