@@ -551,7 +551,7 @@ namespace BrideTia.Fragments
                     // container with AAC audio. The same path goes to
                     // GlobalSession.AudioRecordPath, which is the path UploadDictation later
                     // reads.
-                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath.ToString() + "/" + new Guid().ToString() + "_audio.mp3";
+                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath.ToString() + "/" + Guid.NewGuid().ToString() + "_audio.mp3";
                     GlobalSession.AudioRecordPath = pathSave;
                     // MediaRecorder needs its source, format, encoder and output file set in that
                     // order before Prepare. Prepare must come before Start.
@@ -622,9 +622,9 @@ namespace BrideTia.Fragments
             try
             {
                 // dictComplete is the only gate for the upload menu item in OnOptionsItemSelected,
-                // and it is set here before the recorder stops.
-                dictComplete = true;
+                // and it is set here once the recorder has stopped.
                 mediaRecorder.Stop();
+                dictComplete = true;
                 btnstatus.Text = "R Stoped";
                 Toast.MakeText(Activity, "Dictation recorded", ToastLength.Short).Show();                
             }
