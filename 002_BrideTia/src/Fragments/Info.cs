@@ -246,8 +246,8 @@ namespace BrideTia.Fragments
                 }
             }
 
-            // With no session time, the label shows "00:00" and time stays null, so the upload
-            // sends no AppoTime.
+            // With no session time, the label shows "00:00" and time stays null until a time is
+            // picked, so the upload sends no AppoTime.
             if (!string.IsNullOrEmpty(GlobalSession.AppointmentTime) && GlobalSession.AppointmentTime != "")
             {
                 textAppoTime.Text = GlobalSession.AppointmentTime;
@@ -551,7 +551,7 @@ namespace BrideTia.Fragments
                     // container with AAC audio. The same path goes to
                     // GlobalSession.AudioRecordPath, which is the path UploadDictation later
                     // reads.
-                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath.ToString() + "/" + new Guid().ToString() + "_audio.mp3";
+                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath.ToString() + "/" + Guid.NewGuid().ToString() + "_audio.mp3";
                     GlobalSession.AudioRecordPath = pathSave;
                     // MediaRecorder needs its source, format, encoder and output file set in that
                     // order before Prepare. Prepare must come before Start.
@@ -622,9 +622,9 @@ namespace BrideTia.Fragments
             try
             {
                 // dictComplete is the only gate for the upload menu item in OnOptionsItemSelected,
-                // and it is set here before the recorder stops.
-                dictComplete = true;
+                // and it is set here once the recorder has stopped.
                 mediaRecorder.Stop();
+                dictComplete = true;
                 btnstatus.Text = "R Stoped";
                 Toast.MakeText(Activity, "Dictation recorded", ToastLength.Short).Show();                
             }
@@ -1236,8 +1236,8 @@ namespace BrideTia.Fragments
                             {
                                 if (System.IO.File.Exists(fl))
                                 {
-                                    // A file above the configured size limit skips the upload, and
-                                    // no message is shown.
+                                    // A file above the configured size limit skips the upload with
+                                    // a message.
                                     bool success = CheckFileForSize(fl);
                                     if (success)
                                     {
@@ -1326,6 +1326,32 @@ namespace BrideTia.Fragments
                                                 });
                                                 alertDialog.Show();
                                             }
+                                        }
+                                        else
+                                        {
+                                            progress.Hide();
+                                            {
+                                                Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
+                                                alertDialog.SetTitle("Upload Failed");
+                                                alertDialog.SetMessage("Dictation upload failed!");
+                                                alertDialog.SetNeutralButton("Ok", delegate {
+                                                    alertDialog.Dispose();
+                                                });
+                                                alertDialog.Show();
+                                            }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        progress.Hide();
+                                        {
+                                            Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
+                                            alertDialog.SetTitle("Upload");
+                                            alertDialog.SetMessage("Dictation file is over the " + GlobalSession.DictationFileSize + " MB size limit");
+                                            alertDialog.SetNeutralButton("Ok", delegate {
+                                                alertDialog.Dispose();
+                                            });
+                                            alertDialog.Show();
                                         }
                                     }
                                 }
@@ -1441,8 +1467,8 @@ namespace BrideTia.Fragments
         }
         /// <summary>
         /// The recording is moved, not copied, to the upload folder as "0_" plus the clock down to
-        /// milliseconds, for example "0_20240307_142501123.mp3". After this the path in waveFile no
-        /// longer exists.
+        /// milliseconds, for example "0_20240307_142501123.mp3". After an upload the path in waveFile
+        /// no longer exists.
         /// </summary>
         private bool ConvertFileAndUpload(string waveFile, string mp3File)
         {
@@ -1466,16 +1492,17 @@ namespace BrideTia.Fragments
                 FolderType = selectedLoc
 
             });
-            // The database record is written only after the file upload reports success. Its own
-            // result is not returned here, so the method reports true once the file is up.
+            // The database record is written only after the file upload reports success, and the
+            // method reports true only once both are done. Otherwise the recording is moved back, so
+            // that it can be played and uploaded again.
             var response = Validation.UploadDictation(lstObjectToUpload, selectedClient);
-            if (response)
+            if (response && SaveChangesAndUpload(lstObjectToUpload.FirstOrDefault()))
             {                
-                SaveChangesAndUpload(lstObjectToUpload.FirstOrDefault());
                 return true;
             }
             else
             {
+                System.IO.File.Move(filePathForUpload, waveFile);
                 return false;
             }
         }
@@ -1504,13 +1531,14 @@ namespace BrideTia.Fragments
                 
             };
             var uploadRes = "false";
-            if (!string.IsNullOrEmpty(GlobalSession.AppointmentTime))
+            if (!string.IsNullOrEmpty(time))
             {
-                // The appointment date and time are combined only when a session time exists. The
-                // date part is whatever text GlobalSession.AppointmentDate holds at that point.
-                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + Convert.ToString(GlobalSession.AppointmentTime);
+                // The appointment date and time are combined only when a time is set, from the
+                // session or the picker. The date part is whatever text GlobalSession.AppointmentDate
+                // holds at that point.
+                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + Convert.ToString(time);
             }
-            if (!string.IsNullOrEmpty(GlobalSession.AppointmentTime))
+            if (!string.IsNullOrEmpty(time))
             {
                 dictationMobile.AppoTime = time;
             }            
