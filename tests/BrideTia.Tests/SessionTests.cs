@@ -130,5 +130,8 @@ public class SessionTests
         Assert.Equal("bar_Refresh bar_Logout action_edit", Chain(Trans + "|nav bar_Help"));
         Assert.Equal("fwd back llPatientButton llCosignButton llReffererButton editTrans", Chain("tab 0|nav info"));
         Assert.Equal("bot_menu_items_transinfo_comm_ref bot_menu_items_transinfo_comm_logout action_edit", Chain("tab 2|nav bot_menu_items_transinfo_comm_tool"));
+        // A transcription at status 16 or below has no Edit item: the Info tour ends at the associates.
+        Assert.Equal("fwd back llPatientButton llCosignButton llReffererButton", Chain("back|back|tap lbl_item_TranscFold#1|tap AppPtHisName#0|nav info"));
+        Assert.DoesNotContain("Exception", app.Screen);
     }
 }

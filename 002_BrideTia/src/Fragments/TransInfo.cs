@@ -1565,8 +1565,10 @@ namespace BrideTia.Fragments
                 case Resource.Id.llReffererButton:
                     // The tour ends by toggling edit mode through the menu. Because shown is still
                     // true at this point, OnOptionsItemSelected shows the "Edit" guide instead of
-                    // toggling.
-                    menu1.PerformIdentifierAction(Resource.Id.editTrans, 0);
+                    // toggling. Status ids of 16 or below have no edit menu (menu1 is unset), so
+                    // the tour ends here.
+                    shown = menu1 != null;
+                    menu1?.PerformIdentifierAction(Resource.Id.editTrans, 0);
                     return;
                 default:
                     break;
