@@ -11,6 +11,14 @@ public class TransInfoTests
         return app.Do($"item myList {Row(s, $"AppPHisTranscId \"{tid}\"")}", "tab 0");
     }
 
+    // Runs the command and closes each error dialog it leaves.
+    static string Ok(App app, string command)
+    {
+        var s = app.Do(command);
+        while (s.Contains("buttons: Ok")) s = app.Do("button Ok");
+        return s;
+    }
+
     static string Save(App app)
     {
         Assert.Contains("dialog \"Success\": Transcription Info Updated", app.Do("menu editTrans"));
@@ -162,5 +170,19 @@ public class TransInfoTests
         Assert.Contains("textAppoTime \"\"", s);
         Save(app);
         Assert.Contains("textAppoTime \"\"", Open(app, "905", null));
+    }
+
+    [Fact]
+    public void MovesAndSaveAfterTheLoadsFailedShowDialogs()
+    {
+        using var app = new App();
+        app.Login();
+        app.Do("tab 1", "item Productionlistview 3");
+        app.ServiceDown();
+        Ok(app, "item myList 0");
+        Ok(app, "tab 0");
+        Assert.Contains("dialog \"Not Found\": No further transcriptions", app.Do("menu frwd"));
+        Assert.Contains("dialog \"Not Found\": No previous transcriptions", app.Do("button Ok", "menu bkwd"));
+        Assert.Contains("dialog \"Error\": Some error occured", app.Do("button Ok", "menu editTrans", "menu editTrans"));
     }
 }

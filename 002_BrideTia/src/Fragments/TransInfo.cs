@@ -95,7 +95,7 @@ namespace BrideTia.Fragments
         public List<dictatorDetails> CoAuthListNew { get; set; }
 
         public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
-        public List<eRecordBusiness.Model.SearchTranscriptions> newList;
+        public List<eRecordBusiness.Model.SearchTranscriptions> newList = new List<eRecordBusiness.Model.SearchTranscriptions>();
 
         private AlertDialog.Builder builder;
         private AlertDialog alert;
@@ -310,8 +310,8 @@ namespace BrideTia.Fragments
             }
 
 
-            // Fills newList, which the previous and next menu items walk. Those items assume this
-            // call has finished.
+            // Fills newList, which the previous and next menu items walk. Until this call has
+            // finished (or if it fails), newList is empty and they find no other transcription.
             GetTranscriptionListByFolder();
 
             return view;
@@ -1147,9 +1147,10 @@ namespace BrideTia.Fragments
             updattr.Encl = txtEncl.Text;
             updattr.Audioid = audioid.Value;
 
-            // If the date and time shown still match what the server sent, empty strings are sent
-            // for both. The server then gets no appointment change.
-            if (txtAppodate.Text == audioinfo.AppointmentDate.Value.ToString("MM/dd/yyyy") && textAppoTime.Text == (audioinfo.AppoTime ?? ""))
+            // If the date and time shown still match what the server sent (empty when it sent none,
+            // or no audio info was loaded), empty strings are sent for both. The server then gets
+            // no appointment change.
+            if (txtAppodate.Text == (audioinfo?.AppointmentDate?.ToString("MM/dd/yyyy") ?? "") && textAppoTime.Text == (audioinfo?.AppoTime ?? ""))
             {
                 updattr.AppointmentDate = string.Empty;
                 updattr.AppoTime = string.Empty;
