@@ -131,6 +131,20 @@ public class TranscriptionTests
     }
 
     [Fact]
+    public void ACommentNotSavedIsNotToldSavedAndMovesNeedTheList()
+    {
+        using var app = Open(Folder(3));
+        app.ServiceDown();
+        foreach (var c in new[] { "item myList 1", "tab 2" })
+            for (var t = app.Do(c); t.Contains("buttons: Ok"); t = app.Do("button Ok")) { }
+        Assert.Contains("dialog \"Not Found\": No further transcriptions", app.Do("menu action_next"));
+        Assert.Contains("dialog \"Not Found\": No previous transcriptions", app.Do("button Ok", "menu action_previous"));
+        var s = app.Do("button Ok", "menu action_edit", "type txtComments Seen", "menu action_edit");
+        Assert.DoesNotContain("Comments Saved", s);
+        Assert.Contains("dialog \"Error\": Connection refused", s);
+    }
+
+    [Fact]
     public void PreviousAndNextFollowTheListFromEachTab()
     {
         using var app = Open(Folder(3), "item myList 0");

@@ -55,7 +55,7 @@ namespace BrideTia.Fragments
         private AppCompatActivity activit;
         public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
 
-        public List<eRecordBusiness.Model.SearchTranscriptions> newList;
+        public List<eRecordBusiness.Model.SearchTranscriptions> newList = new List<eRecordBusiness.Model.SearchTranscriptions>();
 
         /// <summary>
         /// Defaults to 0, which is appointment-date order, when no sort has been saved.
@@ -204,7 +204,8 @@ namespace BrideTia.Fragments
 
         /// <summary>
         /// Moves to the item after the current tId in newList. FindIndex returns -1 when tId is
-        /// absent, so Next then opens the first item in the list.
+        /// absent, so Next then opens the first item in the list. Until the list has loaded (or if
+        /// it failed), newList is empty and the end-of-list alert shows.
         /// </summary>
         private void GetnextTranscription()
         {
@@ -479,9 +480,8 @@ namespace BrideTia.Fragments
                         // The comment is trimmed before saving, so leading and trailing whitespace
                         // is never stored.
                         string comments = txtComments.Text.Trim();
-                        //edit now has to save data
+                        //edit now has to save data; UpdateCommentByTId tells whether it was saved
                         var tIdUpdateResult = UpdateCommentByTId(tId, comments);
-                        Toast.MakeText(Activity, "Comments Saved", ToastLength.Short).Show();
                         txtComments.Enabled = false;
                         item.SetIcon(Resource.Drawable.edit1);
                     }
@@ -560,17 +560,34 @@ namespace BrideTia.Fragments
 
         public async Task<int> UpdateCommentByTId(int? tid,string comment)
         {
-            HttpClient client = new HttpClient();
-            // The comment is escaped so that characters such as & or # can't break the query
-            // string. A null comment is sent as empty.
-            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/UpdateCommentByTId?transId=" + tid + "&comment=" + Uri.EscapeDataString(comment ?? string.Empty));
-            // processes responses
-            HttpResponseMessage message = response;
-            var responseText = await message.Content.ReadAsStringAsync();
-            string content = responseText;
+            try
+            {
+                HttpClient client = new HttpClient();
+                // The comment is escaped so that characters such as & or # can't break the query
+                // string. A null comment is sent as empty.
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/UpdateCommentByTId?transId=" + tid + "&comment=" + Uri.EscapeDataString(comment ?? string.Empty));
+                // processes responses
+                HttpResponseMessage message = response;
+                var responseText = await message.Content.ReadAsStringAsync();
+                string content = responseText;
 
-            int cs = JsonConvert.DeserializeObject<int>(content);
-            return cs;
+                int cs = JsonConvert.DeserializeObject<int>(content);
+                // A positive result means the comment was stored.
+                if (cs > 0) Toast.MakeText(Activity, "Comments Saved", ToastLength.Short).Show();
+                return cs;
+            }
+            catch (Exception ex)
+            {
+                var alertDialog1 = new Android.App.AlertDialog.Builder(Activity);
+                alertDialog1.SetTitle("Error");
+                alertDialog1.SetMessage(ex.Message);
+                alertDialog1.SetNeutralButton("Ok", delegate
+                {
+                    alertDialog1.Dispose();
+                });
+                alertDialog1.Show();
+                return 0;
+            }
         }
 
         private void LogOut1()
