@@ -96,7 +96,8 @@ namespace BrideTia.Fragments
             progress.Indeterminate = true;
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
             progress.SetMessage("Loading... ");
-            // The spinner can't be cancelled. GetComments hides it on success and on error.
+            // The spinner can't be cancelled. GetComments hides it on success and on error, and it
+            // is hidden at once when there is no transcription to load.
             progress.SetCancelable(false);
             progress.Show();
 
@@ -137,7 +138,7 @@ namespace BrideTia.Fragments
             {
                 tId = GlobalSession.TID;
             }
-            if (tId > 0) GetComments();
+            if (tId > 0) GetComments(); else progress.Hide();
 
             // Marks the transcription-info screen as the one to return to.
             GlobalSession.ForLanding = "TransInfo";

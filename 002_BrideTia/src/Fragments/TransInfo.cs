@@ -225,7 +225,7 @@ namespace BrideTia.Fragments
             progress.SetMessage("Loading... ");
             progress.SetCancelable(false);
             // The dialog cannot be cancelled, so it stays until GetAudioInfo or an error handler
-            // hides it. If audioid is 0, neither GetAudioInfo nor those handlers run.
+            // hides it. If audioid is 0, GetAudioInfo doesn't run and it is hidden at once.
             progress.Show();
 
             txtFolder = view.FindViewById<TextView>(Resource.Id.txtFolder);
@@ -290,6 +290,10 @@ namespace BrideTia.Fragments
             if (audioid > 0)
             {
                 GetAudioInfo();
+            }
+            else
+            {
+                progress.Hide();
             }
             GetAllCoAuthList(GlobalSession.ClientStaffID);
             #region Landing Page Handles
