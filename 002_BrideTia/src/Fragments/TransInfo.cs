@@ -542,7 +542,7 @@ namespace BrideTia.Fragments
                 {
                     if (edit)
                     {
-                        // Leaving edit mode saves first, then locks the controls. The pencil icon
+                        // Leaving edit mode starts the save, then locks the controls. The pencil icon
                         // marks the read-only state.
                         edit = false;
                         PreparedForUpdate();
@@ -1101,7 +1101,7 @@ namespace BrideTia.Fragments
         #endregion Get All CoAuth
 
         #region Update Trans
-        public void PreparedForUpdate()
+        public async void PreparedForUpdate()
         {
             #region CoAuth Spinner
 
@@ -1170,9 +1170,9 @@ namespace BrideTia.Fragments
             updattr.reffrs = GlobalSession.reffrs;          
 
             updattr.ptDtls = GlobalSession.ptDtls;
-            // The post is synchronous and runs on the calling thread. A null result, which comes
-            // from any exception, goes to the error dialog.
-            string res = UpdateTransInfo(updattr);
+            // The post is awaited, so the UI thread stays free while it runs. A null result, which
+            // comes from any exception, goes to the error dialog.
+            string res = await UpdateTransInfo(updattr);
 
             if (res == "success")
             {
@@ -1202,7 +1202,7 @@ namespace BrideTia.Fragments
         }
 
 
-        public static string UpdateTransInfo(UpdateTransInfo inf)
+        public static async Task<string> UpdateTransInfo(UpdateTransInfo inf)
         {
 
             try
@@ -1213,7 +1213,7 @@ namespace BrideTia.Fragments
 
                 // The whole UpdateTransInfo object goes as a JSON body, including the session
                 // referrer and patient lists.
-                var document = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/UpdateTransInfo", "POST", JsonConvert.SerializeObject(inf));
+                var document = await client.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/UpdateTransInfo", "POST", JsonConvert.SerializeObject(inf));
                 return FormatString(document);
             }
             catch (System.Exception ex)
