@@ -31,8 +31,8 @@ namespace BrideTia.Fragments
         ProgressDialog progress;
         string transcription = string.Empty;
         /// <summary>
-        /// tId is never set here, so it stays 0: both fetches ask for id 0, and the save in
-        /// ShowTEditor is skipped by its tId &gt; 0 check.
+        /// tId is the session's transcription id, taken in OnCreateView. It stays 0 when that id is
+        /// not positive, and the save in ShowTEditor is then skipped by its tId &gt; 0 check.
         /// </summary>
         int tId;
         WebView webview;
@@ -55,6 +55,10 @@ namespace BrideTia.Fragments
             abc.SupportActionBar.Title = GlobalSession.PatientName;
             SetHasOptionsMenu(true);
             webview = (WebView)view.FindViewById(Resource.Id.webview_content);
+            if (GlobalSession.TID > 0)
+            {
+                tId = (int)GlobalSession.TID;
+            }
             // Both loads start without being awaited and run side by side; the spinner is hidden
             // by GetLetter, or by whichever one fails.
             GetTranscription();
