@@ -168,15 +168,31 @@ namespace BrideTia.Fragments
         }
         public async System.Threading.Tasks.Task<int> UpdateTranscriptionByTranscriptionId(int transcriptionId, string transcription)
         {
-            var client = new HttpClient();
-            // The text is percent-escaped and wrapped in single quotes, so the server receives the
-            // quotes as part of the value. A very large transcription lengthens the GET URL to
-            // match.
-            var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
-            var jsonString = await response.Content.ReadAsStringAsync();
-            // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
-            var commData = JsonConvert.DeserializeObject<int>(jsonString);
-            return commData;
+            try
+            {
+                var client = new HttpClient();
+                // The text is percent-escaped and wrapped in single quotes, so the server receives the
+                // quotes as part of the value. A very large transcription lengthens the GET URL to
+                // match.
+                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
+                var jsonString = await response.Content.ReadAsStringAsync();
+                // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
+                var commData = JsonConvert.DeserializeObject<int>(jsonString);
+                return commData;
+            }
+            catch (Exception ex)
+            {
+                // A failed request or an unreadable reply is shown, and 0 keeps the user here.
+                AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
+                alertDialog.SetTitle("Error");
+                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetNeutralButton("Ok", (a, c) =>
+                {
+                    alertDialog.Dispose();
+                });
+                alertDialog.Show();
+                return 0;
+            }
         }
     }
 }
