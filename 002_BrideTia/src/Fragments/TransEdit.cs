@@ -171,10 +171,9 @@ namespace BrideTia.Fragments
             try
             {
                 var client = new HttpClient();
-                // The text is percent-escaped and wrapped in single quotes, so the server receives the
-                // quotes as part of the value. A very large transcription lengthens the GET URL to
-                // match.
-                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
+                // The text is percent-escaped, as the Transcription tab sends it to the same call. A
+                // very large transcription lengthens the GET URL to match.
+                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
                 var commData = JsonConvert.DeserializeObject<int>(jsonString);
