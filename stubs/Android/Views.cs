@@ -258,6 +258,7 @@ namespace Android.Webkit
         public void ClearFormData() { }
         public void ClearCache(bool includeDiskFiles) { }
         public void LoadData(string data, string mimeType, string encoding) => Html = data;
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Html = data;
     }
 }
 

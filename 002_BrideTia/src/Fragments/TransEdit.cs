@@ -148,8 +148,9 @@ namespace BrideTia.Fragments
                 var jsonString = await response.Content.ReadAsStringAsync();
                 string path = JsonConvert.DeserializeObject<string>(jsonString);
                 // The service reply is loaded as the page's HTML markup itself, not opened as a
-                // path or URL.
-                webview.LoadData(path, "text/html", null);
+                // path or URL. With a base URL the markup is taken as UTF-8 text, so a # or % in
+                // the letter is not read as a URL fragment or escape, as LoadData would.
+                webview.LoadDataWithBaseURL(null, path, "text/html", "utf-8", null);
                 progress.Hide();
             }
             catch (Exception ex)
