@@ -31,8 +31,8 @@ namespace BrideTia.Fragments
         ProgressDialog progress;
         string transcription = string.Empty;
         /// <summary>
-        /// tId is never set here, so it stays 0: both fetches ask for id 0, and the save in
-        /// ShowTEditor is skipped by its tId &gt; 0 check.
+        /// tId is the session's transcription id, taken in OnCreateView. It stays 0 when that id is
+        /// not positive, and the save in ShowTEditor is then skipped by its tId &gt; 0 check.
         /// </summary>
         int tId;
         WebView webview;
@@ -55,6 +55,10 @@ namespace BrideTia.Fragments
             abc.SupportActionBar.Title = GlobalSession.PatientName;
             SetHasOptionsMenu(true);
             webview = (WebView)view.FindViewById(Resource.Id.webview_content);
+            if (GlobalSession.TID > 0)
+            {
+                tId = (int)GlobalSession.TID;
+            }
             // Both loads start without being awaited and run side by side; the spinner is hidden
             // by GetLetter, or by whichever one fails.
             GetTranscription();
@@ -144,8 +148,9 @@ namespace BrideTia.Fragments
                 var jsonString = await response.Content.ReadAsStringAsync();
                 string path = JsonConvert.DeserializeObject<string>(jsonString);
                 // The service reply is loaded as the page's HTML markup itself, not opened as a
-                // path or URL.
-                webview.LoadData(path, "text/html", null);
+                // path or URL. With a base URL the markup is taken as UTF-8 text, so a # or % in
+                // the letter is not read as a URL fragment or escape, as LoadData would.
+                webview.LoadDataWithBaseURL(null, path, "text/html", "utf-8", null);
                 progress.Hide();
             }
             catch (Exception ex)
@@ -164,15 +169,30 @@ namespace BrideTia.Fragments
         }
         public async System.Threading.Tasks.Task<int> UpdateTranscriptionByTranscriptionId(int transcriptionId, string transcription)
         {
-            var client = new HttpClient();
-            // The text is percent-escaped and wrapped in single quotes, so the server receives the
-            // quotes as part of the value. A very large transcription lengthens the GET URL to
-            // match.
-            var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
-            var jsonString = await response.Content.ReadAsStringAsync();
-            // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
-            var commData = JsonConvert.DeserializeObject<int>(jsonString);
-            return commData;
+            try
+            {
+                var client = new HttpClient();
+                // The text is percent-escaped, as the Transcription tab sends it to the same call. A
+                // very large transcription lengthens the GET URL to match.
+                var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
+                var jsonString = await response.Content.ReadAsStringAsync();
+                // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
+                var commData = JsonConvert.DeserializeObject<int>(jsonString);
+                return commData;
+            }
+            catch (Exception ex)
+            {
+                // A failed request or an unreadable reply is shown, and 0 keeps the user here.
+                AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
+                alertDialog.SetTitle("Error");
+                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetNeutralButton("Ok", (a, c) =>
+                {
+                    alertDialog.Dispose();
+                });
+                alertDialog.Show();
+                return 0;
+            }
         }
     }
 }

@@ -95,7 +95,7 @@ namespace BrideTia.Fragments
         public List<dictatorDetails> CoAuthListNew { get; set; }
 
         public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
-        public List<eRecordBusiness.Model.SearchTranscriptions> newList;
+        public List<eRecordBusiness.Model.SearchTranscriptions> newList = new List<eRecordBusiness.Model.SearchTranscriptions>();
 
         private AlertDialog.Builder builder;
         private AlertDialog alert;
@@ -225,7 +225,7 @@ namespace BrideTia.Fragments
             progress.SetMessage("Loading... ");
             progress.SetCancelable(false);
             // The dialog cannot be cancelled, so it stays until GetAudioInfo or an error handler
-            // hides it. If audioid is 0, neither GetAudioInfo nor those handlers run.
+            // hides it. If audioid is 0, GetAudioInfo doesn't run and it is hidden at once.
             progress.Show();
 
             txtFolder = view.FindViewById<TextView>(Resource.Id.txtFolder);
@@ -291,6 +291,10 @@ namespace BrideTia.Fragments
             {
                 GetAudioInfo();
             }
+            else
+            {
+                progress.Hide();
+            }
             GetAllCoAuthList(GlobalSession.ClientStaffID);
             #region Landing Page Handles
             
@@ -310,8 +314,8 @@ namespace BrideTia.Fragments
             }
 
 
-            // Fills newList, which the previous and next menu items walk. Those items assume this
-            // call has finished.
+            // Fills newList, which the previous and next menu items walk. Until this call has
+            // finished (or if it fails), newList is empty and they find no other transcription.
             GetTranscriptionListByFolder();
 
             return view;
@@ -538,7 +542,7 @@ namespace BrideTia.Fragments
                 {
                     if (edit)
                     {
-                        // Leaving edit mode saves first, then locks the controls. The pencil icon
+                        // Leaving edit mode starts the save, then locks the controls. The pencil icon
                         // marks the read-only state.
                         edit = false;
                         PreparedForUpdate();
@@ -1097,7 +1101,7 @@ namespace BrideTia.Fragments
         #endregion Get All CoAuth
 
         #region Update Trans
-        public void PreparedForUpdate()
+        public async void PreparedForUpdate()
         {
             #region CoAuth Spinner
 
@@ -1147,9 +1151,10 @@ namespace BrideTia.Fragments
             updattr.Encl = txtEncl.Text;
             updattr.Audioid = audioid.Value;
 
-            // If the date and time shown still match what the server sent, empty strings are sent
-            // for both. The server then gets no appointment change.
-            if (txtAppodate.Text == audioinfo.AppointmentDate.Value.ToString("MM/dd/yyyy") && textAppoTime.Text == (audioinfo.AppoTime ?? ""))
+            // If the date and time shown still match what the server sent (empty when it sent none,
+            // or no audio info was loaded), empty strings are sent for both. The server then gets
+            // no appointment change.
+            if (txtAppodate.Text == (audioinfo?.AppointmentDate?.ToString("MM/dd/yyyy") ?? "") && textAppoTime.Text == (audioinfo?.AppoTime ?? ""))
             {
                 updattr.AppointmentDate = string.Empty;
                 updattr.AppoTime = string.Empty;
@@ -1165,9 +1170,9 @@ namespace BrideTia.Fragments
             updattr.reffrs = GlobalSession.reffrs;          
 
             updattr.ptDtls = GlobalSession.ptDtls;
-            // The post is synchronous and runs on the calling thread. A null result, which comes
-            // from any exception, goes to the error dialog.
-            string res = UpdateTransInfo(updattr);
+            // The post is awaited, so the UI thread stays free while it runs. A null result, which
+            // comes from any exception, goes to the error dialog.
+            string res = await UpdateTransInfo(updattr);
 
             if (res == "success")
             {
@@ -1197,7 +1202,7 @@ namespace BrideTia.Fragments
         }
 
 
-        public static string UpdateTransInfo(UpdateTransInfo inf)
+        public static async Task<string> UpdateTransInfo(UpdateTransInfo inf)
         {
 
             try
@@ -1208,7 +1213,7 @@ namespace BrideTia.Fragments
 
                 // The whole UpdateTransInfo object goes as a JSON body, including the session
                 // referrer and patient lists.
-                var document = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/UpdateTransInfo", "POST", JsonConvert.SerializeObject(inf));
+                var document = await client.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/UpdateTransInfo", "POST", JsonConvert.SerializeObject(inf));
                 return FormatString(document);
             }
             catch (System.Exception ex)
@@ -1565,8 +1570,10 @@ namespace BrideTia.Fragments
                 case Resource.Id.llReffererButton:
                     // The tour ends by toggling edit mode through the menu. Because shown is still
                     // true at this point, OnOptionsItemSelected shows the "Edit" guide instead of
-                    // toggling.
-                    menu1.PerformIdentifierAction(Resource.Id.editTrans, 0);
+                    // toggling. Status ids of 16 or below have no edit menu (menu1 is unset), so
+                    // the tour ends here.
+                    shown = menu1 != null;
+                    menu1?.PerformIdentifierAction(Resource.Id.editTrans, 0);
                     return;
                 default:
                     break;
