@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 public class TranscriptionTests
@@ -73,6 +74,21 @@ public class TranscriptionTests
     }
 
     [Fact]
+    public void SearchSendsTheDatesInTheInvariantFormOnAThaiPhone()
+    {
+        var from = $"date {DateTime.Today.AddDays(-4):yyyy-MM-dd}";
+        var culture = CultureInfo.DefaultThreadCurrentCulture;
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            using var app = Open("nav action_search", "tap imgCalenderDictSta", from, "button OK", "tap imgCalenderDictEnd", "button Today",
+                "item DocTypeList 0", "tap btnSearchPt");
+            Assert.Equal("906,901", Tids(app.Screen));
+        }
+        finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
+    }
+
+    [Fact]
     public void SearchRefusesANonNumberIdAndHalfADateRange()
     {
         using var app = Open("nav action_search", "type txtTScriptID 9a");
@@ -96,6 +112,15 @@ public class TranscriptionTests
         Assert.Contains("title: Tid: 904", s);
         Assert.Contains("tabs: Info*\n", s);
         Assert.Contains("txtTranscId \"904\"", s);
+    }
+
+    [Fact]
+    public void AFailedRefreshLeavesNoRowOfTheOldList()
+    {
+        using var app = Open(Folder(3));
+        app.ServiceDown();
+        Assert.Contains("dialog \"Invalid\"", app.Do("nav action_refresh"));
+        Assert.DoesNotContain("! System.", app.Do("button Ok", "item myList 0"));
     }
 
     [Fact]

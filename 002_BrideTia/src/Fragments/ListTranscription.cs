@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Views;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Android.Runtime;
 using Android.Widget;
@@ -283,19 +284,22 @@ namespace BrideTia.Fragments
         {
             try
             {
-                // The list is reset before the request, so taps made during loading index an empty
-                // list.
+                // The list is reset before the request, and the rows shown with it, so a tap made
+                // during loading (or after a failed load) finds no row of the old list.
                 lstSource1 = new List<eRecordBusiness.Model.SearchTranscriptions>(); 
+                lvCustomListView.Adapter = new CustomTransListAdptr(lstSource1, Activity, statID, GlobalSession.tStatus);
 
                 var client = new HttpClient();
 
-                // The query values are concatenated without URL encoding. Nullable dates use the
-                // device culture's ToString format.
+                // The patient name is URL encoded, and the nullable dates take the invariant
+                // culture's form, whatever the device culture.
                 HttpResponseMessage httpResponse = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId="
-                    + GlobalSession.ClientStaffID + "&ptName=" + ptName + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId
-                    + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Appo1 + "&Appo2=" + Appo2 + "&CreatedON=" + CreatedON
-                    + "&CreatedON1=" + CreatedON1 + "&statusID=" + statID + "");
+                    + GlobalSession.ClientStaffID + "&ptName=" + Uri.EscapeDataString(ptName ?? string.Empty) + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId
+                    + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Convert.ToString(Appo1, CultureInfo.InvariantCulture) + "&Appo2=" + Convert.ToString(Appo2, CultureInfo.InvariantCulture)
+                    + "&CreatedON=" + Convert.ToString(CreatedON, CultureInfo.InvariantCulture)
+                    + "&CreatedON1=" + Convert.ToString(CreatedON1, CultureInfo.InvariantCulture) + "&statusID=" + statID + "");
                 string httpJsonResponse = await httpResponse.Content.ReadAsStringAsync();
+                client.Dispose();
 
                 // The response body is deserialized whatever the status code. If the body is the
                 // JSON literal null, the result is null, OrderBy throws, and the message appears
