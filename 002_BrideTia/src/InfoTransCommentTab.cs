@@ -126,10 +126,12 @@ namespace BrideTia
             {
                 Intent intent = new Intent(this, typeof(AppoTFolderSettTab));
                 this.StartActivity(intent);
+                this.Finish();
                 return;
             }
             Intent i = new Intent(this, typeof(AppoTFolderSettTab));
             this.StartActivity(i);
+            this.Finish();
         }
 
         public override bool OnSupportNavigateUp()

@@ -43,6 +43,10 @@ public sealed class App : IDisposable
     // A static value of the app's GlobalSession, for what the screen doesn't show.
     public object Session(string name) => Type("BrideTia.GlobalSession").GetProperty(name).GetValue(null);
 
+    // The activities on the phone's back stack, bottom first.
+    public string[] Screens() => ((System.Collections.IEnumerable)context.LoadFromAssemblyName(new AssemblyName("Mono.Android"))
+        .GetType("StandIn.Device", true).GetField("Stack").GetValue(null)).Cast<object>().Select(a => a.GetType().Name).ToArray();
+
     void Stop() => phone.GetType().GetMethod("Stop").Invoke(phone, null);
 
     // Runs the commands in turn and returns the last screen.

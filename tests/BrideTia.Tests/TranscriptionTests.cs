@@ -124,6 +124,15 @@ public class TranscriptionTests
     }
 
     [Fact]
+    public void BackAndUpFromATranscriptionLeaveItsScreen()
+    {
+        using var app = Open(Folder(3), "item myList 0", "back");
+        Assert.DoesNotContain("InfoTransCommentTab", app.Screens());
+        app.Do("item myList 0", "up");
+        Assert.DoesNotContain("InfoTransCommentTab", app.Screens());
+    }
+
+    [Fact]
     public void TheLetterShowsAndRefreshReloadsIt()
     {
         using var app = Open(Folder(3), "item myList 1");
