@@ -36,11 +36,17 @@ namespace BrideTia.Fragments
 
         /// <summary>
         /// The ID is passed only through this constructor, with no Bundle arguments, so the
-        /// fragment depends on being created by this call.
+        /// fragment shows a transcription only when created by this call.
         /// </summary>
         public HistoryDetls(int _tid)
         {
             tid = _tid;
+        }
+
+        public HistoryDetls()
+        {
+            // The platform recreates a fragment (rotation, process restore) through an empty
+            // public constructor.
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -84,6 +84,12 @@ namespace BrideTia.Fragments
             statID = _statusID;
         }
 
+        public ListTranscription()
+        {
+            // The platform recreates a fragment (rotation, process restore) through an empty
+            // public constructor.
+        }
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);

@@ -79,6 +79,12 @@ namespace BrideTia.Fragments
         {
             statID = _statID;
         }
+
+        public SearchTranscriptions()
+        {
+            // The platform recreates a fragment (rotation, process restore) through an empty
+            // public constructor.
+        }
         public List<ClientLocations> LocationList
         {
             get;
