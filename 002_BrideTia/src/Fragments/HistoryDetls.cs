@@ -72,8 +72,9 @@ namespace BrideTia.Fragments
 
 
         /// <summary>
-        /// Runs as async void, so an exception from the request or JSON parsing is not caught here,
-        /// and the progress dialog stays up.
+        /// Runs as async void, so nothing outside sees an error: a failed request, an error status
+        /// or a body that does not parse is shown in a dialog here, and the progress dialog is
+        /// hidden either way.
         /// </summary>
         public async void GetPatientHistryDetailsByTransriptionId(int TranscriptionId)
         {
@@ -88,24 +89,39 @@ namespace BrideTia.Fragments
 
 
             ErHistory = new List<ErecorderHistory>();
-            HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetPatientHistryDetailsByTranscriptionId?transcriptionId=" + TranscriptionId);
-            string responseContent = await response.Content.ReadAsStringAsync();
-
-            // Only the first record is shown; an empty list leaves the labels and the WebView
-            // blank.
-            ErHistory = JsonConvert.DeserializeObject<List<ErecorderHistory>>(responseContent);
-
-            if (ErHistory.Count > 0)
+            try
             {
-                txtTrnsId.Text = ErHistory[0].TranscriptionID + "";
-                txtPtId.Text = ErHistory[0].PatientID + "";
-                txtPtName.Text = ErHistory[0].PatientName;
-                txtDocType.Text = ErHistory[0].DocType;
-                txtClinician.Text = ErHistory[0].FirstName + " " + ErHistory[0].LastName;
+                HttpClient client = new HttpClient();
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetPatientHistryDetailsByTranscriptionId?transcriptionId=" + TranscriptionId);
+                string responseContent = await response.Content.ReadAsStringAsync();
+                client.Dispose();
+                response.EnsureSuccessStatusCode();
 
-                // LoadData takes the HTML directly, with no base URL and a null encoding.
-                webview.LoadData(ErHistory[0].Transcription, "text/html", null);
+                // Only the first record is shown; an empty list or a null body leaves the labels
+                // and the WebView blank.
+                ErHistory = JsonConvert.DeserializeObject<List<ErecorderHistory>>(responseContent);
+
+                if (ErHistory?.Count > 0)
+                {
+                    txtTrnsId.Text = ErHistory[0].TranscriptionID + "";
+                    txtPtId.Text = ErHistory[0].PatientID + "";
+                    txtPtName.Text = ErHistory[0].PatientName;
+                    txtDocType.Text = ErHistory[0].DocType;
+                    txtClinician.Text = ErHistory[0].FirstName + " " + ErHistory[0].LastName;
+
+                    // LoadData takes the HTML directly, with no base URL and a null encoding.
+                    webview.LoadData(ErHistory[0].Transcription, "text/html", null);
+                }
+            }
+            catch (Exception ex)
+            {
+                Android.App.AlertDialog.Builder alertDialog = new Android.App.AlertDialog.Builder(Activity);
+                alertDialog.SetTitle("Error");
+                alertDialog.SetMessage(ex.Message);
+                alertDialog.SetNeutralButton("Ok", delegate {
+                    alertDialog.Dispose();
+                });
+                alertDialog.Show();
             }
 
             progress.Hide();
