@@ -164,9 +164,11 @@ namespace BrideTia.Fragments
                 var client = new System.Net.Http.HttpClient();
                 var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetTransStatusForDVM1?csid=" + GlobalSession.ClientStaffID);
                 var jsonString = await response.Content.ReadAsStringAsync();
+                client.Dispose();
+                response.EnsureSuccessStatusCode();
 
-                // The list is replaced only when deserialization succeeds; if it throws, the
-                // previous list and adapter stay as they were.
+                // The list is replaced only when the status is a success and deserialization
+                // succeeds; otherwise the previous list and adapter stay as they were.
                 lstSource = JsonConvert.DeserializeObject<List<ProductionVM>>(jsonString);
                 CustomTransFolderAdptr adapt = new CustomTransFolderAdptr(lstSource, this.Activity);
                 listView1.Adapter = adapt;
