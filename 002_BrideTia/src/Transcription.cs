@@ -297,6 +297,7 @@ namespace BrideTia
                     HttpClient client = new HttpClient();
                     HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetTranscription?tid=" + tId);
                     var content = await response.Content.ReadAsStringAsync();
+                    client.Dispose();
 
                     var contentstr = content.ToString();
 
@@ -335,6 +336,7 @@ namespace BrideTia
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
                 var content = await response.Content.ReadAsStringAsync();
+                client.Dispose();
 
                 var contentstr = content.ToString();
 
@@ -468,6 +470,7 @@ namespace BrideTia
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
                 var content = await response.Content.ReadAsStringAsync();
+                client.Dispose();
 
                 var contentstr = content.ToString();
                 var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
@@ -492,6 +495,7 @@ namespace BrideTia
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTranscription?transId=" + transcriptionId+ "&Transcription='" + Uri.EscapeDataString(transcription ?? string.Empty) + "'");
                 var content = await response.Content.ReadAsStringAsync();
+                client.Dispose();
 
                 var contentstr = content.ToString();
                 var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
@@ -545,6 +549,7 @@ namespace BrideTia
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
+            client.Dispose();
             var contentstr = content.ToString();
 
             var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
@@ -603,6 +608,7 @@ namespace BrideTia
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptname + "&ptId=" + ptid + "&DocTypeId=" + doctypeid + "&LocId=" + locateid + "&TID=" + tid + "&Appo1=" + appo1 + "&Appo2=" + appo2 + "&CreatedON=" + rep1 + "&CreatedON1=" + rep2 + "&statusID=" + statusid);
                 var content = await response.Content.ReadAsStringAsync();
+                client.Dispose();
 
                 var contentstr = content.ToString();
                 lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(contentstr);
@@ -775,6 +781,7 @@ namespace BrideTia
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tId + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
+            client.Dispose();
             var contentstr = content.ToString();
 
             var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
