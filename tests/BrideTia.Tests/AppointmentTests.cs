@@ -1,3 +1,5 @@
+using System.Globalization;
+
 public class AppointmentTests
 {
     static string Row(string screen, int n) => screen.Split('\n').First(l => l.StartsWith($"  #{n} ") && l.Contains("AppoId"));
@@ -160,6 +162,31 @@ public class AppointmentTests
         Assert.Contains("txtPtName \"Zoe Quinn\"", s);
         s = app.Do("menu menuSearchPt", "type etPtFirstname Zo", "tap imgPtSearch");
         Assert.Contains("txtPtId \"206\"  TextView txtPtGender \"F\"  TextView txtPtDob \"\"  TextView txtPtPoCode \"2112\"", s);
+    }
+
+    [Fact]
+    public void APatientsBirthDateIsSavedAsPickedOnADayFirstPhone()
+    {
+        var culture = CultureInfo.DefaultThreadCurrentCulture;
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
+        try
+        {
+            using var app = new App();
+            app.Login();
+            var s = app.Do("tap btnNewDictation", "menu menuNewPt", "type etPtFirstName Zoe", "type etPtLastName Quinn",
+                "tap imgCalender", "date 1980-03-25", "button OK", "tap btnSave");
+            Assert.Contains("dialog \"Success\": Patent Info Updated", s);
+            s = app.Do("button Ok", "type etPtFirstname Emi", "tap imgPtSearch", "tap txtPtName#0", "menu menuEditPt", "tap btnSave");
+            Assert.Contains("dialog \"Success\": Patent Info Updated", s);
+            s = app.Do("button Ok", "menu menuSearchPt", "type etPtFirstname Emi", "tap imgPtSearch");
+            Assert.Contains("txtPtName \"Emily Chen\"  TextView txtPtId \"205\"  TextView txtPtGender \"F\"  TextView txtPtDob \"03/08/2001\"", s);
+            s = app.Do("type etPtFirstname Zo", "tap imgPtSearch");
+            Assert.Contains("txtPtName \"Zoe Quinn\"  TextView txtPtId \"206\"  TextView txtPtGender \"F\"  TextView txtPtDob \"03/25/1980\"", s);
+        }
+        finally
+        {
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -193,12 +193,11 @@ namespace BrideTia.Fragments
                 Patient.PatientID = GlobalSession.PatientID.Value;
                 Patient.FirstName = etFirstName.Text;
                 Patient.LastName = etLastName.Text;
-                // An empty label leaves DOB unset. Non-empty text is parsed with the device
-                // culture, so a MM/dd/yyyy string could be read differently under a day-first
-                // locale.
+                // An empty label leaves DOB unset. Non-empty text is month-first, so it is parsed
+                // with the invariant culture whatever the device's locale.
                 if (!string.IsNullOrEmpty(tvDob.Text) && tvDob.Text != "")
                 {
-                    Patient.DOB = Convert.ToDateTime(tvDob.Text);
+                    Patient.DOB = Convert.ToDateTime(tvDob.Text, CultureInfo.InvariantCulture);
                 }
                 if (rbMale.Checked)
                 {
@@ -236,7 +235,7 @@ namespace BrideTia.Fragments
                             pVm.LastName = etLastName.Text;
                             if (!string.IsNullOrEmpty(tvDob.Text) && tvDob.Text != "")
                             {
-                                pVm.DOB = Convert.ToDateTime(tvDob.Text);
+                                pVm.DOB = Convert.ToDateTime(tvDob.Text, CultureInfo.InvariantCulture);
                             }
                             if (rbMale.Checked)
                             {

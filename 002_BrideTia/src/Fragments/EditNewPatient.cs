@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 using Android.App;
@@ -294,10 +295,9 @@ namespace BrideTia.Fragments
 
                 if (!string.IsNullOrEmpty(tvDob.Text) && tvDob.Text != "")
                 {
-                    // Convert.ToDateTime reads the text using the current culture. With a
-                    // day-first culture, the MM/dd/yyyy text "03/04/2020" would be read as 3
-                    // April.
-                    Patient.DOB = Convert.ToDateTime(tvDob.Text);
+                    // The text is MM/dd/yyyy, so it is read with the invariant culture; the
+                    // device's culture would read "03/04/2020" as 3 April on a day-first phone.
+                    Patient.DOB = Convert.ToDateTime(tvDob.Text, CultureInfo.InvariantCulture);
                 }
 
                 if (rbMale.Checked)
