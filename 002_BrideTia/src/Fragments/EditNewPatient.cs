@@ -287,9 +287,8 @@ namespace BrideTia.Fragments
                 // A new PatientVM is built from the form, replacing the one loaded from the
                 // service. Any field not shown on this screen is not sent.
                 Patient = new PatientVM();
-                // .Value throws if GlobalSession.PatientID is null. This can happen when the
-                // screen opened without a patient.
-                Patient.PatientID = GlobalSession.PatientID.Value;
+                // A screen opened without a patient (a null id) saves a new one, as with an id of 0.
+                Patient.PatientID = GlobalSession.PatientID ?? 0;
                 Patient.FirstName = etFirstName.Text;
                 Patient.LastName = etLastName.Text;
 
