@@ -176,11 +176,10 @@ public class AppointmentTests
             var s = app.Do("tap btnNewDictation", "menu menuNewPt", "type etPtFirstName Zoe", "type etPtLastName Quinn",
                 "tap imgCalender", "date 1980-03-25", "button OK", "tap btnSave");
             Assert.Contains("dialog \"Success\": Patent Info Updated", s);
-            s = app.Do("button Ok", "type etPtFirstname Emi", "tap imgPtSearch", "tap txtPtName#0", "menu menuEditPt", "tap btnSave");
+            s = app.Do("button Ok", "type etPtFirstname Zo", "tap imgPtSearch", "tap txtPtName#0", "menu menuEditPt", "tap btnSave");
             Assert.Contains("dialog \"Success\": Patent Info Updated", s);
-            s = app.Do("button Ok", "menu menuSearchPt", "type etPtFirstname Emi", "tap imgPtSearch");
-            Assert.Contains("txtPtName \"Emily Chen\"  TextView txtPtId \"205\"  TextView txtPtGender \"F\"  TextView txtPtDob \"03/08/2001\"", s);
-            s = app.Do("type etPtFirstname Zo", "tap imgPtSearch");
+            Assert.Contains("txtDob \"March 25, 1980\"", app.Do("button Ok"));
+            s = app.Do("menu menuSearchPt", "type etPtFirstname Zo", "tap imgPtSearch");
             Assert.Contains("txtPtName \"Zoe Quinn\"  TextView txtPtId \"206\"  TextView txtPtGender \"F\"  TextView txtPtDob \"03/25/1980\"", s);
         }
         finally

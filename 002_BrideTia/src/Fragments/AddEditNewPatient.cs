@@ -282,7 +282,7 @@ namespace BrideTia.Fragments
                     GlobalSession.PatientID = ptid;
                     GlobalSession.PatientName = etFirstName.Text + " " + etLastName.Text;
                     GlobalSession.InfoPtGender = sGender;
-                    GlobalSession.InfoPtDob = tvDob.Text;
+                    GlobalSession.InfoPtDob = Patient.DOB?.ToString("MMMM dd, yyyy");
                     Android.App.AlertDialog.Builder alertDialog = new Android.App.AlertDialog.Builder(this);
                     alertDialog.SetTitle("Success");
                     alertDialog.SetMessage("Patent Info Updated");

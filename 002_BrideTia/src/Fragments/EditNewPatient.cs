@@ -336,7 +336,7 @@ namespace BrideTia.Fragments
                     GlobalSession.PatientID = pid;
                     GlobalSession.PatientName = etFirstName.Text + " " + etLastName.Text;
                     GlobalSession.InfoPtGender = gender;
-                    GlobalSession.InfoPtDob = tvDob.Text;
+                    GlobalSession.InfoPtDob = Patient.DOB?.ToString("MMMM dd, yyyy");
 
                     AlertDialog.Builder alertDialog = new AlertDialog.Builder(this);
                     alertDialog.SetTitle("Success");
