@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using System.Text;
 using System.Net;
 using System.Linq;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {

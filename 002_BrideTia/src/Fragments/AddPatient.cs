@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Collections.Generic;
 using Android.Content.PM;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {

@@ -9,6 +9,7 @@ using Android.App;
 using Android.Content;
 using eRecordBusiness.Model;
 using Newtonsoft.Json;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {
