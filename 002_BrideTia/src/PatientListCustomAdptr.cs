@@ -61,6 +61,10 @@ namespace BrideTia
             {
                 txtPtDob.Text = Convert.ToString(patients[position].DOB.Value.ToString("MM/dd/yyyy"));
             }
+            else
+            {
+                txtPtDob.Text = string.Empty;
+            }
             txtPtPoCode.Text = Convert.ToString(patients[position].PostalCode);
 
             return view;
