@@ -255,9 +255,9 @@ namespace BrideTia.Fragments
 				var rslt = UpdateRefInfo(refUpdateDtls);
 				if (rslt > 0)
 				{
-					// A null InfoReffererId is false here, so a null ID does not add an entry to
-					// the session list.
-					if (GlobalSession.InfoReffererId <= 0 )
+					// A null InfoReffererId is a new associate too, as in OnCreate, so it is added
+					// to the session list as well.
+					if (GlobalSession.InfoReffererId == null || GlobalSession.InfoReffererId <= 0 )
 					{
 						Refferer.ReffererID = rslt;
 						GlobalSession.reffrs.Add(Refferer);
