@@ -19,6 +19,7 @@ using Newtonsoft.Json;
 
 
 using System.Text;
+using System.Threading.Tasks;
 using BrideTia;
 using Java.Util;
 using Plugin.Connectivity;
@@ -170,7 +171,7 @@ namespace BrideTia.Fragments
             this.Finish();
         }
 
-        private void BtnSave_click(object sender, EventArgs e)
+        private async void BtnSave_click(object sender, EventArgs e)
         {
             // Nothing is built or sent unless both names are non-empty. ValidateUser shows its own
             // dialog on failure.
@@ -265,9 +266,9 @@ namespace BrideTia.Fragments
                
                 ptd.ptVm = Patient;
                 ptd.ClientStaffID = GlobalSession.ClientStaffID;
-                // This is a blocking network call on the UI thread. A return of zero or less means
-                // failure.
-                int ptid = UpdatePtInfo(ptd);
+                // The post is awaited, so the UI thread stays free meanwhile. A return of zero or
+                // less means failure.
+                int ptid = await UpdatePtInfo(ptd);
                 if (ptid > 0)
                 {
                     // Only a new patient gets the server-assigned ID and is added to the cache. An
@@ -413,7 +414,7 @@ namespace BrideTia.Fragments
         /// bare integer. Any network error, or a body that doesn't parse as an integer, becomes 0,
         /// which the caller treats as failure.
         /// </summary>
-        public static int UpdatePtInfo(PtUpdate inf)
+        public static async Task<int> UpdatePtInfo(PtUpdate inf)
         {
             try
             {
@@ -422,7 +423,7 @@ namespace BrideTia.Fragments
                         client.Headers["Content-type"] = "application/json; charset=utf-8";
                     client.Encoding = Encoding.UTF8;
                     string dataToSend = JsonConvert.SerializeObject(inf);
-                    var response = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo", "POST", dataToSend);
+                    var response = await client.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo", "POST", dataToSend);
                     return Convert.ToInt32(response);
                 }
             }

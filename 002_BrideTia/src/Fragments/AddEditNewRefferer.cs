@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using System.Text;
 using System.Net;
 using System.Linq;
+using System.Threading.Tasks;
 using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
@@ -183,10 +184,10 @@ namespace BrideTia.Fragments
 
 		/// <summary>
 		/// Builds a fresh model from the form and mirrors the edits into the session entry. It then
-		/// posts synchronously, and adds new associates to the session list only after the server
+		/// awaits the post, and adds new associates to the session list only after the server
 		/// returns an ID.
 		/// </summary>
-		void BtnSave_click(object sender, EventArgs e)
+		async void BtnSave_click(object sender, EventArgs e)
 		{
 			if (ValidateUser())
 			{
@@ -250,9 +251,9 @@ namespace BrideTia.Fragments
 				refUpdateDtls.rfVm = Refferer;
 				refUpdateDtls.ClientStaffID = GlobalSession.ClientStaffID;
 
-				// This blocks the UI thread until the POST finishes. A result of zero means
+				// The POST is awaited, so the UI thread stays free meanwhile. A result of zero means
 				// failure, because UpdateRefInfo turns every exception into zero.
-				var rslt = UpdateRefInfo(refUpdateDtls);
+				var rslt = await UpdateRefInfo(refUpdateDtls);
 				if (rslt > 0)
 				{
 					// A null InfoReffererId is a new associate too, as in OnCreate, so it is added
@@ -332,16 +333,18 @@ namespace BrideTia.Fragments
 		/// Returns the ID parsed from the response body. Any network, HTTP or parse failure returns
 		/// zero, so callers cannot tell the causes apart.
 		/// </summary>
-		public static int UpdateRefInfo(RefUpdate inf)
+		public static async Task<int> UpdateRefInfo(RefUpdate inf)
 		{
 			try
 			{
-				WebClient client = new WebClient();
-				client.Headers["Content-type"] = "application/json; charset=utf-8";
-				client.Encoding = Encoding.UTF8;
+				using (WebClient client = new WebClient())
+				{
+					client.Headers["Content-type"] = "application/json; charset=utf-8";
+					client.Encoding = Encoding.UTF8;
 
-				var data = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateRefInfo", "POST", JsonConvert.SerializeObject(inf));
-				return Convert.ToInt32(data);
+					var data = await client.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateRefInfo", "POST", JsonConvert.SerializeObject(inf));
+					return Convert.ToInt32(data);
+				}
 			}
 			catch (Exception)
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Text;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -253,7 +254,7 @@ namespace BrideTia.Fragments
             }
         }
 
-        void BtnSave_click(object sender, EventArgs e)
+        async void BtnSave_click(object sender, EventArgs e)
         {
             if (ValidateUser())
             {
@@ -327,9 +328,9 @@ namespace BrideTia.Fragments
                 inf.ptVm = Patient;
                 inf.ClientStaffID = GlobalSession.ClientStaffID;
 
-                // This call is synchronous and blocks the UI thread until the service replies. A
+                // The post is awaited, so the UI thread stays free until the service replies. A
                 // result of 0 means the save failed.
-                int pid = UpdatePtInfo(inf);
+                int pid = await UpdatePtInfo(inf);
 
                 if (pid > 0)
                 {
@@ -376,7 +377,7 @@ namespace BrideTia.Fragments
         /// Posts the patient as JSON and reads the service's reply as an integer id. Any network,
         /// HTTP or parse error returns 0, so callers should treat a value of 0 or less as failure.
         /// </summary>
-        public static int UpdatePtInfo(PtUpdate inf)
+        public static async Task<int> UpdatePtInfo(PtUpdate inf)
         {
             try
             {
@@ -384,7 +385,7 @@ namespace BrideTia.Fragments
                 {
                     webClient.Headers["Content-type"] = "application/json; charset=utf-8";
                     webClient.Encoding = System.Text.Encoding.UTF8;
-                    var result = webClient.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo",
+                    var result = await webClient.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo",
                        "POST", JsonConvert.SerializeObject(inf));
                     return Convert.ToInt32(result);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -178,7 +179,7 @@ namespace BrideTia.Fragments
             }
         }
 
-        void BtnSave_click(object sender, EventArgs e)
+        async void BtnSave_click(object sender, EventArgs e)
         {
             if (ValidateUser())
             {
@@ -233,9 +234,9 @@ namespace BrideTia.Fragments
                 inf.rfVm = Refferer;
                 inf.ClientStaffID = GlobalSession.ClientStaffID;
 
-                // This call is synchronous and runs on the UI thread. Only a positive id counts as
-                // success.
-                int refid = UpdateRefInfo(inf);
+                // The post is awaited, so the UI thread stays free meanwhile. Only a positive id
+                // counts as success.
+                int refid = await UpdateRefInfo(inf);
 
                 if (refid > 0)
                 {
@@ -311,7 +312,7 @@ namespace BrideTia.Fragments
         /// Posts the associate as JSON and parses the reply as an integer id. Any exception,
         /// including a reply that is not a number, returns 0.
         /// </summary>
-        public static int UpdateRefInfo(RefUpdate inf)
+        public static async Task<int> UpdateRefInfo(RefUpdate inf)
         {
             try
             {
@@ -319,7 +320,7 @@ namespace BrideTia.Fragments
                 {
                     webClient.Headers["Content-type"] = "application/json; charset=utf-8";
                     webClient.Encoding = System.Text.Encoding.UTF8;
-                    var result = webClient.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateRefInfo",
+                    var result = await webClient.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateRefInfo",
                        "POST", JsonConvert.SerializeObject(inf));
                     return Convert.ToInt32(result);
                 }
