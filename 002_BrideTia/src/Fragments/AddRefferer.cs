@@ -67,10 +67,13 @@ namespace BrideTia.Fragments
 			var item = newListRef[e.Position];
 
 			// A null or empty session list is replaced with a new list, and the item is added
-			// either way.
+			// either way, unless that associate is in the list already.
 			if(GlobalSession.reffrs != null && GlobalSession.reffrs.Count() > 0)
             {
-				GlobalSession.reffrs.Add(item);
+				if (!GlobalSession.reffrs.Any(r => r.ReffererID == item.ReffererID))
+				{
+					GlobalSession.reffrs.Add(item);
+				}
             }
 			else
             {
