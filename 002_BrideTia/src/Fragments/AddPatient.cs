@@ -107,9 +107,8 @@ namespace BrideTia.Fragments
 				var fnm = etPtFirstname.Text;
 				var lnm = etPtLstname.Text;
 				HttpClient client = new HttpClient();
-				// The names go into the query string without URL encoding, so an '&' or space in
-				// them changes the request.
-				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
+				// The names are URL-encoded, so an '&' or space in them stays part of the name.
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(fnm) + "&lnm=" + Uri.EscapeDataString(lnm);
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var DtlsResponse = response;

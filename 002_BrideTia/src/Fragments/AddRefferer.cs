@@ -95,7 +95,7 @@ namespace BrideTia.Fragments
 				var fnm = etRefFirstname.Text;
 				var lnm = etRefLstname.Text;
 				HttpClient client = new HttpClient();
-				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(fnm) + "&lnm=" + Uri.EscapeDataString(lnm);
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var DtlsResponse = response;

@@ -69,8 +69,8 @@ namespace BrideTia.Fragments
                 string lastname = etPtLstname.Text;
                 HttpClient client = new HttpClient();
 
-                // Names are appended as typed, so an empty field is sent as an empty parameter.
-                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + firstName + "&lnm=" + lastname + "");
+                // Names are URL-encoded; an empty field is sent as an empty parameter.
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(firstName) + "&lnm=" + Uri.EscapeDataString(lastname) + "");
                 var result = await response.Content.ReadAsStringAsync();
                 var listResult = result;
                 // PatientList is what LvCustomListView_ItemClick indexes, so it must be replaced

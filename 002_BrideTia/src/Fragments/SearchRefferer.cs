@@ -72,8 +72,8 @@ namespace BrideTia.Fragments
                 string lastname = etRefLstname.Text;
                 HttpClient client = new HttpClient();
 
-                // Names go into the query unencoded; empty fields are sent as empty parameters.
-                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + firstName + "&lnm=" + lastname + "");
+                // Names are URL-encoded; empty fields are sent as empty parameters.
+                HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(firstName) + "&lnm=" + Uri.EscapeDataString(lastname) + "");
 
                 var result = await response.Content.ReadAsStringAsync();
                 var listResult = result;
