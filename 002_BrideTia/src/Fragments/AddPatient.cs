@@ -113,6 +113,7 @@ namespace BrideTia.Fragments
 
 				var DtlsResponse = response;
 				var DtlsResponseStr = await DtlsResponse.Content.ReadAsStringAsync();
+				client.Dispose();
 
 				// A JSON body of "null" leaves PatientList null, and the adapter then gets null.
 				PatientList = JsonConvert.DeserializeObject<List<PatientVM>>(DtlsResponseStr);

@@ -100,6 +100,7 @@ namespace BrideTia.Fragments
 
 				var DtlsResponse = response;
 				var DtlsResponseStr = await DtlsResponse.Content.ReadAsStringAsync();
+				client.Dispose();
 
 				ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(DtlsResponseStr);
 

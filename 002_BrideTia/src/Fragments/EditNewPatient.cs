@@ -189,6 +189,7 @@ namespace BrideTia.Fragments
                 var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatient?csid="
                     + GlobalSession.ClientStaffID + "&piId=" + piId);
                 var responseContent = await response.Content.ReadAsStringAsync();
+                httpClient.Dispose();
 
                 // If the response is empty, the deserialiser may return null. A PatientID of zero
                 // or less leaves every field blank.

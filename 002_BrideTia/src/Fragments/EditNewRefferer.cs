@@ -136,6 +136,7 @@ namespace BrideTia.Fragments
                 var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferer?csid="
                     + GlobalSession.ClientStaffID + "&refId=" + refid);
                 var responseContent = await response.Content.ReadAsStringAsync();
+                httpClient.Dispose();
 
                 this.Refferer = JsonConvert.DeserializeObject<RefferDetailsVM>(responseContent);
 

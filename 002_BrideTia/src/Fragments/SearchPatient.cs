@@ -72,6 +72,7 @@ namespace BrideTia.Fragments
                 // Names are URL-encoded; an empty field is sent as an empty parameter.
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(firstName) + "&lnm=" + Uri.EscapeDataString(lastname) + "");
                 var result = await response.Content.ReadAsStringAsync();
+                client.Dispose();
                 var listResult = result;
                 // PatientList is what LvCustomListView_ItemClick indexes, so it must be replaced
                 // in the same step as the adapter to keep positions matching rows.

@@ -76,6 +76,7 @@ namespace BrideTia.Fragments
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(firstName) + "&lnm=" + Uri.EscapeDataString(lastname) + "");
 
                 var result = await response.Content.ReadAsStringAsync();
+                client.Dispose();
                 var listResult = result;
                 ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(listResult);
 
