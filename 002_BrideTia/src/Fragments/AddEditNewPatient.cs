@@ -19,6 +19,7 @@ using Newtonsoft.Json;
 
 
 using System.Text;
+using System.Threading.Tasks;
 using BrideTia;
 using Java.Util;
 using Plugin.Connectivity;
@@ -170,7 +171,7 @@ namespace BrideTia.Fragments
             this.Finish();
         }
 
-        private void BtnSave_click(object sender, EventArgs e)
+        private async void BtnSave_click(object sender, EventArgs e)
         {
             // Nothing is built or sent unless both names are non-empty. ValidateUser shows its own
             // dialog on failure.
@@ -193,12 +194,11 @@ namespace BrideTia.Fragments
                 Patient.PatientID = GlobalSession.PatientID.Value;
                 Patient.FirstName = etFirstName.Text;
                 Patient.LastName = etLastName.Text;
-                // An empty label leaves DOB unset. Non-empty text is parsed with the device
-                // culture, so a MM/dd/yyyy string could be read differently under a day-first
-                // locale.
+                // An empty label leaves DOB unset. Non-empty text is month-first, so it is parsed
+                // with the invariant culture whatever the device's locale.
                 if (!string.IsNullOrEmpty(tvDob.Text) && tvDob.Text != "")
                 {
-                    Patient.DOB = Convert.ToDateTime(tvDob.Text);
+                    Patient.DOB = Convert.ToDateTime(tvDob.Text, CultureInfo.InvariantCulture);
                 }
                 if (rbMale.Checked)
                 {
@@ -236,7 +236,7 @@ namespace BrideTia.Fragments
                             pVm.LastName = etLastName.Text;
                             if (!string.IsNullOrEmpty(tvDob.Text) && tvDob.Text != "")
                             {
-                                pVm.DOB = Convert.ToDateTime(tvDob.Text);
+                                pVm.DOB = Convert.ToDateTime(tvDob.Text, CultureInfo.InvariantCulture);
                             }
                             if (rbMale.Checked)
                             {
@@ -266,9 +266,9 @@ namespace BrideTia.Fragments
                
                 ptd.ptVm = Patient;
                 ptd.ClientStaffID = GlobalSession.ClientStaffID;
-                // This is a blocking network call on the UI thread. A return of zero or less means
-                // failure.
-                int ptid = UpdatePtInfo(ptd);
+                // The post is awaited, so the UI thread stays free meanwhile. A return of zero or
+                // less means failure.
+                int ptid = await UpdatePtInfo(ptd);
                 if (ptid > 0)
                 {
                     // Only a new patient gets the server-assigned ID and is added to the cache. An
@@ -283,7 +283,7 @@ namespace BrideTia.Fragments
                     GlobalSession.PatientID = ptid;
                     GlobalSession.PatientName = etFirstName.Text + " " + etLastName.Text;
                     GlobalSession.InfoPtGender = sGender;
-                    GlobalSession.InfoPtDob = tvDob.Text;
+                    GlobalSession.InfoPtDob = Patient.DOB?.ToString("MMMM dd, yyyy");
                     Android.App.AlertDialog.Builder alertDialog = new Android.App.AlertDialog.Builder(this);
                     alertDialog.SetTitle("Success");
                     alertDialog.SetMessage("Patent Info Updated");
@@ -414,7 +414,7 @@ namespace BrideTia.Fragments
         /// bare integer. Any network error, or a body that doesn't parse as an integer, becomes 0,
         /// which the caller treats as failure.
         /// </summary>
-        public static int UpdatePtInfo(PtUpdate inf)
+        public static async Task<int> UpdatePtInfo(PtUpdate inf)
         {
             try
             {
@@ -423,7 +423,7 @@ namespace BrideTia.Fragments
                         client.Headers["Content-type"] = "application/json; charset=utf-8";
                     client.Encoding = Encoding.UTF8;
                     string dataToSend = JsonConvert.SerializeObject(inf);
-                    var response = client.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo", "POST", dataToSend);
+                    var response = await client.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo", "POST", dataToSend);
                     return Convert.ToInt32(response);
                 }
             }

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {
@@ -106,13 +107,13 @@ namespace BrideTia.Fragments
 				var fnm = etPtFirstname.Text;
 				var lnm = etPtLstname.Text;
 				HttpClient client = new HttpClient();
-				// The names go into the query string without URL encoding, so an '&' or space in
-				// them changes the request.
-				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
+				// The names are URL-encoded, so an '&' or space in them stays part of the name.
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(fnm) + "&lnm=" + Uri.EscapeDataString(lnm);
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var DtlsResponse = response;
 				var DtlsResponseStr = await DtlsResponse.Content.ReadAsStringAsync();
+				client.Dispose();
 
 				// A JSON body of "null" leaves PatientList null, and the adapter then gets null.
 				PatientList = JsonConvert.DeserializeObject<List<PatientVM>>(DtlsResponseStr);

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Collections.Generic;
 using Android.Content.PM;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {
@@ -66,10 +67,13 @@ namespace BrideTia.Fragments
 			var item = newListRef[e.Position];
 
 			// A null or empty session list is replaced with a new list, and the item is added
-			// either way.
+			// either way, unless that associate is in the list already.
 			if(GlobalSession.reffrs != null && GlobalSession.reffrs.Count() > 0)
             {
-				GlobalSession.reffrs.Add(item);
+				if (!GlobalSession.reffrs.Any(r => r.ReffererID == item.ReffererID))
+				{
+					GlobalSession.reffrs.Add(item);
+				}
             }
 			else
             {
@@ -91,11 +95,12 @@ namespace BrideTia.Fragments
 				var fnm = etRefFirstname.Text;
 				var lnm = etRefLstname.Text;
 				HttpClient client = new HttpClient();
-				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + fnm + "&lnm=" + lnm;
+				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferers?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(fnm) + "&lnm=" + Uri.EscapeDataString(lnm);
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
 				var DtlsResponse = response;
 				var DtlsResponseStr = await DtlsResponse.Content.ReadAsStringAsync();
+				client.Dispose();
 
 				ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(DtlsResponseStr);
 

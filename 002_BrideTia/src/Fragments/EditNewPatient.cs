@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Text;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -187,6 +189,7 @@ namespace BrideTia.Fragments
                 var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatient?csid="
                     + GlobalSession.ClientStaffID + "&piId=" + piId);
                 var responseContent = await response.Content.ReadAsStringAsync();
+                httpClient.Dispose();
 
                 // If the response is empty, the deserialiser may return null. A PatientID of zero
                 // or less leaves every field blank.
@@ -252,7 +255,7 @@ namespace BrideTia.Fragments
             }
         }
 
-        void BtnSave_click(object sender, EventArgs e)
+        async void BtnSave_click(object sender, EventArgs e)
         {
             if (ValidateUser())
             {
@@ -286,18 +289,16 @@ namespace BrideTia.Fragments
                 // A new PatientVM is built from the form, replacing the one loaded from the
                 // service. Any field not shown on this screen is not sent.
                 Patient = new PatientVM();
-                // .Value throws if GlobalSession.PatientID is null. This can happen when the
-                // screen opened without a patient.
-                Patient.PatientID = GlobalSession.PatientID.Value;
+                // A screen opened without a patient (a null id) saves a new one, as with an id of 0.
+                Patient.PatientID = GlobalSession.PatientID ?? 0;
                 Patient.FirstName = etFirstName.Text;
                 Patient.LastName = etLastName.Text;
 
                 if (!string.IsNullOrEmpty(tvDob.Text) && tvDob.Text != "")
                 {
-                    // Convert.ToDateTime reads the text using the current culture. With a
-                    // day-first culture, the MM/dd/yyyy text "03/04/2020" would be read as 3
-                    // April.
-                    Patient.DOB = Convert.ToDateTime(tvDob.Text);
+                    // The text is MM/dd/yyyy, so it is read with the invariant culture; the
+                    // device's culture would read "03/04/2020" as 3 April on a day-first phone.
+                    Patient.DOB = Convert.ToDateTime(tvDob.Text, CultureInfo.InvariantCulture);
                 }
 
                 if (rbMale.Checked)
@@ -328,16 +329,16 @@ namespace BrideTia.Fragments
                 inf.ptVm = Patient;
                 inf.ClientStaffID = GlobalSession.ClientStaffID;
 
-                // This call is synchronous and blocks the UI thread until the service replies. A
+                // The post is awaited, so the UI thread stays free until the service replies. A
                 // result of 0 means the save failed.
-                int pid = UpdatePtInfo(inf);
+                int pid = await UpdatePtInfo(inf);
 
                 if (pid > 0)
                 {
                     GlobalSession.PatientID = pid;
                     GlobalSession.PatientName = etFirstName.Text + " " + etLastName.Text;
                     GlobalSession.InfoPtGender = gender;
-                    GlobalSession.InfoPtDob = tvDob.Text;
+                    GlobalSession.InfoPtDob = Patient.DOB?.ToString("MMMM dd, yyyy");
 
                     AlertDialog.Builder alertDialog = new AlertDialog.Builder(this);
                     alertDialog.SetTitle("Success");
@@ -377,7 +378,7 @@ namespace BrideTia.Fragments
         /// Posts the patient as JSON and reads the service's reply as an integer id. Any network,
         /// HTTP or parse error returns 0, so callers should treat a value of 0 or less as failure.
         /// </summary>
-        public static int UpdatePtInfo(PtUpdate inf)
+        public static async Task<int> UpdatePtInfo(PtUpdate inf)
         {
             try
             {
@@ -385,7 +386,7 @@ namespace BrideTia.Fragments
                 {
                     webClient.Headers["Content-type"] = "application/json; charset=utf-8";
                     webClient.Encoding = System.Text.Encoding.UTF8;
-                    var result = webClient.UploadString(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo",
+                    var result = await webClient.UploadStringTaskAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdatePatientInfo",
                        "POST", JsonConvert.SerializeObject(inf));
                     return Convert.ToInt32(result);
                 }
