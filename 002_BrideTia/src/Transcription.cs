@@ -342,9 +342,10 @@ namespace BrideTia
 
                 var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
 
-                // LoadData takes the HTML inline. The deserialized string is the HTML itself, not
-                // a path to it.
-                webview.LoadData(contentobj, "text/html", "utf-8");
+                // The HTML is loaded inline. The deserialized string is the HTML itself, not a path
+                // to it; with a base URL it is taken as UTF-8 text, so a # or % in the letter is not
+                // read as a URL fragment or escape, as LoadData would.
+                webview.LoadDataWithBaseURL(null, contentobj, "text/html", "utf-8", null);
                
                 progress.Hide();
 

@@ -9,6 +9,7 @@ using Plugin.Connectivity;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using BottomNavigationView = Android.Support.Design.Widget.BottomNavigationView;
 using System.Collections.Generic;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia
 {

@@ -14,6 +14,7 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using Android.Views.InputMethods;
 using Android.Support.V4.Widget;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace BrideTia.Fragments
 {

@@ -109,8 +109,9 @@ namespace BrideTia.Fragments
                     txtDocType.Text = ErHistory[0].DocType;
                     txtClinician.Text = ErHistory[0].FirstName + " " + ErHistory[0].LastName;
 
-                    // LoadData takes the HTML directly, with no base URL and a null encoding.
-                    webview.LoadData(ErHistory[0].Transcription, "text/html", null);
+                    // The HTML is loaded directly, with no base URL, as UTF-8 text (LoadData would
+                    // read a # or % in it as a URL fragment or escape).
+                    webview.LoadDataWithBaseURL(null, ErHistory[0].Transcription, "text/html", "utf-8", null);
                 }
             }
             catch (Exception ex)
