@@ -24,10 +24,10 @@ namespace eRecordBusiness.Service
 
         private static string apiBaseUri = ServiceAt("https://portal.example") + "/EnableMobileService";
 
-        private static string _IVersion;
-        public static string IVersion
+        private static string _accessToken;
+        public static string AccessToken
         {
-            get { return _IVersion; }
+            get { return _accessToken; }
         }
 
         public static string ServiceAt(string address) { return Environment.GetEnvironmentVariable("ENABLE_SERVICE") ?? address; }
@@ -56,7 +56,7 @@ namespace eRecordBusiness.Service
                  // The token is only stored if both the login call and the token call succeed.
                  // Blocking on .Result wraps a token failure in an AggregateException, which the
                  // catch below reports through ex.Message.
-                 _IVersion=AccessTokenHeader.GetAPIToken(data.UserName, data.Password, apiBaseUri).Result.ToString();
+                 _accessToken=AccessTokenHeader.GetAPIToken(data.UserName, data.Password, apiBaseUri).Result.ToString();
 
                 return FormatString(result);
             }
@@ -264,7 +264,7 @@ namespace eRecordBusiness.Service
 
                 WebClient wc = new WebClient();
                 wc.Headers.Clear();
-                wc.Headers.Add("Authorization", "Bearer " + _IVersion);
+                wc.Headers.Add("Authorization", "Bearer " + _accessToken);
                 wc.Headers["Content-type"] = "application/json";
                 // The JSON is wrapped in single quotes, so the server receives it as one string
                 // literal rather than an object. The server side must accept that form. An
@@ -298,7 +298,7 @@ namespace eRecordBusiness.Service
 
                 WebClient wc = new WebClient();
                 wc.Headers.Clear();
-                wc.Headers.Add("Authorization", "Bearer " + _IVersion);
+                wc.Headers.Add("Authorization", "Bearer " + _accessToken);
                 wc.Headers["Content-type"] = "application/json";
                 string json = "'" + bodyText1.Replace("'", "\\'") + "'";
                 return wc.UploadString(endPointURL1 + methodName, "POST", json);
@@ -315,7 +315,7 @@ namespace eRecordBusiness.Service
             try
             {
                 WebClient wc = new WebClient();
-                wc.Headers.Add("Authorization", "Bearer " + _IVersion);
+                wc.Headers.Add("Authorization", "Bearer " + _accessToken);
                 wc.Encoding = Encoding.UTF8;
                 return wc.DownloadString(endPointURL + methodAndQuery);
             }
