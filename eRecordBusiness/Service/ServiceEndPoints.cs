@@ -217,7 +217,7 @@ namespace eRecordBusiness.Service
         /// Returns null if an exception is thrown. It returns an empty list on a non-success
         /// status.
         /// </summary>
-        public async Task<List<AppointmentList>> GetWeather()
+        public async Task<List<AppointmentList>> GetAppointmentsUsingDate()
         {
             List<AppointmentList> list = new List<AppointmentList>();
             try
@@ -235,7 +235,7 @@ namespace eRecordBusiness.Service
             }
             catch (Exception ex)
             {
-                Android.Util.Log.Error("GetWeather", ex.Message);
+                Android.Util.Log.Error("GetAppointmentsUsingDate", ex.Message);
                 return null;
             }
 
