@@ -33,8 +33,7 @@ namespace eRecordBusiness.Service
               responseString = Encoding.ASCII.GetString(response);
               // Throws if the reply is not a JSON object. A missing "access_token" yields null,
               // and ToString on it throws.
-              var accessToken=(JObject.Parse(responseString).GetValue("access_token")).ToString();
-              return accessToken;
+              return JObject.Parse(responseString).GetValue("access_token").ToString();
             }
         }
 

@@ -52,11 +52,10 @@ namespace eRecordBusiness.Service
                 user.UserName=data.UserName;
 
                 result = wc.UploadString(ServiceAt("https://portal.example") + "/EnableMobileService/api/Enable/getCheckLogin", "POST", JsonConvert.SerializeObject(user));
-                var cnt = new AccessTokenHeader();
                  // The token is only stored if both the login call and the token call succeed.
                  // Blocking on .Result wraps a token failure in an AggregateException, which the
                  // catch below reports through ex.Message.
-                 _accessToken=AccessTokenHeader.GetAPIToken(data.UserName, data.Password, apiBaseUri).Result.ToString();
+                 _accessToken=AccessTokenHeader.GetAPIToken(data.UserName, data.Password, apiBaseUri).Result;
 
                 return FormatString(result);
             }
@@ -161,7 +160,6 @@ namespace eRecordBusiness.Service
         /// </summary>
         public static string FormatDate(DateTime? dt)
         {
-            string Str = string.Empty;
             string days = string.Empty;
             string months = string.Empty;
             string years = string.Empty;
@@ -255,12 +253,12 @@ namespace eRecordBusiness.Service
                 //Serialize an serverCredentials class using Data contract
                 //while respecting candidacy for serialization and ignoring private 
                 //And non serializable members.
-                var serializer1 = new DataContractJsonSerializer(clsType);
+                var serializer = new DataContractJsonSerializer(clsType);
 
 
-                MemoryStream stream1 = new MemoryStream();
-                serializer1.WriteObject(stream1, obj);
-                String bodyText1 = Encoding.UTF8.GetString(stream1.ToArray(), 0, (int)(stream1.Length));
+                MemoryStream stream = new MemoryStream();
+                serializer.WriteObject(stream, obj);
+                String bodyText = Encoding.UTF8.GetString(stream.ToArray(), 0, (int)(stream.Length));
 
                 WebClient wc = new WebClient();
                 wc.Headers.Clear();
@@ -269,7 +267,7 @@ namespace eRecordBusiness.Service
                 // The JSON is wrapped in single quotes, so the server receives it as one string
                 // literal rather than an object. The server side must accept that form. An
                 // apostrophe in the text is escaped so that it does not end the literal.
-                string json = "'" + bodyText1.Replace("'", "\\'") + "'";
+                string json = "'" + bodyText.Replace("'", "\\'") + "'";
                 return wc.UploadString(endPointURL + methodName, "POST", json);
             }
             catch (Exception ex)
@@ -289,18 +287,18 @@ namespace eRecordBusiness.Service
                 //Serialize an serverCredentials class using Data contract
                 //while respecting candidacy for serialization and ignoring private 
                 //And non serializable members.
-                var serializer1 = new DataContractJsonSerializer(clsType);
+                var serializer = new DataContractJsonSerializer(clsType);
 
 
-                MemoryStream stream1 = new MemoryStream();
-                serializer1.WriteObject(stream1, obj);
-                String bodyText1 = Encoding.UTF8.GetString(stream1.ToArray(), 0, (int)(stream1.Length));
+                MemoryStream stream = new MemoryStream();
+                serializer.WriteObject(stream, obj);
+                String bodyText = Encoding.UTF8.GetString(stream.ToArray(), 0, (int)(stream.Length));
 
                 WebClient wc = new WebClient();
                 wc.Headers.Clear();
                 wc.Headers.Add("Authorization", "Bearer " + _accessToken);
                 wc.Headers["Content-type"] = "application/json";
-                string json = "'" + bodyText1.Replace("'", "\\'") + "'";
+                string json = "'" + bodyText.Replace("'", "\\'") + "'";
                 return wc.UploadString(endPointURL1 + methodName, "POST", json);
             }
             catch (Exception ex)
