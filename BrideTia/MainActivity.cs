@@ -33,16 +33,12 @@ namespace BrideTia
         string _message = string.Empty;
         string _newLine = System.Environment.NewLine;
         private Context ctx;
-        private Dialog dialog;
         private Button login;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder builder;
-        private View view1;
         private bool shown = true;
 
         Android.Support.V7.Widget.Toolbar toolbar;
-        int itmId;
-        IMenuItem imgbtn;
         IMenu menu1;
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
@@ -354,7 +350,6 @@ namespace BrideTia
             }
             catch (Exception ex)
             {
-                bool IsConnectedToInternet = !(string.Equals(ex.HResult.ToString(), "-2146233079"));
                 Log.Error("Login Finish", ex.Message);
                 CustomLog.WriteToFile("Authenticate user error :" + ex.Message);
                 return false;
