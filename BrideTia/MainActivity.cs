@@ -39,7 +39,7 @@ namespace BrideTia
         private bool shown = true;
 
         Android.Support.V7.Widget.Toolbar toolbar;
-        IMenu menu1;
+        IMenu optionsMenu;
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -103,7 +103,7 @@ namespace BrideTia
         {
             MenuInflater inflater = MenuInflater;
             inflater.Inflate(Resource.Menu.mainmenu, menu);
-            menu1 = menu;
+            optionsMenu = menu;
             return true;
         }
         // Event Listeners
@@ -116,11 +116,11 @@ namespace BrideTia
                 {
                     BrideTia.Helpers.Settings.DemoUserSetting = "Yes";
                     shown = false;
-                    View elementTarget1 = this.FindViewById(Resource.Id.login);
+                    View loginItemView = this.FindViewById(Resource.Id.login);
                     new SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder(ctx)
                         .SetTitle("Login")
                         .SetContentText("You can login here")
-                        .SetTargetView(elementTarget1)
+                        .SetTargetView(loginItemView)
                         .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                         .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
                         .Build()
@@ -399,7 +399,7 @@ namespace BrideTia
                     builder.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
                     break;
                 case Resource.Id.btnLogin:
-                    menu1.PerformIdentifierAction(Resource.Id.login, 0);
+                    optionsMenu.PerformIdentifierAction(Resource.Id.login, 0);
                     return;
                 case Resource.Id.login:
                     return;
