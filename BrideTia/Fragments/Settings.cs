@@ -29,7 +29,7 @@ namespace BrideTia.Fragments
         private ImageView imgChangPass;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder buildr;
-        View view1, view2;
+        View view1;
         /// <summary>
         /// One checkbox row in the logout dialog; checkedItems must stay the same length as this
         /// array, because the dialog pairs them by index.
@@ -99,7 +99,6 @@ namespace BrideTia.Fragments
                 }
             };
             view1 = bnve.FindViewById(Resource.Id.navigation_logout);
-            view2 = bnve.FindViewById(Resource.Id.navigation_info);
             // Both switches are wired and initialised above but hidden here, so in practice only
             // the checkbox changes these preferences from this screen.
             swPatient.Visibility = ViewStates.Gone;
@@ -193,7 +192,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void LogOut()
         {
-            var logoutSetting = Helpers.Settings.SaveSkipPtSetting;
             if (Helpers.Settings.SaveSkipPtSetting == "Yes")//Check if Log out should show confirm message
             {
                 #region Logout Dialog
@@ -234,9 +232,7 @@ namespace BrideTia.Fragments
         /// </summary>
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            var item = option[e.Which];
-            var isChecked = e.IsChecked;
-            if (isChecked)
+            if (e.IsChecked)
             {
                 Helpers.Settings.SaveSkipPtSetting = "";
             }
