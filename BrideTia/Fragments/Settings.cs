@@ -29,7 +29,7 @@ namespace BrideTia.Fragments
         private ImageView imgChangPass;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder buildr;
-        View view1;
+        View logoutItemView;
         /// <summary>
         /// One checkbox row in the logout dialog; checkedItems must stay the same length as this
         /// array, because the dialog pairs them by index.
@@ -98,7 +98,7 @@ namespace BrideTia.Fragments
                         break;
                 }
             };
-            view1 = bnve.FindViewById(Resource.Id.navigation_logout);
+            logoutItemView = bnve.FindViewById(Resource.Id.navigation_logout);
             // Both switches are wired and initialised above but hidden here, so in practice only
             // the checkbox changes these preferences from this screen.
             swPatient.Visibility = ViewStates.Gone;
@@ -114,7 +114,7 @@ namespace BrideTia.Fragments
             buildr = new SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder(Activity)
                 .SetTitle("Logout")
                 .SetContentText("Go to new login \n from here")
-                .SetTargetView(view1)
+                .SetTargetView(logoutItemView)
                 .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                 .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
                 .SetGuideListener(this);
