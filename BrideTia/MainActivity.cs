@@ -101,8 +101,7 @@ namespace BrideTia
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            MenuInflater inflater = MenuInflater;
-            inflater.Inflate(Resource.Menu.mainmenu, menu);
+            MenuInflater.Inflate(Resource.Menu.mainmenu, menu);
             optionsMenu = menu;
             return true;
         }
