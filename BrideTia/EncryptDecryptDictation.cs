@@ -14,8 +14,6 @@ namespace BrideTia
 
             try
             {
-                string cryptFile = outputFile;
-
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 string concName = GlobalSession.UserName;
 
@@ -27,7 +25,7 @@ namespace BrideTia
                 RMCrypto.Key = pdb.GetBytes(32);
 
 
-                using (FileStream fsCrypt = new FileStream(cryptFile,
+                using (FileStream fsCrypt = new FileStream(outputFile,
                     FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                 using (CryptoStream cs = new CryptoStream(fsCrypt,
                     RMCrypto.CreateEncryptor(RMCrypto.Key, RMCrypto.IV),
