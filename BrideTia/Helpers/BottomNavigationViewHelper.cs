@@ -18,19 +18,18 @@ namespace BrideTia.Helpers
             var menuview = (BottomNavigationMenuView)view.GetChildAt(0);
             try
             {
-                var item = menuview.Class.GetDeclaredField("mShiftingMode");
-                item.Accessible=(true);
+                var shiftingModeField = menuview.Class.GetDeclaredField("mShiftingMode");
+                shiftingModeField.Accessible=(true);
                 
                 
-                item.SetBoolean(menuview, false);
-                item.Accessible=(false);
+                shiftingModeField.SetBoolean(menuview, false);
+                shiftingModeField.Accessible=(false);
 
-                for (int index = 0; index<((ViewGroup)menuview).ChildCount;index++)
+                for (int index = 0; index<menuview.ChildCount;index++)
                 {
-                    var childs = ((ViewGroup)menuview).GetChildAt(index);
-                    var items = (BottomNavigationItemView)childs;
-                    items.SetShiftingMode(false);
-                    items.SetChecked(items.ItemData.IsChecked);
+                    var itemView = (BottomNavigationItemView)menuview.GetChildAt(index);
+                    itemView.SetShiftingMode(false);
+                    itemView.SetChecked(itemView.ItemData.IsChecked);
                 }
             }
             catch (System.Exception e)
