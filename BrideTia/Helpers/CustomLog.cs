@@ -8,7 +8,7 @@ namespace BrideTia.Helpers
         private static string DirectoryPath = string.Empty;
 		private static string LogFilePath = string.Empty;
 
-		private static StreamWriter CheckForFileExists()
+		private static StreamWriter OpenLogFile()
 		{
 			StreamWriter sw;
 			bool exists = System.IO.Directory.Exists(DirectoryPath);
@@ -35,7 +35,7 @@ namespace BrideTia.Helpers
 
 			try
 			{
-				StreamWriter logStreamWriter = CheckForFileExists();
+				StreamWriter logStreamWriter = OpenLogFile();
 
 				FileInfo logFileInfo = new FileInfo(LogFilePath);
 				/// checking the file size
@@ -46,7 +46,7 @@ namespace BrideTia.Helpers
 					logStreamWriter.Close();
 					/// backing up the logfile and creating a new file if this exceeds the limit
 					logFileInfo.MoveTo(DirectoryPath + backUpFilename);
-					logStreamWriter = CheckForFileExists();
+					logStreamWriter = OpenLogFile();
 				}
 				logStreamWriter.WriteLine(DateTime.Now.ToString() + "  ---  " + textToLog.Replace("\r\n", " "));
 				logStreamWriter.Close();
