@@ -58,7 +58,7 @@ namespace BrideTia
 
 		public int getProgressPercentage(long currentDuration, long totalDuration)
 		{
-			double percentage = (double)0;
+			double percentage = 0;
 
 			long currentSeconds = (int)(currentDuration / 1000);
 			long totalSeconds = (int)(totalDuration / 1000);
@@ -73,7 +73,7 @@ namespace BrideTia
 		public int progressToTimer(int progress, int totalDuration)
 		{
 			int currentDuration = 0;
-			totalDuration = (int)(totalDuration / 1000);
+			totalDuration = totalDuration / 1000;
 			currentDuration = (int)((((double)progress) / 100) * totalDuration);
 
 			// return current duration in milliseconds
