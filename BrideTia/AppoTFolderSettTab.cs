@@ -48,9 +48,9 @@ namespace BrideTia
             tabLayout.AddTab(secondTab);
 
             // Attach all tabs to tablayout
-            TabLayout.Tab Settings = tabLayout.NewTab();
-            Settings.SetText("Settings");
-            tabLayout.AddTab(Settings);
+            TabLayout.Tab settingsTab = tabLayout.NewTab();
+            settingsTab.SetText("Settings");
+            tabLayout.AddTab(settingsTab);
 
             if (GlobalSession.ForLanding == "Login")
             {
