@@ -33,17 +33,13 @@ namespace BrideTia
         string _message = string.Empty;
         string _newLine = System.Environment.NewLine;
         private Context ctx;
-        private Dialog dialog;
         private Button login;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder builder;
-        private View view1;
         private bool shown = true;
 
         Android.Support.V7.Widget.Toolbar toolbar;
-        int itmId;
-        IMenuItem imgbtn;
-        IMenu menu1;
+        IMenu optionsMenu;
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -105,9 +101,8 @@ namespace BrideTia
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            MenuInflater inflater = MenuInflater;
-            inflater.Inflate(Resource.Menu.mainmenu, menu);
-            menu1 = menu;
+            MenuInflater.Inflate(Resource.Menu.mainmenu, menu);
+            optionsMenu = menu;
             return true;
         }
         // Event Listeners
@@ -120,11 +115,11 @@ namespace BrideTia
                 {
                     BrideTia.Helpers.Settings.DemoUserSetting = "Yes";
                     shown = false;
-                    View elementTarget1 = this.FindViewById(Resource.Id.login);
+                    View loginItemView = this.FindViewById(Resource.Id.login);
                     new SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder(ctx)
                         .SetTitle("Login")
                         .SetContentText("You can login here")
-                        .SetTargetView(elementTarget1)
+                        .SetTargetView(loginItemView)
                         .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                         .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
                         .Build()
@@ -354,7 +349,6 @@ namespace BrideTia
             }
             catch (Exception ex)
             {
-                bool IsConnectedToInternet = !(string.Equals(ex.HResult.ToString(), "-2146233079"));
                 Log.Error("Login Finish", ex.Message);
                 CustomLog.WriteToFile("Authenticate user error :" + ex.Message);
                 return false;
@@ -404,7 +398,7 @@ namespace BrideTia
                     builder.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
                     break;
                 case Resource.Id.btnLogin:
-                    menu1.PerformIdentifierAction(Resource.Id.login, 0);
+                    optionsMenu.PerformIdentifierAction(Resource.Id.login, 0);
                     return;
                 case Resource.Id.login:
                     return;
