@@ -674,7 +674,7 @@ namespace BrideTia
 
                 // GlobalSession.TID has to be set before the replacement fragment is created,
                 // because its OnCreateView reads the id from there.
-                GlobalSession.TID = (int)tId;
+                GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn + 1)).AudioId;
                 InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
                 infofragment.fragment = new Transcription(); //your new fragment to replace with
@@ -713,7 +713,7 @@ namespace BrideTia
 
                 tId = (int)newList.ElementAtOrDefault((positn + 1)).TID;
 
-                GlobalSession.TID = (int)tId;
+                GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn + 1)).AudioId;
                 InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
                 infofragment.fragment = new Transcription(); //your new fragment to replace with
@@ -751,7 +751,7 @@ namespace BrideTia
 
 
                 tId = (int)newList.ElementAtOrDefault((positn - 1)).TID;
-                GlobalSession.TID = (int)tId;
+                GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn - 1)).AudioId;
                 
                 InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
