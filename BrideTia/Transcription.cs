@@ -207,8 +207,8 @@ namespace BrideTia
                 inflater.Inflate(Resource.Menu.Eram_menu, menu);
                 // GetItem uses positions, so these indices depend on the item order in Eram_menu.
                 // Reordering that menu changes which items get restyled or hidden.
-                var action_share = menu.GetItem(4);
-                action_share.SetIcon(Resource.Drawable.honeycomb_tab_active);
+                var editItem = menu.GetItem(4);
+                editItem.SetIcon(Resource.Drawable.honeycomb_tab_active);
                 // The menu is kept so that OnDismiss can trigger the edit item when the help tour
                 // gets there.
                 menu1 = menu;

@@ -421,8 +421,8 @@ namespace BrideTia.Fragments
             // Menu items are picked by position in transcriptioninfo_actions: index 4 is edit, 2
             // is complete and 3 is complete-next. Reordering the menu resource changes which items
             // these lines affect.
-            var shareItem = menu.GetItem(4);
-            shareItem.SetIcon(Resource.Drawable.edit1);
+            var editItem = menu.GetItem(4);
+            editItem.SetIcon(Resource.Drawable.edit1);
 
             menu1 = menu;
 
