@@ -217,10 +217,10 @@ namespace BrideTia
                 // compares as false, so nothing is hidden.
                 if (statID > 22 )
                 {
-                    IMenuItem mItemmn1 = menu.GetItem(2);
-                    IMenuItem mItemmnt2 = menu.GetItem(3);
-                    mItemmn1.SetVisible(false);
-                    mItemmnt2.SetVisible(false);
+                    IMenuItem completeItem = menu.GetItem(2);
+                    IMenuItem completeNextItem = menu.GetItem(3);
+                    completeItem.SetVisible(false);
+                    completeNextItem.SetVisible(false);
                 }
 
             }
