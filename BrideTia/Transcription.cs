@@ -378,7 +378,7 @@ namespace BrideTia
                 // With no transcription id (0), the edited text stays only in memory.
                 if (tId > 0)
                 {
-                    int resp = await UpdateTranscriptionByTranscriptionId(tId, transcription);
+                    await UpdateTranscriptionByTranscriptionId(tId, transcription);
                     InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
                     infofragment.fragment = new Transcription(); //your new fragment to replace with
                     infofragment.fm = this.FragmentManager;
@@ -399,8 +399,6 @@ namespace BrideTia
 
         private void LogOut()
         {
-            var switchval = Settings.SaveSkipPtSetting;
-
             // "Yes" means the confirmation dialog is shown. Any other value logs out straight
             // away.
             if (Settings.SaveSkipPtSetting == "Yes")
@@ -445,7 +443,6 @@ namespace BrideTia
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
 
-            var rsetst = option[e.Which];
             var isChecked = e.IsChecked;
             if (isChecked)
             {

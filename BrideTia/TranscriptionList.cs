@@ -33,7 +33,6 @@ namespace BrideTia
             progress.SetCancelable(false);
             progress.Show();
             // Create your application here
-            string myvalues = Intent.GetStringExtra("MyData") ?? "Data not available";
             string sat = Intent.GetStringExtra("sat") ?? "Data not available";
 
             var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);

@@ -482,7 +482,7 @@ namespace BrideTia.Fragments
                         // is never stored.
                         string comments = txtComments.Text.Trim();
                         //edit now has to save data; UpdateCommentByTId tells whether it was saved
-                        var tIdUpdateResult = UpdateCommentByTId(tId, comments);
+                        UpdateCommentByTId(tId, comments);
                         txtComments.Enabled = false;
                         item.SetIcon(Resource.Drawable.edit1);
                     }
@@ -606,7 +606,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void LogOut()
         {
-            var skips = BrideTia.Helpers.Settings.SaveSkipPtSetting;
             if (BrideTia.Helpers.Settings.SaveSkipPtSetting == "Yes")
             {
                 logoutbuilder = new Android.App.AlertDialog.Builder(Activity);
@@ -648,7 +647,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            string selected = option[e.Which];
             bool isChecked = e.IsChecked;
             if (isChecked)
             {
