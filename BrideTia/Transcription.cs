@@ -56,20 +56,16 @@ namespace BrideTia
         public List<SearchTranscriptions> lstSource1;
         public List<SearchTranscriptions> newList;
         int sortIndex;
-        Context ctx;
-        Dialog dialog;
         GuideView mGuideView;
         private GuideView.Builder buildr;
         private View view1;
         private View view2;
-        private View view3;
         bool shown;
         IMenu menu1;
         private AppCompatActivity activit;
 
         private AlertDialog.Builder logoutbuilder;
         private AlertDialog logoutalert;
-        Java.Util.Timer t;
 
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -83,7 +79,6 @@ namespace BrideTia
             // Everything below needs the host to be an AppCompatActivity with a support action
             // bar, because the cast and SupportActionBar call assume it.
             var view = inflater.Inflate(Resource.Layout.Fragment_Transcription, container, false);
-            ctx = this.Activity;
             activit = (AppCompatActivity)this.Activity;
             activit.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SetHasOptionsMenu(true);
@@ -114,7 +109,6 @@ namespace BrideTia
             };
             view1 = bottomNav.FindViewById(Resource.Id.bar_Refresh);
             view2 = bottomNav.FindViewById(Resource.Id.bar_Logout);
-            view3 = bottomNav.FindViewById(Resource.Id.bar_Help);
 
             webview = (WebView)view.FindViewById(Resource.Id.webView);
             progress = new ProgressDialog(this.Activity);

@@ -46,9 +46,7 @@ namespace BrideTia.Fragments
         private GuideView.Builder buildr;
         View view1;
         View view2;
-        View view3;
         View view4;
-        View view5;
         bool shown = false;
         IMenu menu1;
         IMenu imenu;
@@ -130,7 +128,6 @@ namespace BrideTia.Fragments
             //Child View
             view1 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_ref);
             view2 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_logout);
-            view3 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_tool);
 
             // Only a positive session TID is taken. Otherwise tId stays null and no comments are
             // requested.
