@@ -213,8 +213,7 @@ namespace BrideTia.Fragments
             // alert shows instead of an out-of-range read.
             if (count > listItem + 1)
             {
-                var value = newList.ElementAtOrDefault(listItem + 1).TID.Value;
-                tId = value;
+                tId = newList.ElementAtOrDefault(listItem + 1).TID.Value;
                 // GlobalSession must be updated before the new fragment is committed, because the
                 // replacement Comments reads GlobalSession.TID in OnCreateView to pick what to
                 // load.
@@ -251,8 +250,7 @@ namespace BrideTia.Fragments
             // alert.
             if (listItem - 1 >= 0)
             {
-                var value = newList.ElementAtOrDefault(listItem - 1).TID.Value;
-                tId = value;
+                tId = newList.ElementAtOrDefault(listItem - 1).TID.Value;
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(listItem - 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
@@ -381,8 +379,7 @@ namespace BrideTia.Fragments
             var listItem = newList.FindIndex(nd => nd.TID == tId);
             if (count > listItem + 1)
             {
-                var value = newList.ElementAtOrDefault(listItem + 1).TID.Value;
-                tId = value;
+                tId = newList.ElementAtOrDefault(listItem + 1).TID.Value;
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(listItem + 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
