@@ -208,17 +208,17 @@ namespace BrideTia.Fragments
         private void GetnextTranscription()
         {
             var count = newList.Count;
-            var listItem = newList.FindIndex(nd => nd.TID == tId);
+            var position = newList.FindIndex(nd => nd.TID == tId);
             // With 5 items and the current item at index 4, 5 > 5 is false, so the end-of-list
             // alert shows instead of an out-of-range read.
-            if (count > listItem + 1)
+            if (count > position + 1)
             {
-                tId = newList.ElementAtOrDefault(listItem + 1).TID.Value;
+                tId = newList.ElementAtOrDefault(position + 1).TID.Value;
                 // GlobalSession must be updated before the new fragment is committed, because the
                 // replacement Comments reads GlobalSession.TID in OnCreateView to pick what to
                 // load.
                 GlobalSession.TID = tId;
-                GlobalSession.AdoID = newList.ElementAtOrDefault(listItem + 1).AudioId;
+                GlobalSession.AdoID = newList.ElementAtOrDefault(position + 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
                 // A fresh Comments fragment replaces this one, so the menu, the edit state and the
                 // comments are rebuilt for the new tId.
@@ -244,15 +244,15 @@ namespace BrideTia.Fragments
         private void GetPreviousTranscription()
         {
             var count = newList.Count;
-            var listItem = newList.FindIndex(nd => nd.TID == tId);
+            var position = newList.FindIndex(nd => nd.TID == tId);
 
             // Index 0 has no predecessor, and an absent tId gives -1 - 1, so both cases show the
             // alert.
-            if (listItem - 1 >= 0)
+            if (position - 1 >= 0)
             {
-                tId = newList.ElementAtOrDefault(listItem - 1).TID.Value;
+                tId = newList.ElementAtOrDefault(position - 1).TID.Value;
                 GlobalSession.TID = tId;
-                GlobalSession.AdoID = newList.ElementAtOrDefault(listItem - 1).AudioId;
+                GlobalSession.AdoID = newList.ElementAtOrDefault(position - 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
                 obj.fragment = new Comments();
                 obj.fm = FragmentManager;
@@ -376,12 +376,12 @@ namespace BrideTia.Fragments
         private void GetnextTranscriptionForCompleteNext()
         {
             var count = newList.Count;
-            var listItem = newList.FindIndex(nd => nd.TID == tId);
-            if (count > listItem + 1)
+            var position = newList.FindIndex(nd => nd.TID == tId);
+            if (count > position + 1)
             {
-                tId = newList.ElementAtOrDefault(listItem + 1).TID.Value;
+                tId = newList.ElementAtOrDefault(position + 1).TID.Value;
                 GlobalSession.TID = tId;
-                GlobalSession.AdoID = newList.ElementAtOrDefault(listItem + 1).AudioId;
+                GlobalSession.AdoID = newList.ElementAtOrDefault(position + 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
                 obj.fragment = new Comments();
                 obj.fm = FragmentManager;
