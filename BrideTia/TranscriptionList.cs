@@ -72,14 +72,14 @@ namespace BrideTia
         {
             if (CrossConnectivity.Current.IsConnected)
             {
-                var item = lstSource[e.Position].TID;
+                var tid = lstSource[e.Position].TID;
 
-                if (item != null)
+                if (tid != null)
                 {
-                    if (item > 0)
+                    if (tid > 0)
                     {
                         var myIntent = new Intent(this, typeof(InfoTransCommentTab));
-                        string str = item.ToString();
+                        string str = tid.ToString();
                         GlobalSession.PatientName = lstSource[e.Position].Patient;
 
                         myIntent.PutExtra("MyData", str);
