@@ -172,9 +172,7 @@ namespace BrideTia.Fragments
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             // processes responses
-            HttpResponseMessage message = response;
-            var responseText = await message.Content.ReadAsStringAsync();
-            string content = responseText;
+            string content = await response.Content.ReadAsStringAsync();
 
             int cs = JsonConvert.DeserializeObject<int>(content);
            
@@ -301,9 +299,7 @@ namespace BrideTia.Fragments
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptName + "&ptId=" + ptId + "&DocTypeId=" + docTypeId + "&LocId=" + locId + "&TID=" + tid + "&Appo1=" + appDate + "&Appo2=" + appDate1 + "&CreatedON=" + createdOn + "&CreatedON1=" + createdOn1 + "&statusID=" + statusId);
                 // processes responses
-                HttpResponseMessage message = response;
-                var responseText = await message.Content.ReadAsStringAsync();
-                string content = responseText;
+                string content = await response.Content.ReadAsStringAsync();
 
                 lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(content);
 
@@ -351,9 +347,7 @@ namespace BrideTia.Fragments
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             // processes responses
-            HttpResponseMessage message = response;
-            var responseText = await message.Content.ReadAsStringAsync();
-            string content = responseText;
+            string content = await response.Content.ReadAsStringAsync();
 
             int cs = JsonConvert.DeserializeObject<int>(content);
 
@@ -527,9 +521,7 @@ namespace BrideTia.Fragments
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/GetComment?tid="+tId);
                 // processes responses
-                HttpResponseMessage message = response;
-                var responseText = await message.Content.ReadAsStringAsync();
-                string content = responseText;
+                string content = await response.Content.ReadAsStringAsync();
 
                 var comment = JsonConvert.DeserializeObject<string>(content);
                 txtComments.Text = comment;
@@ -562,9 +554,7 @@ namespace BrideTia.Fragments
                 // string. A null comment is sent as empty.
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/UpdateCommentByTId?transId=" + tid + "&comment=" + Uri.EscapeDataString(comment ?? string.Empty));
                 // processes responses
-                HttpResponseMessage message = response;
-                var responseText = await message.Content.ReadAsStringAsync();
-                string content = responseText;
+                string content = await response.Content.ReadAsStringAsync();
 
                 int cs = JsonConvert.DeserializeObject<int>(content);
                 // A positive result means the comment was stored.
