@@ -293,9 +293,7 @@ namespace BrideTia
                     var content = await response.Content.ReadAsStringAsync();
                     client.Dispose();
 
-                    var contentstr = content.ToString();
-
-                    var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
+                    var contentobj = JsonConvert.DeserializeObject<string>(content);
 
                     transcription = contentobj;
 
@@ -332,9 +330,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-
-                var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
+                var contentobj = JsonConvert.DeserializeObject<string>(content);
 
                 // The HTML is loaded inline. The deserialized string is the HTML itself, not a path
                 // to it; with a base URL it is taken as UTF-8 text, so a # or % in the letter is not
@@ -464,8 +460,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-                var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
+                var contentobj = JsonConvert.DeserializeObject<int>(content);
 
                 return contentobj;
             }
@@ -489,8 +484,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-                var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
+                var contentobj = JsonConvert.DeserializeObject<string>(content);
                 dtnstring = contentobj;
             }
             catch (Exception)
@@ -542,9 +536,7 @@ namespace BrideTia
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
             client.Dispose();
-            var contentstr = content.ToString();
-
-            var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
+            var contentobj = JsonConvert.DeserializeObject<int>(content);
             if(contentobj > 0)
             {
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
@@ -602,8 +594,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-                lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(contentstr);
+                lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(content);
 
                 // The first ordering by AudioId is always replaced by the sortIndex branch below:
                 // 0 sorts by date, 1 by patient, 2 by TID, and any other value by AudioId.
@@ -774,9 +765,7 @@ namespace BrideTia
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tId + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
             client.Dispose();
-            var contentstr = content.ToString();
-
-            var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
+            var contentobj = JsonConvert.DeserializeObject<int>(content);
             if (contentobj > 0)
             {
                 GlobalSession.ForLanding = "TransInfo";
