@@ -303,7 +303,7 @@ namespace BrideTia
                     progress.Hide();
                     AlertDialog.Builder alertDialog1 = new AlertDialog.Builder(this.Activity);
                     alertDialog1.SetTitle("Error");
-                    alertDialog1.SetMessage(e.Message.ToString());
+                    alertDialog1.SetMessage(e.Message);
                     alertDialog1.SetNeutralButton("Ok", (s, ee) =>
                     {
                         alertDialog1.Dispose();
@@ -345,7 +345,7 @@ namespace BrideTia
                 progress.Hide();
                 AlertDialog.Builder alertDialog1 = new AlertDialog.Builder(this.Activity);
                 alertDialog1.SetTitle("Error");
-                alertDialog1.SetMessage(e.Message.ToString());
+                alertDialog1.SetMessage(e.Message);
                 alertDialog1.SetNeutralButton("Ok", (s, ee) =>
                 {
                     alertDialog1.Dispose();
