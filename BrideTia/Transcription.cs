@@ -475,7 +475,7 @@ namespace BrideTia
         /// </summary>
         public async Task<string> TranscriptionUpdate(int transcriptionId, string transcription)
         {
-            string dtnstring="";
+            string result="";
             try
             {
 
@@ -485,14 +485,14 @@ namespace BrideTia
                 client.Dispose();
 
                 var contentobj = JsonConvert.DeserializeObject<string>(content);
-                dtnstring = contentobj;
+                result = contentobj;
             }
             catch (Exception)
             {
-                dtnstring = "";
+                result = "";
             }
 
-            return dtnstring;
+            return result;
         }
 
         /// <summary>
