@@ -173,8 +173,6 @@ namespace BrideTia
         }
         public void ShowShowCaseView1()
         {
-            View view = this.Activity.FindViewById(Resource.Id.action_edit);
-
             buildr = new GuideView.Builder(this.Activity)
           .SetTitle("Refresh").SetContentText("Refresh transcription data \n from here")
               .SetTargetView(view1).SetGravity(Gravity.Center)
