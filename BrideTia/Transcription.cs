@@ -58,8 +58,8 @@ namespace BrideTia
         int sortIndex;
         GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1;
-        private View view2;
+        private View refreshView;
+        private View logoutView;
         bool shown;
         IMenu menu1;
         private AppCompatActivity activit;
@@ -107,8 +107,8 @@ namespace BrideTia
 
                 }
             };
-            view1 = bottomNav.FindViewById(Resource.Id.bar_Refresh);
-            view2 = bottomNav.FindViewById(Resource.Id.bar_Logout);
+            refreshView = bottomNav.FindViewById(Resource.Id.bar_Refresh);
+            logoutView = bottomNav.FindViewById(Resource.Id.bar_Logout);
 
             webview = (WebView)view.FindViewById(Resource.Id.webView);
             progress = new ProgressDialog(this.Activity);
@@ -163,7 +163,7 @@ namespace BrideTia
         {
             buildr = new GuideView.Builder(this.Activity)
          .SetTitle("Refresh").SetContentText("Refresh transcription data \n from here")
-             .SetTargetView(view1).SetGravity(Gravity.Center)
+             .SetTargetView(refreshView).SetGravity(Gravity.Center)
              .SetDismissType(DismissType.Outside)
              .SetGuideListener(this);
 
@@ -175,7 +175,7 @@ namespace BrideTia
         {
             buildr = new GuideView.Builder(this.Activity)
           .SetTitle("Refresh").SetContentText("Refresh transcription data \n from here")
-              .SetTargetView(view1).SetGravity(Gravity.Center)
+              .SetTargetView(refreshView).SetGravity(Gravity.Center)
               .SetDismissType(DismissType.Outside)
               .SetGuideListener(this);
 
@@ -507,7 +507,7 @@ namespace BrideTia
                 case Resource.Id.bar_Refresh:
                     // The target is changed first, and then the title, text and gravity are set on
                     // the same builder. The Build call after the switch picks all of them up.
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(Gravity.Center);
