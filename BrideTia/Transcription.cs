@@ -56,20 +56,16 @@ namespace BrideTia
         public List<SearchTranscriptions> lstSource1;
         public List<SearchTranscriptions> newList;
         int sortIndex;
-        Context ctx;
-        Dialog dialog;
         GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1;
-        private View view2;
-        private View view3;
+        private View refreshView;
+        private View logoutView;
         bool shown;
         IMenu menu1;
         private AppCompatActivity activit;
 
         private AlertDialog.Builder logoutbuilder;
         private AlertDialog logoutalert;
-        Java.Util.Timer t;
 
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -83,7 +79,6 @@ namespace BrideTia
             // Everything below needs the host to be an AppCompatActivity with a support action
             // bar, because the cast and SupportActionBar call assume it.
             var view = inflater.Inflate(Resource.Layout.Fragment_Transcription, container, false);
-            ctx = this.Activity;
             activit = (AppCompatActivity)this.Activity;
             activit.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SetHasOptionsMenu(true);
@@ -112,9 +107,8 @@ namespace BrideTia
 
                 }
             };
-            view1 = bottomNav.FindViewById(Resource.Id.bar_Refresh);
-            view2 = bottomNav.FindViewById(Resource.Id.bar_Logout);
-            view3 = bottomNav.FindViewById(Resource.Id.bar_Help);
+            refreshView = bottomNav.FindViewById(Resource.Id.bar_Refresh);
+            logoutView = bottomNav.FindViewById(Resource.Id.bar_Logout);
 
             webview = (WebView)view.FindViewById(Resource.Id.webView);
             progress = new ProgressDialog(this.Activity);
@@ -169,7 +163,7 @@ namespace BrideTia
         {
             buildr = new GuideView.Builder(this.Activity)
          .SetTitle("Refresh").SetContentText("Refresh transcription data \n from here")
-             .SetTargetView(view1).SetGravity(Gravity.Center)
+             .SetTargetView(refreshView).SetGravity(Gravity.Center)
              .SetDismissType(DismissType.Outside)
              .SetGuideListener(this);
 
@@ -179,11 +173,9 @@ namespace BrideTia
         }
         public void ShowShowCaseView1()
         {
-            View view = this.Activity.FindViewById(Resource.Id.action_edit);
-
             buildr = new GuideView.Builder(this.Activity)
           .SetTitle("Refresh").SetContentText("Refresh transcription data \n from here")
-              .SetTargetView(view1).SetGravity(Gravity.Center)
+              .SetTargetView(refreshView).SetGravity(Gravity.Center)
               .SetDismissType(DismissType.Outside)
               .SetGuideListener(this);
 
@@ -207,8 +199,8 @@ namespace BrideTia
                 inflater.Inflate(Resource.Menu.Eram_menu, menu);
                 // GetItem uses positions, so these indices depend on the item order in Eram_menu.
                 // Reordering that menu changes which items get restyled or hidden.
-                var action_share = menu.GetItem(4);
-                action_share.SetIcon(Resource.Drawable.honeycomb_tab_active);
+                var editItem = menu.GetItem(4);
+                editItem.SetIcon(Resource.Drawable.honeycomb_tab_active);
                 // The menu is kept so that OnDismiss can trigger the edit item when the help tour
                 // gets there.
                 menu1 = menu;
@@ -217,10 +209,10 @@ namespace BrideTia
                 // compares as false, so nothing is hidden.
                 if (statID > 22 )
                 {
-                    IMenuItem mItemmn1 = menu.GetItem(2);
-                    IMenuItem mItemmnt2 = menu.GetItem(3);
-                    mItemmn1.SetVisible(false);
-                    mItemmnt2.SetVisible(false);
+                    IMenuItem completeItem = menu.GetItem(2);
+                    IMenuItem completeNextItem = menu.GetItem(3);
+                    completeItem.SetVisible(false);
+                    completeNextItem.SetVisible(false);
                 }
 
             }
@@ -299,9 +291,7 @@ namespace BrideTia
                     var content = await response.Content.ReadAsStringAsync();
                     client.Dispose();
 
-                    var contentstr = content.ToString();
-
-                    var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
+                    var contentobj = JsonConvert.DeserializeObject<string>(content);
 
                     transcription = contentobj;
 
@@ -311,7 +301,7 @@ namespace BrideTia
                     progress.Hide();
                     AlertDialog.Builder alertDialog1 = new AlertDialog.Builder(this.Activity);
                     alertDialog1.SetTitle("Error");
-                    alertDialog1.SetMessage(e.Message.ToString());
+                    alertDialog1.SetMessage(e.Message);
                     alertDialog1.SetNeutralButton("Ok", (s, ee) =>
                     {
                         alertDialog1.Dispose();
@@ -338,9 +328,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-
-                var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
+                var contentobj = JsonConvert.DeserializeObject<string>(content);
 
                 // The HTML is loaded inline. The deserialized string is the HTML itself, not a path
                 // to it; with a base URL it is taken as UTF-8 text, so a # or % in the letter is not
@@ -355,7 +343,7 @@ namespace BrideTia
                 progress.Hide();
                 AlertDialog.Builder alertDialog1 = new AlertDialog.Builder(this.Activity);
                 alertDialog1.SetTitle("Error");
-                alertDialog1.SetMessage(e.Message.ToString());
+                alertDialog1.SetMessage(e.Message);
                 alertDialog1.SetNeutralButton("Ok", (s, ee) =>
                 {
                     alertDialog1.Dispose();
@@ -378,7 +366,7 @@ namespace BrideTia
                 // With no transcription id (0), the edited text stays only in memory.
                 if (tId > 0)
                 {
-                    int resp = await UpdateTranscriptionByTranscriptionId(tId, transcription);
+                    await UpdateTranscriptionByTranscriptionId(tId, transcription);
                     InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
                     infofragment.fragment = new Transcription(); //your new fragment to replace with
                     infofragment.fm = this.FragmentManager;
@@ -399,8 +387,6 @@ namespace BrideTia
 
         private void LogOut()
         {
-            var switchval = Settings.SaveSkipPtSetting;
-
             // "Yes" means the confirmation dialog is shown. Any other value logs out straight
             // away.
             if (Settings.SaveSkipPtSetting == "Yes")
@@ -445,7 +431,6 @@ namespace BrideTia
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
 
-            var rsetst = option[e.Which];
             var isChecked = e.IsChecked;
             if (isChecked)
             {
@@ -473,8 +458,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-                var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
+                var contentobj = JsonConvert.DeserializeObject<int>(content);
 
                 return contentobj;
             }
@@ -489,7 +473,7 @@ namespace BrideTia
         /// </summary>
         public async Task<string> TranscriptionUpdate(int transcriptionId, string transcription)
         {
-            string dtnstring="";
+            string result="";
             try
             {
 
@@ -498,16 +482,15 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-                var contentobj = JsonConvert.DeserializeObject<string>(contentstr);
-                dtnstring = contentobj;
+                var contentobj = JsonConvert.DeserializeObject<string>(content);
+                result = contentobj;
             }
             catch (Exception)
             {
-                dtnstring = "";
+                result = "";
             }
 
-            return dtnstring;
+            return result;
         }
 
         /// <summary>
@@ -524,7 +507,7 @@ namespace BrideTia
                 case Resource.Id.bar_Refresh:
                     // The target is changed first, and then the title, text and gravity are set on
                     // the same builder. The Build call after the switch picks all of them up.
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(Gravity.Center);
@@ -551,9 +534,7 @@ namespace BrideTia
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
             client.Dispose();
-            var contentstr = content.ToString();
-
-            var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
+            var contentobj = JsonConvert.DeserializeObject<int>(content);
             if(contentobj > 0)
             {
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
@@ -611,8 +592,7 @@ namespace BrideTia
                 var content = await response.Content.ReadAsStringAsync();
                 client.Dispose();
 
-                var contentstr = content.ToString();
-                lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(contentstr);
+                lstSource1 = JsonConvert.DeserializeObject<List<SearchTranscriptions>>(content);
 
                 // The first ordering by AudioId is always replaced by the sortIndex branch below:
                 // 0 sorts by date, 1 by patient, 2 by TID, and any other value by AudioId.
@@ -674,7 +654,7 @@ namespace BrideTia
 
                 // GlobalSession.TID has to be set before the replacement fragment is created,
                 // because its OnCreateView reads the id from there.
-                GlobalSession.TID = (int)tId;
+                GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn + 1)).AudioId;
                 InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
                 infofragment.fragment = new Transcription(); //your new fragment to replace with
@@ -713,7 +693,7 @@ namespace BrideTia
 
                 tId = (int)newList.ElementAtOrDefault((positn + 1)).TID;
 
-                GlobalSession.TID = (int)tId;
+                GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn + 1)).AudioId;
                 InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
                 infofragment.fragment = new Transcription(); //your new fragment to replace with
@@ -751,7 +731,7 @@ namespace BrideTia
 
 
                 tId = (int)newList.ElementAtOrDefault((positn - 1)).TID;
-                GlobalSession.TID = (int)tId;
+                GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn - 1)).AudioId;
                 
                 InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
@@ -783,9 +763,7 @@ namespace BrideTia
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tId + "&csid=" + csid);
             var content = await response.Content.ReadAsStringAsync();
             client.Dispose();
-            var contentstr = content.ToString();
-
-            var contentobj = JsonConvert.DeserializeObject<int>(contentstr);
+            var contentobj = JsonConvert.DeserializeObject<int>(content);
             if (contentobj > 0)
             {
                 GlobalSession.ForLanding = "TransInfo";

@@ -33,7 +33,6 @@ namespace BrideTia
             progress.SetCancelable(false);
             progress.Show();
             // Create your application here
-            string myvalues = Intent.GetStringExtra("MyData") ?? "Data not available";
             string sat = Intent.GetStringExtra("sat") ?? "Data not available";
 
             var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
@@ -73,14 +72,14 @@ namespace BrideTia
         {
             if (CrossConnectivity.Current.IsConnected)
             {
-                var item = lstSource[e.Position].TID;
+                var tid = lstSource[e.Position].TID;
 
-                if (item != null)
+                if (tid != null)
                 {
-                    if (item > 0)
+                    if (tid > 0)
                     {
                         var myIntent = new Intent(this, typeof(InfoTransCommentTab));
-                        string str = item.ToString();
+                        string str = tid.ToString();
                         GlobalSession.PatientName = lstSource[e.Position].Patient;
 
                         myIntent.PutExtra("MyData", str);

@@ -46,9 +46,7 @@ namespace BrideTia.Fragments
         private GuideView.Builder buildr;
         View view1;
         View view2;
-        View view3;
         View view4;
-        View view5;
         bool shown = false;
         IMenu menu1;
         IMenu imenu;
@@ -130,7 +128,6 @@ namespace BrideTia.Fragments
             //Child View
             view1 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_ref);
             view2 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_logout);
-            view3 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_tool);
 
             // Only a positive session TID is taken. Otherwise tId stays null and no comments are
             // requested.
@@ -175,9 +172,7 @@ namespace BrideTia.Fragments
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             // processes responses
-            HttpResponseMessage message = response;
-            var responseText = await message.Content.ReadAsStringAsync();
-            string content = responseText;
+            string content = await response.Content.ReadAsStringAsync();
 
             int cs = JsonConvert.DeserializeObject<int>(content);
            
@@ -211,18 +206,17 @@ namespace BrideTia.Fragments
         private void GetnextTranscription()
         {
             var count = newList.Count;
-            var listItem = newList.FindIndex(nd => nd.TID == tId);
+            var position = newList.FindIndex(nd => nd.TID == tId);
             // With 5 items and the current item at index 4, 5 > 5 is false, so the end-of-list
             // alert shows instead of an out-of-range read.
-            if (count > listItem + 1)
+            if (count > position + 1)
             {
-                var value = newList.ElementAtOrDefault(listItem + 1).TID.Value;
-                tId = value;
+                tId = newList.ElementAtOrDefault(position + 1).TID.Value;
                 // GlobalSession must be updated before the new fragment is committed, because the
                 // replacement Comments reads GlobalSession.TID in OnCreateView to pick what to
                 // load.
                 GlobalSession.TID = tId;
-                GlobalSession.AdoID = newList.ElementAtOrDefault(listItem + 1).AudioId;
+                GlobalSession.AdoID = newList.ElementAtOrDefault(position + 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
                 // A fresh Comments fragment replaces this one, so the menu, the edit state and the
                 // comments are rebuilt for the new tId.
@@ -248,16 +242,15 @@ namespace BrideTia.Fragments
         private void GetPreviousTranscription()
         {
             var count = newList.Count;
-            var listItem = newList.FindIndex(nd => nd.TID == tId);
+            var position = newList.FindIndex(nd => nd.TID == tId);
 
             // Index 0 has no predecessor, and an absent tId gives -1 - 1, so both cases show the
             // alert.
-            if (listItem - 1 >= 0)
+            if (position - 1 >= 0)
             {
-                var value = newList.ElementAtOrDefault(listItem - 1).TID.Value;
-                tId = value;
+                tId = newList.ElementAtOrDefault(position - 1).TID.Value;
                 GlobalSession.TID = tId;
-                GlobalSession.AdoID = newList.ElementAtOrDefault(listItem - 1).AudioId;
+                GlobalSession.AdoID = newList.ElementAtOrDefault(position - 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
                 obj.fragment = new Comments();
                 obj.fm = FragmentManager;
@@ -306,9 +299,7 @@ namespace BrideTia.Fragments
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + ptName + "&ptId=" + ptId + "&DocTypeId=" + docTypeId + "&LocId=" + locId + "&TID=" + tid + "&Appo1=" + appDate + "&Appo2=" + appDate1 + "&CreatedON=" + createdOn + "&CreatedON1=" + createdOn1 + "&statusID=" + statusId);
                 // processes responses
-                HttpResponseMessage message = response;
-                var responseText = await message.Content.ReadAsStringAsync();
-                string content = responseText;
+                string content = await response.Content.ReadAsStringAsync();
 
                 lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(content);
 
@@ -356,9 +347,7 @@ namespace BrideTia.Fragments
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
             // processes responses
-            HttpResponseMessage message = response;
-            var responseText = await message.Content.ReadAsStringAsync();
-            string content = responseText;
+            string content = await response.Content.ReadAsStringAsync();
 
             int cs = JsonConvert.DeserializeObject<int>(content);
 
@@ -381,13 +370,12 @@ namespace BrideTia.Fragments
         private void GetnextTranscriptionForCompleteNext()
         {
             var count = newList.Count;
-            var listItem = newList.FindIndex(nd => nd.TID == tId);
-            if (count > listItem + 1)
+            var position = newList.FindIndex(nd => nd.TID == tId);
+            if (count > position + 1)
             {
-                var value = newList.ElementAtOrDefault(listItem + 1).TID.Value;
-                tId = value;
+                tId = newList.ElementAtOrDefault(position + 1).TID.Value;
                 GlobalSession.TID = tId;
-                GlobalSession.AdoID = newList.ElementAtOrDefault(listItem + 1).AudioId;
+                GlobalSession.AdoID = newList.ElementAtOrDefault(position + 1).AudioId;
                 InfoTransCommentTab obj = new InfoTransCommentTab();
                 obj.fragment = new Comments();
                 obj.fm = FragmentManager;
@@ -421,8 +409,8 @@ namespace BrideTia.Fragments
             // Menu items are picked by position in transcriptioninfo_actions: index 4 is edit, 2
             // is complete and 3 is complete-next. Reordering the menu resource changes which items
             // these lines affect.
-            var shareItem = menu.GetItem(4);
-            shareItem.SetIcon(Resource.Drawable.edit1);
+            var editItem = menu.GetItem(4);
+            editItem.SetIcon(Resource.Drawable.edit1);
 
             menu1 = menu;
 
@@ -482,7 +470,7 @@ namespace BrideTia.Fragments
                         // is never stored.
                         string comments = txtComments.Text.Trim();
                         //edit now has to save data; UpdateCommentByTId tells whether it was saved
-                        var tIdUpdateResult = UpdateCommentByTId(tId, comments);
+                        UpdateCommentByTId(tId, comments);
                         txtComments.Enabled = false;
                         item.SetIcon(Resource.Drawable.edit1);
                     }
@@ -533,9 +521,7 @@ namespace BrideTia.Fragments
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/GetComment?tid="+tId);
                 // processes responses
-                HttpResponseMessage message = response;
-                var responseText = await message.Content.ReadAsStringAsync();
-                string content = responseText;
+                string content = await response.Content.ReadAsStringAsync();
 
                 var comment = JsonConvert.DeserializeObject<string>(content);
                 txtComments.Text = comment;
@@ -568,9 +554,7 @@ namespace BrideTia.Fragments
                 // string. A null comment is sent as empty.
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-api.example") + "/EnableMobileService/api/eRecord/UpdateCommentByTId?transId=" + tid + "&comment=" + Uri.EscapeDataString(comment ?? string.Empty));
                 // processes responses
-                HttpResponseMessage message = response;
-                var responseText = await message.Content.ReadAsStringAsync();
-                string content = responseText;
+                string content = await response.Content.ReadAsStringAsync();
 
                 int cs = JsonConvert.DeserializeObject<int>(content);
                 // A positive result means the comment was stored.
@@ -606,7 +590,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void LogOut()
         {
-            var skips = BrideTia.Helpers.Settings.SaveSkipPtSetting;
             if (BrideTia.Helpers.Settings.SaveSkipPtSetting == "Yes")
             {
                 logoutbuilder = new Android.App.AlertDialog.Builder(Activity);
@@ -648,7 +631,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            string selected = option[e.Which];
             bool isChecked = e.IsChecked;
             if (isChecked)
             {
