@@ -327,8 +327,7 @@ namespace BrideTia.Fragments
                 HttpClient httpClient = new HttpClient();
                 var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/GetFilteredPatient?csid=" + GlobalSession.ClientStaffID + "&piId=" + piId);
                 var stringContent = await response.Content.ReadAsStringAsync();
-                var data = stringContent;
-                Patient = JsonConvert.DeserializeObject<PatientVM>(data);
+                Patient = JsonConvert.DeserializeObject<PatientVM>(stringContent);
                 // A null body or a non-positive ID leaves the form unchanged without any message.
                 if (Patient != null && Patient.PatientID > 0)
                 {
@@ -467,8 +466,7 @@ namespace BrideTia.Fragments
         public static string FormatString(string line)
         {
             // Removes the characters " ' ? > [ ] from the text. line must not be null.
-            string newString = line.Replace("\"", "").Replace("'", "").Replace("?", "").Replace(">", "").Replace("[", "").Replace("]", "");
-            return newString;
+            return line.Replace("\"", "").Replace("'", "").Replace("?", "").Replace(">", "").Replace("[", "").Replace("]", "");
         }
         /// <summary>
         /// Leaves the activity without confirmation; any unsaved edits are dropped.

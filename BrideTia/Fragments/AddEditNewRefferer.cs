@@ -115,8 +115,7 @@ namespace BrideTia.Fragments
 				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredRefferer?csid=" + GlobalSession.ClientStaffID + "&refId=" + refid;
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
-				var reffererResponse = response;
-				var DtlsResponseStr = await reffererResponse.Content.ReadAsStringAsync();
+				var DtlsResponseStr = await response.Content.ReadAsStringAsync();
 
 				Refferer = JsonConvert.DeserializeObject<RefferDetailsVM>(DtlsResponseStr);
 				// An ID of zero or less counts as "not found", and the form is left as it was.

@@ -111,8 +111,7 @@ namespace BrideTia.Fragments
 				var requestUri = eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(fnm) + "&lnm=" + Uri.EscapeDataString(lnm);
 				HttpResponseMessage response = await client.GetAsync(requestUri);
 
-				var DtlsResponse = response;
-				var DtlsResponseStr = await DtlsResponse.Content.ReadAsStringAsync();
+				var DtlsResponseStr = await response.Content.ReadAsStringAsync();
 				client.Dispose();
 
 				// A JSON body of "null" leaves PatientList null, and the adapter then gets null.

@@ -73,10 +73,9 @@ namespace BrideTia.Fragments
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://evlerix.example") + "/EnableMobileService/api/eRecord/GetFilteredPatientList?csid=" + GlobalSession.ClientStaffID + "&fnm=" + Uri.EscapeDataString(firstName) + "&lnm=" + Uri.EscapeDataString(lastname) + "");
                 var result = await response.Content.ReadAsStringAsync();
                 client.Dispose();
-                var listResult = result;
                 // PatientList is what LvCustomListView_ItemClick indexes, so it must be replaced
                 // in the same step as the adapter to keep positions matching rows.
-                PatientList = JsonConvert.DeserializeObject<List<PatientVM>>(listResult);
+                PatientList = JsonConvert.DeserializeObject<List<PatientVM>>(result);
                 newList = null;
                 newList = PatientList;
                 PatientListCustomAdptr adapter = new PatientListCustomAdptr(PatientList, this);

@@ -77,8 +77,7 @@ namespace BrideTia.Fragments
 
                 var result = await response.Content.ReadAsStringAsync();
                 client.Dispose();
-                var listResult = result;
-                ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(listResult);
+                ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(result);
 
                 // Referrers already chosen are dropped so the same one cannot be picked twice; a
                 // null or empty reffrs leaves the list whole.
