@@ -426,7 +426,7 @@ namespace BrideTia.Fragments
                     return Convert.ToInt32(response);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return 0;
             }

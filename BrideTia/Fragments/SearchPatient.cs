@@ -102,7 +102,6 @@ namespace BrideTia.Fragments
                 
                 // e.Position indexes PatientList directly, which holds because the adapter was
                 // built from that same list.
-                var ticketDetails = PatientList[e.Position];
                 GlobalSession.PatientID = PatientList[e.Position].PatientID;
                 GlobalSession.PatientName = PatientList[e.Position].FirstName + " " + PatientList[e.Position].LastName;
 

@@ -54,7 +54,6 @@ namespace BrideTia.Fragments
 
             // Unlike the patient screen this handler has no try/catch, so an out-of-range position
             // or a null list throws.
-            var ticketDetails = newListRef[e.Position];
             GlobalSession.InfoReffererId = newListRef[e.Position].ReffererID;
             GlobalSession.InfoReffererName = newListRef[e.Position].FirstName + " " + newListRef[e.Position].LastName;
 
