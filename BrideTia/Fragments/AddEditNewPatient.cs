@@ -126,25 +126,25 @@ namespace BrideTia.Fragments
         private void imgCalender_click(object sender, EventArgs e)
         {
             Java.Util.Calendar c = Java.Util.Calendar.Instance;
-            Java.Util.Date x = c.Time;
+            Java.Util.Date today = c.Time;
 
 
             // Today's date goes through a "MMMM dd, yyyy" string and is parsed back only to get
             // year, month and day for the dialog's starting date.
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
-            DateTime y = DateTime.Parse(dt);
+            DateTime startDate = DateTime.Parse(dt);
             dtDialog = new DatePickerDialog(this,
                OnDateSet
-               , y.Year
-               , (y.Month - 1)
-               , y.Day);
+               , startDate.Year
+               , (startDate.Month - 1)
+               , startDate.Day);
             // SetButton2 replaces the dialog's negative button with "Today", which writes the
             // current date without using the picker.
             dtDialog.SetButton2("Today", OnSetTodate);
             dtDialog.SetButton3("Cancel", OnCancel);
             // MaxDate is the current time in milliseconds since the epoch, so no future birth date
             // can be picked.
-            dtDialog.DatePicker.MaxDate = x.Time;
+            dtDialog.DatePicker.MaxDate = today.Time;
             dtDialog.Show();
         }
 

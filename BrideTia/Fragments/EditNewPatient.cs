@@ -135,22 +135,22 @@ namespace BrideTia.Fragments
         private void imgCalender_click(object sender, EventArgs e)
         {
             Java.Util.Calendar calendar = Java.Util.Calendar.Instance;
-            Java.Util.Date target = calendar.Time;
+            Java.Util.Date today = calendar.Time;
 
             // The date is formatted and then parsed back, which drops the time of day. Only year,
             // month and day are passed to the picker.
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
 
-            DateTime dateTime1 = DateTime.Parse(dt);
+            DateTime startDate = DateTime.Parse(dt);
 
             // DatePickerDialog months run from 0 to 11, while DateTime months run from 1 to 12.
             // March is therefore passed as 2.
-            dtDialog = new DatePickerDialog(this, OnDateSet, dateTime1.Year, dateTime1.Month - 1, dateTime1.Day);
+            dtDialog = new DatePickerDialog(this, OnDateSet, startDate.Year, startDate.Month - 1, startDate.Day);
             dtDialog.SetButton2("Today", OnSetTodate);
             dtDialog.SetButton3("Cancel", OnCancel);
             // Setting MaxDate to the current instant stops a date of birth from being picked in
             // the future.
-            dtDialog.DatePicker.MaxDate = target.Time;
+            dtDialog.DatePicker.MaxDate = today.Time;
             dtDialog.Show();
         }
 

@@ -93,11 +93,11 @@ namespace BrideTia.Fragments
             // Today's date is formatted and parsed again only to seed the picker; Android months
             // run 0 to 11, hence Month - 1 below (for example, March opens as 2).
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
-            DateTime dob = DateTime.Parse(dt);
+            DateTime startDate = DateTime.Parse(dt);
 
 
             dtDialog = new DatePickerDialog(this,
-                   OnDateSet, dob.Year, (dob.Month - 1), dob.Day);
+                   OnDateSet, startDate.Year, (startDate.Month - 1), startDate.Day);
             dtDialog.SetButton2("Today", OnSetTodate);
             dtDialog.SetButton3("Cancel", OnCancel);
             // MaxDate in epoch milliseconds stops a date of birth later than today.
