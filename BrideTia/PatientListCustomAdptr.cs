@@ -56,16 +56,16 @@ namespace BrideTia
 
             txtPtName.Text = patients[position].FirstName + " " + patients[position].LastName;
             txtPtId.Text = Convert.ToString(patients[position].PatientID);
-            txtPtGender.Text = Convert.ToString(patients[position].Gender);
+            txtPtGender.Text = patients[position].Gender;
             if (patients[position].DOB.HasValue)
             {
-                txtPtDob.Text = Convert.ToString(patients[position].DOB.Value.ToString("MM/dd/yyyy"));
+                txtPtDob.Text = patients[position].DOB.Value.ToString("MM/dd/yyyy");
             }
             else
             {
                 txtPtDob.Text = string.Empty;
             }
-            txtPtPoCode.Text = Convert.ToString(patients[position].PostalCode);
+            txtPtPoCode.Text = patients[position].PostalCode;
 
             return view;
         }

@@ -57,7 +57,7 @@ namespace BrideTia
             }
             else
                 txtRefName.Text = refferers[position].FirstName + " " + refferers[position].LastName;
-             txtPtPoCode.Text = Convert.ToString(refferers[position].PostCode); 
+             txtPtPoCode.Text = refferers[position].PostCode; 
             return view;
         }
     }
