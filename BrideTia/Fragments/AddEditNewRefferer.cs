@@ -157,22 +157,22 @@ namespace BrideTia.Fragments
 		{
 			// Reads only the session list. If the ID is not in it, the form stays empty and a save
 			// would still send that ID.
-			var Refferer = GlobalSession.reffrs.Where(r => r.ReffererID == GlobalSession.InfoReffererId).FirstOrDefault();
-			if (Refferer != null && Refferer.ReffererID > 0)
+			var rf = GlobalSession.reffrs.Where(r => r.ReffererID == GlobalSession.InfoReffererId).FirstOrDefault();
+			if (rf != null && rf.ReffererID > 0)
 			{
-				etFirstName.Text = Refferer.FirstName;
-				etLastName.Text = Refferer.LastName;
-				etGreeting.Text = Refferer.Greeting;
-				etSpeciality.Text = Refferer.speciality;
-				etAddress1.Text = Refferer.Address1;
-				etAddress2.Text = Refferer.Address2;
-				etSuburb.Text = Refferer.Suburb;
-				etCountry.Text = Refferer.CompanyName;
-				etState.Text = Refferer.State;
-				etPostCode.Text = Refferer.PostCode;
-				etEmail.Text = Refferer.Email;
-				etPhone.Text = Refferer.Phone;
-				etFax.Text = Refferer.Fax;
+				etFirstName.Text = rf.FirstName;
+				etLastName.Text = rf.LastName;
+				etGreeting.Text = rf.Greeting;
+				etSpeciality.Text = rf.speciality;
+				etAddress1.Text = rf.Address1;
+				etAddress2.Text = rf.Address2;
+				etSuburb.Text = rf.Suburb;
+				etCountry.Text = rf.CompanyName;
+				etState.Text = rf.State;
+				etPostCode.Text = rf.PostCode;
+				etEmail.Text = rf.Email;
+				etPhone.Text = rf.Phone;
+				etFax.Text = rf.Fax;
 			}
 		}
 
