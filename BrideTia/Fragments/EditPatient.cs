@@ -214,19 +214,19 @@ namespace BrideTia.Fragments
         {
             if (GlobalSession.TransInfoSelectedPtId > 0)
             {
-                var Ptrsel = GlobalSession.ptDtls.Where(p => p.PatientID == GlobalSession.TransInfoSelectedPtId).FirstOrDefault();
-                if (Ptrsel != null)
+                var pt = GlobalSession.ptDtls.Where(p => p.PatientID == GlobalSession.TransInfoSelectedPtId).FirstOrDefault();
+                if (pt != null)
                 {
-                    if (Ptrsel.PatientID > 0)
+                    if (pt.PatientID > 0)
                     {
-                        etPtId.Text = Ptrsel.PatientID.ToString();
-                        etFirstName.Text = Ptrsel.FirstName;
-                        etLastName.Text = Ptrsel.LastName;
-                        if (Ptrsel.DOB != null)
+                        etPtId.Text = pt.PatientID.ToString();
+                        etFirstName.Text = pt.FirstName;
+                        etLastName.Text = pt.LastName;
+                        if (pt.DOB != null)
                         {
-                            tvDob.Text = Ptrsel.DOB.Value.ToString("MM/dd/yyyy");
+                            tvDob.Text = pt.DOB.Value.ToString("MM/dd/yyyy");
                         }
-                        if (Ptrsel.Gender != null && Ptrsel.Gender == "M")
+                        if (pt.Gender != null && pt.Gender == "M")
                         {
                             rbMale.Checked = true;
                         }
@@ -234,17 +234,17 @@ namespace BrideTia.Fragments
                         {
                             rbFemale.Checked = true;
                         }
-                        etHomePhone.Text = Ptrsel.Mobile;
-                        etWorkPhone.Text = Ptrsel.WorkPhone;
-                        etEmail.Text = Ptrsel.Email;
-                        etAddress1.Text = Ptrsel.Address1;
-                        etAddress2.Text = Ptrsel.Address2;
-                        etSuburb.Text = Ptrsel.Suburb;
-                        etCountry.Text = Ptrsel.Country;
-                        etState.Text = Ptrsel.State;
-                        etPostCode.Text = Ptrsel.PostalCode;
+                        etHomePhone.Text = pt.Mobile;
+                        etWorkPhone.Text = pt.WorkPhone;
+                        etEmail.Text = pt.Email;
+                        etAddress1.Text = pt.Address1;
+                        etAddress2.Text = pt.Address2;
+                        etSuburb.Text = pt.Suburb;
+                        etCountry.Text = pt.Country;
+                        etState.Text = pt.State;
+                        etPostCode.Text = pt.PostalCode;
                         // A null or false IsAddToDB leaves the checkbox at its layout default.
-                        if (Ptrsel.IsAddToDB != null) { if (Ptrsel.IsAddToDB == true) { cbAddToDb.Checked = true; } }
+                        if (pt.IsAddToDB != null) { if (pt.IsAddToDB == true) { cbAddToDb.Checked = true; } }
                     }
 
                 }

@@ -142,28 +142,28 @@ namespace BrideTia.Fragments
         {
             if (GlobalSession.TransInfoSelectedRefId > 0)
             {
-                var Rftrsel = GlobalSession.reffrs.Where(r => r.ReffererID == GlobalSession.TransInfoSelectedRefId).FirstOrDefault();
+                var rf = GlobalSession.reffrs.Where(r => r.ReffererID == GlobalSession.TransInfoSelectedRefId).FirstOrDefault();
 
-                if (Rftrsel != null)
+                if (rf != null)
                 {
-                    if (Rftrsel.ReffererID > 0)
+                    if (rf.ReffererID > 0)
                     {
-                        etFirstName.Text = Rftrsel.FirstName;
-                        etLastName.Text = Rftrsel.LastName;
-                        etGreeting.Text = Rftrsel.Greeting;
-                        etSpeciality.Text = Rftrsel.speciality;
-                        etAddress1.Text = Rftrsel.Address1;
-                        etAddress2.Text = Rftrsel.Address2;
-                        etSuburb.Text = Rftrsel.Suburb;
-                        etCountry.Text = Rftrsel.CompanyName;
-                        etState.Text = Rftrsel.State;
-                        etPostCode.Text = Rftrsel.PostCode;
-                        etEmail.Text = Rftrsel.Email;
-                        etPhone.Text = Rftrsel.Phone;
-                        etFax.Text = Rftrsel.Fax;
+                        etFirstName.Text = rf.FirstName;
+                        etLastName.Text = rf.LastName;
+                        etGreeting.Text = rf.Greeting;
+                        etSpeciality.Text = rf.speciality;
+                        etAddress1.Text = rf.Address1;
+                        etAddress2.Text = rf.Address2;
+                        etSuburb.Text = rf.Suburb;
+                        etCountry.Text = rf.CompanyName;
+                        etState.Text = rf.State;
+                        etPostCode.Text = rf.PostCode;
+                        etEmail.Text = rf.Email;
+                        etPhone.Text = rf.Phone;
+                        etFax.Text = rf.Fax;
                         // The checkbox is only set to checked here, never cleared, so a null or
                         // false value keeps the layout default.
-                        if (Rftrsel.IsAddToDB != null) { if (Rftrsel.IsAddToDB == true) { cbAddToDb.Checked = true; } }
+                        if (rf.IsAddToDB != null) { if (rf.IsAddToDB == true) { cbAddToDb.Checked = true; } }
                     }
 
                 }
