@@ -65,7 +65,7 @@ namespace BrideTia.Fragments
 		/// Filters locally on first name, case-insensitive. No handler is attached to it here, and
 		/// a null FirstName would throw.
 		/// </summary>
-		void svReffername_QueryTextChange(object sender, SearchView.QueryTextChangeEventArgs e)
+		void svPatientName_QueryTextChange(object sender, SearchView.QueryTextChangeEventArgs e)
 		{
 			if (e.NewText != null)
 			{
