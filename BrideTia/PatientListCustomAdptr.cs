@@ -20,10 +20,10 @@ namespace BrideTia
         public List<PatientVM> patients;
         Activity activity;
 
-        public PatientListCustomAdptr(List<PatientVM> _patient, Activity _activity) : base()
+        public PatientListCustomAdptr(List<PatientVM> _patients, Activity _activity) : base()
         {
           
-            this.patients = _patient; 
+            this.patients = _patients; 
             this.activity = _activity;
         }
 
