@@ -20,10 +20,10 @@ namespace BrideTia
         public List<PatientVM> patients;
         Activity activity;
 
-        public PatientListCustomAdptr(List<PatientVM> _patient, Activity _activity) : base()
+        public PatientListCustomAdptr(List<PatientVM> _patients, Activity _activity) : base()
         {
           
-            this.patients = _patient; 
+            this.patients = _patients; 
             this.activity = _activity;
         }
 
@@ -56,16 +56,16 @@ namespace BrideTia
 
             txtPtName.Text = patients[position].FirstName + " " + patients[position].LastName;
             txtPtId.Text = Convert.ToString(patients[position].PatientID);
-            txtPtGender.Text = Convert.ToString(patients[position].Gender);
+            txtPtGender.Text = patients[position].Gender;
             if (patients[position].DOB.HasValue)
             {
-                txtPtDob.Text = Convert.ToString(patients[position].DOB.Value.ToString("MM/dd/yyyy"));
+                txtPtDob.Text = patients[position].DOB.Value.ToString("MM/dd/yyyy");
             }
             else
             {
                 txtPtDob.Text = string.Empty;
             }
-            txtPtPoCode.Text = Convert.ToString(patients[position].PostalCode);
+            txtPtPoCode.Text = patients[position].PostalCode;
 
             return view;
         }

@@ -126,25 +126,25 @@ namespace BrideTia.Fragments
         private void imgCalender_click(object sender, EventArgs e)
         {
             Java.Util.Calendar c = Java.Util.Calendar.Instance;
-            Java.Util.Date x = c.Time;
+            Java.Util.Date today = c.Time;
 
 
             // Today's date goes through a "MMMM dd, yyyy" string and is parsed back only to get
             // year, month and day for the dialog's starting date.
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
-            DateTime y = DateTime.Parse(dt);
+            DateTime startDate = DateTime.Parse(dt);
             dtDialog = new DatePickerDialog(this,
                OnDateSet
-               , y.Year
-               , (y.Month - 1)
-               , y.Day);
+               , startDate.Year
+               , (startDate.Month - 1)
+               , startDate.Day);
             // SetButton2 replaces the dialog's negative button with "Today", which writes the
             // current date without using the picker.
             dtDialog.SetButton2("Today", OnSetTodate);
             dtDialog.SetButton3("Cancel", OnCancel);
             // MaxDate is the current time in milliseconds since the epoch, so no future birth date
             // can be picked.
-            dtDialog.DatePicker.MaxDate = x.Time;
+            dtDialog.DatePicker.MaxDate = today.Time;
             dtDialog.Show();
         }
 
@@ -327,8 +327,7 @@ namespace BrideTia.Fragments
                 HttpClient httpClient = new HttpClient();
                 var response = await httpClient.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://mobile.example") + "/EnableMobileService/api/eRecord/GetFilteredPatient?csid=" + GlobalSession.ClientStaffID + "&piId=" + piId);
                 var stringContent = await response.Content.ReadAsStringAsync();
-                var data = stringContent;
-                Patient = JsonConvert.DeserializeObject<PatientVM>(data);
+                Patient = JsonConvert.DeserializeObject<PatientVM>(stringContent);
                 // A null body or a non-positive ID leaves the form unchanged without any message.
                 if (Patient != null && Patient.PatientID > 0)
                 {
@@ -427,7 +426,7 @@ namespace BrideTia.Fragments
                     return Convert.ToInt32(response);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return 0;
             }
@@ -467,8 +466,7 @@ namespace BrideTia.Fragments
         public static string FormatString(string line)
         {
             // Removes the characters " ' ? > [ ] from the text. line must not be null.
-            string newString = line.Replace("\"", "").Replace("'", "").Replace("?", "").Replace(">", "").Replace("[", "").Replace("]", "");
-            return newString;
+            return line.Replace("\"", "").Replace("'", "").Replace("?", "").Replace(">", "").Replace("[", "").Replace("]", "");
         }
         /// <summary>
         /// Leaves the activity without confirmation; any unsaved edits are dropped.

@@ -54,7 +54,6 @@ namespace BrideTia.Fragments
 
             // Unlike the patient screen this handler has no try/catch, so an out-of-range position
             // or a null list throws.
-            var ticketDetails = newListRef[e.Position];
             GlobalSession.InfoReffererId = newListRef[e.Position].ReffererID;
             GlobalSession.InfoReffererName = newListRef[e.Position].FirstName + " " + newListRef[e.Position].LastName;
 
@@ -77,8 +76,7 @@ namespace BrideTia.Fragments
 
                 var result = await response.Content.ReadAsStringAsync();
                 client.Dispose();
-                var listResult = result;
-                ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(listResult);
+                ReffererList = JsonConvert.DeserializeObject<List<RefferDetailsVM>>(result);
 
                 // Referrers already chosen are dropped so the same one cannot be picked twice; a
                 // null or empty reffrs leaves the list whole.
