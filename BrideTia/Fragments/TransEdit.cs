@@ -146,11 +146,11 @@ namespace BrideTia.Fragments
                 var client = new HttpClient();
                 var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
                 var jsonString = await response.Content.ReadAsStringAsync();
-                string path = JsonConvert.DeserializeObject<string>(jsonString);
+                string letterHtml = JsonConvert.DeserializeObject<string>(jsonString);
                 // The service reply is loaded as the page's HTML markup itself, not opened as a
                 // path or URL. With a base URL the markup is taken as UTF-8 text, so a # or % in
                 // the letter is not read as a URL fragment or escape, as LoadData would.
-                webview.LoadDataWithBaseURL(null, path, "text/html", "utf-8", null);
+                webview.LoadDataWithBaseURL(null, letterHtml, "text/html", "utf-8", null);
                 progress.Hide();
             }
             catch (Exception ex)
