@@ -50,9 +50,9 @@ namespace BrideTia.Fragments
             progress.SetMessage("Loading... ");
             progress.SetCancelable(false);
             progress.Show();
-            AppCompatActivity abc = (AppCompatActivity)this.Activity;
-            abc.SetSupportActionBar(toolbar);
-            abc.SupportActionBar.Title = GlobalSession.PatientName;
+            AppCompatActivity activity = (AppCompatActivity)this.Activity;
+            activity.SetSupportActionBar(toolbar);
+            activity.SupportActionBar.Title = GlobalSession.PatientName;
             SetHasOptionsMenu(true);
             webview = (WebView)view.FindViewById(Resource.Id.webview_content);
             if (GlobalSession.TID > 0)
