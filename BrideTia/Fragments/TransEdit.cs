@@ -122,8 +122,7 @@ namespace BrideTia.Fragments
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // The response body is a JSON string, so it is deserialized to get the plain HTML
                 // text.
-                var tData = JsonConvert.DeserializeObject<string>(jsonString);
-                this.transcription = tData;
+                this.transcription = JsonConvert.DeserializeObject<string>(jsonString);
             }
             catch (Exception ex)
             {
@@ -177,8 +176,7 @@ namespace BrideTia.Fragments
                 var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
-                var commData = JsonConvert.DeserializeObject<int>(jsonString);
-                return commData;
+                return JsonConvert.DeserializeObject<int>(jsonString);
             }
             catch (Exception ex)
             {
