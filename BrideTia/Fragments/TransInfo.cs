@@ -586,8 +586,8 @@ namespace BrideTia.Fragments
             // The query string is built by concatenation. A null tid becomes an empty value.
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
-            var serializer = await response.Content.ReadAsStringAsync();
-            var result = JsonConvert.DeserializeObject<int>(serializer);
+            var jsonString = await response.Content.ReadAsStringAsync();
+            var result = JsonConvert.DeserializeObject<int>(jsonString);
             if (result > 0)
             {
                 GlobalSession.ForLanding = "TransInfo";
@@ -648,8 +648,8 @@ namespace BrideTia.Fragments
         {
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
-            var serializer = await response.Content.ReadAsStringAsync();
-            var result = JsonConvert.DeserializeObject<int>(serializer);
+            var jsonString = await response.Content.ReadAsStringAsync();
+            var result = JsonConvert.DeserializeObject<int>(jsonString);
             // A result of 0 or less shows no dialog. The caller gets the raw value.
             if (result > 0)
             {
@@ -760,8 +760,8 @@ namespace BrideTia.Fragments
                 // The null filters concatenate as empty strings, so only csId and statusID carry
                 // values.
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + sPtName + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Appo1 + "&Appo2=" + Appo2 + "&CreatedON=" + CreatedON + "&CreatedON1=" + CreatedON1 + "&statusID=" + StatusId);
-                var serializer = await response.Content.ReadAsStringAsync();
-                lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(serializer);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(jsonString);
 
                 // The sortIndex comes from the saved setting: 0 orders by date, 1 by patient, 2 by
                 // TID, and any other value by AudioId.
@@ -1081,8 +1081,8 @@ namespace BrideTia.Fragments
             {
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/GetAllDictators?csid=" + GlobalSession.ClientStaffID);
-                var serializer = await response.Content.ReadAsStringAsync();
-                CoAuthList = JsonConvert.DeserializeObject<List<dictatorDetails>>(serializer);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                CoAuthList = JsonConvert.DeserializeObject<List<dictatorDetails>>(jsonString);
             }
             catch (System.Exception e)
             {
@@ -1317,8 +1317,8 @@ namespace BrideTia.Fragments
                 audioinfo = new AudioInfo();
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/GetAudioInFo?audioid=" + audioid + "&tid=" + Tid);
-                var serializer = await response.Content.ReadAsStringAsync();
-                audioinfo = JsonConvert.DeserializeObject<AudioInfo>(serializer);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                audioinfo = JsonConvert.DeserializeObject<AudioInfo>(jsonString);
 
                 if (audioinfo != null)
                 {
