@@ -1019,9 +1019,9 @@ namespace BrideTia.Fragments
             // Assumes the adapter rows match GlobalSession.reffrs in order, as the adapter is
             // built from that list.
             selectedRefid = GlobalSession.reffrs[e.Position].ReffererID.Value;
-            var count = GlobalSession.reffrs.Where(x => x.ReffererID == selectedRefid && x.IsPrimaryAddressee == true);
+            var primaryMatches = GlobalSession.reffrs.Where(x => x.ReffererID == selectedRefid && x.IsPrimaryAddressee == true);
             // The "make primary" button is hidden when the tapped referrer is already primary.
-            if (count != null && count.Count() > 0)
+            if (primaryMatches != null && primaryMatches.Count() > 0)
             {
                 primaryRef.Visibility = ViewStates.Gone;
             }
