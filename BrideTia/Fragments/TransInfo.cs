@@ -494,7 +494,7 @@ namespace BrideTia.Fragments
             int iids = Convert.ToInt32(GlobalSession.tStatusId);
 
             // Status ids above 16 get the full top menu, where item 4 is the edit toggle. Above
-            // 22, items 2 and 3 (previous and next navigation) are hidden as well.
+            // 22, items 2 and 3 (Complete and Complete & View Next) are hidden as well.
             if (iids > 16)
             {
                 inflater.Inflate(Resource.Menu.top_menu, menu);
@@ -503,10 +503,10 @@ namespace BrideTia.Fragments
                 menu1 = menu;
                 if (iids > 22)
                 {
-                    IMenuItem fwbk = menu.GetItem(2);
-                    IMenuItem revfwd = menu.GetItem(3);
-                    fwbk.SetVisible(false);
-                    revfwd.SetVisible(false);
+                    IMenuItem completeItem = menu.GetItem(2);
+                    IMenuItem completeNextItem = menu.GetItem(3);
+                    completeItem.SetVisible(false);
+                    completeNextItem.SetVisible(false);
                 }
             }
             else
