@@ -185,32 +185,32 @@ namespace BrideTia.Fragments
 
             // Status ids 17 to 23 each have their own folder icon. Any other id, including 0 from
             // an empty tStatusId, gets A5.
-            int iid = Convert.ToInt32(GlobalSession.tStatusId);
-            if (iid == 17)
+            int statusId = Convert.ToInt32(GlobalSession.tStatusId);
+            if (statusId == 17)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Transletter);
             }
-            else if (iid == 18)
+            else if (statusId == 18)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Emergency);
             }
-            else if (iid == 19)
+            else if (statusId == 19)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Emails);
             }
-            else if (iid == 20)
+            else if (statusId == 20)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Fax);
             }
-            else if (iid == 21)
+            else if (statusId == 21)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Assessment);
             }
-            else if (iid == 22)
+            else if (statusId == 22)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Agedcare);
             }
-            else if (iid == 23)
+            else if (statusId == 23)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Ambulance);
             }
@@ -491,17 +491,17 @@ namespace BrideTia.Fragments
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
             menu.Clear();
-            int iids = Convert.ToInt32(GlobalSession.tStatusId);
+            int statusId = Convert.ToInt32(GlobalSession.tStatusId);
 
             // Status ids above 16 get the full top menu, where item 4 is the edit toggle. Above
             // 22, items 2 and 3 (Complete and Complete & View Next) are hidden as well.
-            if (iids > 16)
+            if (statusId > 16)
             {
                 inflater.Inflate(Resource.Menu.top_menu, menu);
                 itm = menu.GetItem(4);
                 itm.SetIcon(Resource.Drawable.pencil);
                 menu1 = menu;
-                if (iids > 22)
+                if (statusId > 22)
                 {
                     IMenuItem completeItem = menu.GetItem(2);
                     IMenuItem completeNextItem = menu.GetItem(3);
