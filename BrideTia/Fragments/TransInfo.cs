@@ -611,8 +611,7 @@ namespace BrideTia.Fragments
             // last item reports "No further transcriptions".
             if (count > currentIndx + 1)
             {
-                int tempTID = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
-                Tid = tempTID;
+                Tid = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
                 // TID and AdoID are written to the session before the new TransInfo is created,
                 // because its OnCreateView reads them from there.
                 GlobalSession.TID = Tid;
@@ -677,8 +676,7 @@ namespace BrideTia.Fragments
 
             if (count > currentIndx + 1)
             {
-                int tempTID = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
-                Tid = tempTID;
+                Tid = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
                 GlobalSession.TID = Tid;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx + 1).AudioId;
 
@@ -712,8 +710,7 @@ namespace BrideTia.Fragments
             // rather than a move.
             if (currentIndx - 1 >= 0)
             {
-                int tempTID = newList.ElementAtOrDefault(currentIndx - 1).TID.Value;
-                Tid = tempTID;
+                Tid = newList.ElementAtOrDefault(currentIndx - 1).TID.Value;
                 GlobalSession.TID = Tid;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx - 1).AudioId;
 
