@@ -526,7 +526,7 @@ namespace BrideTia.Fragments
             if (shown)
             {
                 shown = false;
-                View view = (View)Activity.FindViewById(Resource.Id.editTrans);
+                View view = Activity.FindViewById(Resource.Id.editTrans);
                 new GuideView.Builder(Activity)
                             .SetTitle("Edit")
                      .SetContentText("Edit/Update Transcription \n  from here")
