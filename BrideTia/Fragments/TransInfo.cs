@@ -49,7 +49,6 @@ namespace BrideTia.Fragments
         private GuideView.Builder buildr;
         private View view1;
         private View view2;
-        private View view3;
         private AppCompatActivity activit;
         private TimePickerDialog mTimePicker;      //Time Picker
         private DatePickerDialog dtDialog;
@@ -78,7 +77,6 @@ namespace BrideTia.Fragments
         private int? audioid = 0, Tid = 0;
         private int selectedRefid = 0;
         private int selectedCoAid = 0;
-        private string st;
         private int sortIndex;
         private Calendar mcurrentTime = Calendar.Instance;
         public List<Cosigne> coauthsSearch = null;
@@ -275,7 +273,6 @@ namespace BrideTia.Fragments
 
             view1 = bottomNavigationView.FindViewById(Resource.Id.fwd);
             view2 = bottomNavigationView.FindViewById(Resource.Id.back);
-            view3 = bottomNavigationView.FindViewById(Resource.Id.info);          
 
             // Only positive session ids replace the field defaults of 0. With audioid 0, no audio
             // info is loaded.
@@ -816,7 +813,6 @@ namespace BrideTia.Fragments
         {
             dt = e.Date.ToString("MMMM dd, yyyy");
             txtAppodate.Text = e.Date.ToString("MM/dd/yyyy");
-            st = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
 
             // The session keeps day/month order, while the screen shows month/day. GetAudioInfo
             // converts between the two when it restores.
@@ -828,7 +824,6 @@ namespace BrideTia.Fragments
 
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
             txtAppodate.Text = DateTime.Now.ToString("MM/dd/yyyy");
-            st = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
 
             GlobalSession.TransInfoAppoDt = DateTime.Now.ToString("dd/MM/yyyy");
         }
