@@ -1471,7 +1471,6 @@ namespace BrideTia.Fragments
 
         void LogOut()
         {
-            string r = Helpers.Settings.SaveSkipPtSetting;
             // The prompt only appears while the setting is "Yes". Ticking "Do not ask me this
             // again" clears it, so later logouts skip the dialog.
             if (Helpers.Settings.SaveSkipPtSetting == "Yes")
@@ -1505,7 +1504,6 @@ namespace BrideTia.Fragments
 
         void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            string s = option[e.Which];
             bool isChecked = e.IsChecked;
             if (isChecked)
             {
