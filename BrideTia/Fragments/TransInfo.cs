@@ -47,8 +47,8 @@ namespace BrideTia.Fragments
         private EditText txtEncl;
         private GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1;
-        private View view2;
+        private View refreshView;
+        private View logoutView;
         private AppCompatActivity activit;
         private TimePickerDialog mTimePicker;      //Time Picker
         private DatePickerDialog dtDialog;
@@ -271,8 +271,8 @@ namespace BrideTia.Fragments
             };
 
 
-            view1 = bottomNavigationView.FindViewById(Resource.Id.fwd);
-            view2 = bottomNavigationView.FindViewById(Resource.Id.back);
+            refreshView = bottomNavigationView.FindViewById(Resource.Id.fwd);
+            logoutView = bottomNavigationView.FindViewById(Resource.Id.back);
 
             // Only positive session ids replace the field defaults of 0. With audioid 0, no audio
             // info is loaded.
@@ -1234,7 +1234,7 @@ namespace BrideTia.Fragments
             buildr = new GuideView.Builder(Activity)
                         .SetTitle("Refresh")
                  .SetContentText("Refresh data \n from here")
-                       .SetTargetView(view1)
+                       .SetTargetView(refreshView)
                           .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                            .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
                          .SetGuideListener(this); //listener go to next showcase            
@@ -1534,7 +1534,7 @@ namespace BrideTia.Fragments
                 case Resource.Id.fwd:
                     // The builder is reused, so title, text and gravity carry over from the
                     // previous step unless they are set again here.
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
