@@ -36,17 +36,6 @@ namespace BrideTia
                 statusId = Convert.ToInt32(GlobalSession.tStatusId);
             }
             GlobalSession.check = false;
-            int? AdoId = 0;
-            int? TID = 0;
-            if (GlobalSession.AdoID > 0)
-            {
-                AdoId = GlobalSession.AdoID;
-            }
-            TID = 0;
-            if (GlobalSession.TID > 0)
-            {
-                TID = GlobalSession.TID;
-            }
              simpleFrameLayout = FindViewById<FrameLayout>(Resource.Id.simpleFrameLayout);
 
              tabLayout = FindViewById<TabLayout>(Resource.Id.simpleTabLayout);
