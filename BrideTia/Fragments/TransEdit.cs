@@ -101,12 +101,9 @@ namespace BrideTia.Fragments
                         var result = await UpdateTranscriptionByTranscriptionId(tId, transcription);
                         if (result == 1)
                         {
-                            InfoTransCommentTab tfol = new InfoTransCommentTab();
-                            tfol.fragment = new Transcription();
-                            tfol.fm = this.FragmentManager;
-                            tfol.ft = tfol.fm.BeginTransaction();
-                            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
-                            tfol.ft.Commit();
+                            var ft = this.FragmentManager.BeginTransaction();
+                            ft.Replace(Resource.Id.contentFrame, new Transcription());
+                            ft.Commit();
                         }
                     }
                 }

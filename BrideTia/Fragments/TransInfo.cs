@@ -615,13 +615,7 @@ namespace BrideTia.Fragments
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx + 1).AudioId;
 
                 var ft = FragmentManager.BeginTransaction();
-                InfoTransCommentTab fragment = new InfoTransCommentTab();
-                fragment.fragment = new TransInfo();
-                fragment.fm = FragmentManager;
-                fragment.ft = ft;
-                // Only the TransInfo fragment is placed in the container. The InfoTransCommentTab
-                // instance just holds references.
-                ft.Replace(Resource.Id.fl_container, fragment.fragment);
+                ft.Replace(Resource.Id.fl_container, new TransInfo());
                 ft.Commit();
             }
             else
@@ -678,11 +672,7 @@ namespace BrideTia.Fragments
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx + 1).AudioId;
 
                 var ft = FragmentManager.BeginTransaction();
-                InfoTransCommentTab fragment = new InfoTransCommentTab();
-                fragment.fragment = new TransInfo();
-                fragment.fm = FragmentManager;
-                fragment.ft = ft;
-                ft.Replace(Resource.Id.fl_container, fragment.fragment);
+                ft.Replace(Resource.Id.fl_container, new TransInfo());
                 ft.Commit();
             }
             else
@@ -712,11 +702,7 @@ namespace BrideTia.Fragments
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx - 1).AudioId;
 
                 var ft = FragmentManager.BeginTransaction();
-                InfoTransCommentTab fragment = new InfoTransCommentTab();
-                fragment.fragment = new TransInfo();
-                fragment.fm = FragmentManager;
-                fragment.ft = ft;
-                ft.Replace(Resource.Id.fl_container, fragment.fragment);
+                ft.Replace(Resource.Id.fl_container, new TransInfo());
                 ft.Commit();
             }
             else
