@@ -325,9 +325,9 @@ namespace BrideTia.Fragments
 
                 // Convert.ToInt32 of the displayed id assumes the field holds the patient id
                 // filled by PopulatePatient.
-                PatientVM ptct = GlobalSession.ptDtls.Where(p => p.PatientID == Convert.ToInt32(txtptId.Text)).FirstOrDefault();
+                PatientVM patient = GlobalSession.ptDtls.Where(p => p.PatientID == Convert.ToInt32(txtptId.Text)).FirstOrDefault();
 
-                if (ptct != null && ptct.PatientID > 0)
+                if (patient != null && patient.PatientID > 0)
                 {
                     GlobalSession.ptDtls.RemoveAll(p => p.PatientID == Convert.ToInt32(txtptId.Text));
                     addPt.Visibility = ViewStates.Visible;
@@ -856,9 +856,9 @@ namespace BrideTia.Fragments
             if (selectedCoAid > 0)
             {
 
-                Cosigne cc = GlobalSession.coauths.Where(c => c.ClientStaffID == selectedCoAid).FirstOrDefault();
+                Cosigne cosigner = GlobalSession.coauths.Where(c => c.ClientStaffID == selectedCoAid).FirstOrDefault();
 
-                if (cc != null && cc.ClientStaffID > 0)
+                if (cosigner != null && cosigner.ClientStaffID > 0)
                 {
                     GlobalSession.coauths.RemoveAll(a => a.ClientStaffID == selectedCoAid);
                     var adapter = new CoAuthCostomAdptr(GlobalSession.coauths, Activity);
