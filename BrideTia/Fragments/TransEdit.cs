@@ -50,9 +50,9 @@ namespace BrideTia.Fragments
             progress.SetMessage("Loading... ");
             progress.SetCancelable(false);
             progress.Show();
-            AppCompatActivity abc = (AppCompatActivity)this.Activity;
-            abc.SetSupportActionBar(toolbar);
-            abc.SupportActionBar.Title = GlobalSession.PatientName;
+            AppCompatActivity activity = (AppCompatActivity)this.Activity;
+            activity.SetSupportActionBar(toolbar);
+            activity.SupportActionBar.Title = GlobalSession.PatientName;
             SetHasOptionsMenu(true);
             webview = (WebView)view.FindViewById(Resource.Id.webview_content);
             if (GlobalSession.TID > 0)
@@ -101,12 +101,9 @@ namespace BrideTia.Fragments
                         var result = await UpdateTranscriptionByTranscriptionId(tId, transcription);
                         if (result == 1)
                         {
-                            InfoTransCommentTab tfol = new InfoTransCommentTab();
-                            tfol.fragment = new Transcription();
-                            tfol.fm = this.FragmentManager;
-                            tfol.ft = tfol.fm.BeginTransaction();
-                            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
-                            tfol.ft.Commit();
+                            var ft = this.FragmentManager.BeginTransaction();
+                            ft.Replace(Resource.Id.contentFrame, new Transcription());
+                            ft.Commit();
                         }
                     }
                 }
@@ -122,8 +119,7 @@ namespace BrideTia.Fragments
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // The response body is a JSON string, so it is deserialized to get the plain HTML
                 // text.
-                var tData = JsonConvert.DeserializeObject<string>(jsonString);
-                this.transcription = tData;
+                this.transcription = JsonConvert.DeserializeObject<string>(jsonString);
             }
             catch (Exception ex)
             {
@@ -146,11 +142,11 @@ namespace BrideTia.Fragments
                 var client = new HttpClient();
                 var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/emanage/api/DeliverManagementAPI/GethtmlPath?id=" + tId);
                 var jsonString = await response.Content.ReadAsStringAsync();
-                string path = JsonConvert.DeserializeObject<string>(jsonString);
+                string letterHtml = JsonConvert.DeserializeObject<string>(jsonString);
                 // The service reply is loaded as the page's HTML markup itself, not opened as a
                 // path or URL. With a base URL the markup is taken as UTF-8 text, so a # or % in
                 // the letter is not read as a URL fragment or escape, as LoadData would.
-                webview.LoadDataWithBaseURL(null, path, "text/html", "utf-8", null);
+                webview.LoadDataWithBaseURL(null, letterHtml, "text/html", "utf-8", null);
                 progress.Hide();
             }
             catch (Exception ex)
@@ -177,8 +173,7 @@ namespace BrideTia.Fragments
                 var response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records.example") + "/EnableMobileService/api/eRecord/UpdateTransctiptionByTranscriptionId?transId=" + transcriptionId + "&Transcription=" + Uri.EscapeDataString(transcription ?? string.Empty));
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // The server's integer reply is returned as is; ShowTEditor treats only 1 as success.
-                var commData = JsonConvert.DeserializeObject<int>(jsonString);
-                return commData;
+                return JsonConvert.DeserializeObject<int>(jsonString);
             }
             catch (Exception ex)
             {

@@ -47,9 +47,8 @@ namespace BrideTia.Fragments
         private EditText txtEncl;
         private GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1;
-        private View view2;
-        private View view3;
+        private View refreshView;
+        private View logoutView;
         private AppCompatActivity activit;
         private TimePickerDialog mTimePicker;      //Time Picker
         private DatePickerDialog dtDialog;
@@ -78,7 +77,6 @@ namespace BrideTia.Fragments
         private int? audioid = 0, Tid = 0;
         private int selectedRefid = 0;
         private int selectedCoAid = 0;
-        private string st;
         private int sortIndex;
         private Calendar mcurrentTime = Calendar.Instance;
         public List<Cosigne> coauthsSearch = null;
@@ -185,32 +183,32 @@ namespace BrideTia.Fragments
 
             // Status ids 17 to 23 each have their own folder icon. Any other id, including 0 from
             // an empty tStatusId, gets A5.
-            int iid = Convert.ToInt32(GlobalSession.tStatusId);
-            if (iid == 17)
+            int statusId = Convert.ToInt32(GlobalSession.tStatusId);
+            if (statusId == 17)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Transletter);
             }
-            else if (iid == 18)
+            else if (statusId == 18)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Emergency);
             }
-            else if (iid == 19)
+            else if (statusId == 19)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Emails);
             }
-            else if (iid == 20)
+            else if (statusId == 20)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Fax);
             }
-            else if (iid == 21)
+            else if (statusId == 21)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Assessment);
             }
-            else if (iid == 22)
+            else if (statusId == 22)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Agedcare);
             }
-            else if (iid == 23)
+            else if (statusId == 23)
             {
                 imgFolder.SetBackgroundResource(Resource.Drawable.Ambulance);
             }
@@ -273,9 +271,8 @@ namespace BrideTia.Fragments
             };
 
 
-            view1 = bottomNavigationView.FindViewById(Resource.Id.fwd);
-            view2 = bottomNavigationView.FindViewById(Resource.Id.back);
-            view3 = bottomNavigationView.FindViewById(Resource.Id.info);          
+            refreshView = bottomNavigationView.FindViewById(Resource.Id.fwd);
+            logoutView = bottomNavigationView.FindViewById(Resource.Id.back);
 
             // Only positive session ids replace the field defaults of 0. With audioid 0, no audio
             // info is loaded.
@@ -328,9 +325,9 @@ namespace BrideTia.Fragments
 
                 // Convert.ToInt32 of the displayed id assumes the field holds the patient id
                 // filled by PopulatePatient.
-                PatientVM ptct = GlobalSession.ptDtls.Where(p => p.PatientID == Convert.ToInt32(txtptId.Text)).FirstOrDefault();
+                PatientVM patient = GlobalSession.ptDtls.Where(p => p.PatientID == Convert.ToInt32(txtptId.Text)).FirstOrDefault();
 
-                if (ptct != null && ptct.PatientID > 0)
+                if (patient != null && patient.PatientID > 0)
                 {
                     GlobalSession.ptDtls.RemoveAll(p => p.PatientID == Convert.ToInt32(txtptId.Text));
                     addPt.Visibility = ViewStates.Visible;
@@ -491,22 +488,22 @@ namespace BrideTia.Fragments
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
             menu.Clear();
-            int iids = Convert.ToInt32(GlobalSession.tStatusId);
+            int statusId = Convert.ToInt32(GlobalSession.tStatusId);
 
             // Status ids above 16 get the full top menu, where item 4 is the edit toggle. Above
-            // 22, items 2 and 3 (previous and next navigation) are hidden as well.
-            if (iids > 16)
+            // 22, items 2 and 3 (Complete and Complete & View Next) are hidden as well.
+            if (statusId > 16)
             {
                 inflater.Inflate(Resource.Menu.top_menu, menu);
                 itm = menu.GetItem(4);
                 itm.SetIcon(Resource.Drawable.pencil);
                 menu1 = menu;
-                if (iids > 22)
+                if (statusId > 22)
                 {
-                    IMenuItem fwbk = menu.GetItem(2);
-                    IMenuItem revfwd = menu.GetItem(3);
-                    fwbk.SetVisible(false);
-                    revfwd.SetVisible(false);
+                    IMenuItem completeItem = menu.GetItem(2);
+                    IMenuItem completeNextItem = menu.GetItem(3);
+                    completeItem.SetVisible(false);
+                    completeNextItem.SetVisible(false);
                 }
             }
             else
@@ -526,7 +523,7 @@ namespace BrideTia.Fragments
             if (shown)
             {
                 shown = false;
-                View view = (View)Activity.FindViewById(Resource.Id.editTrans);
+                View view = Activity.FindViewById(Resource.Id.editTrans);
                 new GuideView.Builder(Activity)
                             .SetTitle("Edit")
                      .SetContentText("Edit/Update Transcription \n  from here")
@@ -586,8 +583,8 @@ namespace BrideTia.Fragments
             // The query string is built by concatenation. A null tid becomes an empty value.
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
-            var serializer = await response.Content.ReadAsStringAsync();
-            var result = JsonConvert.DeserializeObject<int>(serializer);
+            var jsonString = await response.Content.ReadAsStringAsync();
+            var result = JsonConvert.DeserializeObject<int>(jsonString);
             if (result > 0)
             {
                 GlobalSession.ForLanding = "TransInfo";
@@ -611,21 +608,14 @@ namespace BrideTia.Fragments
             // last item reports "No further transcriptions".
             if (count > currentIndx + 1)
             {
-                int tempTID = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
-                Tid = tempTID;
+                Tid = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
                 // TID and AdoID are written to the session before the new TransInfo is created,
                 // because its OnCreateView reads them from there.
                 GlobalSession.TID = Tid;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx + 1).AudioId;
 
                 var ft = FragmentManager.BeginTransaction();
-                InfoTransCommentTab fragment = new InfoTransCommentTab();
-                fragment.fragment = new TransInfo();
-                fragment.fm = FragmentManager;
-                fragment.ft = ft;
-                // Only the TransInfo fragment is placed in the container. The InfoTransCommentTab
-                // instance just holds references.
-                ft.Replace(Resource.Id.fl_container, fragment.fragment);
+                ft.Replace(Resource.Id.fl_container, new TransInfo());
                 ft.Commit();
             }
             else
@@ -648,8 +638,8 @@ namespace BrideTia.Fragments
         {
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/CompleteTranscription?tid=" + tid + "&csid=" + csid);
-            var serializer = await response.Content.ReadAsStringAsync();
-            var result = JsonConvert.DeserializeObject<int>(serializer);
+            var jsonString = await response.Content.ReadAsStringAsync();
+            var result = JsonConvert.DeserializeObject<int>(jsonString);
             // A result of 0 or less shows no dialog. The caller gets the raw value.
             if (result > 0)
             {
@@ -677,17 +667,12 @@ namespace BrideTia.Fragments
 
             if (count > currentIndx + 1)
             {
-                int tempTID = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
-                Tid = tempTID;
+                Tid = newList.ElementAtOrDefault(currentIndx + 1).TID.Value;
                 GlobalSession.TID = Tid;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx + 1).AudioId;
 
                 var ft = FragmentManager.BeginTransaction();
-                InfoTransCommentTab fragment = new InfoTransCommentTab();
-                fragment.fragment = new TransInfo();
-                fragment.fm = FragmentManager;
-                fragment.ft = ft;
-                ft.Replace(Resource.Id.fl_container, fragment.fragment);
+                ft.Replace(Resource.Id.fl_container, new TransInfo());
                 ft.Commit();
             }
             else
@@ -712,17 +697,12 @@ namespace BrideTia.Fragments
             // rather than a move.
             if (currentIndx - 1 >= 0)
             {
-                int tempTID = newList.ElementAtOrDefault(currentIndx - 1).TID.Value;
-                Tid = tempTID;
+                Tid = newList.ElementAtOrDefault(currentIndx - 1).TID.Value;
                 GlobalSession.TID = Tid;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(currentIndx - 1).AudioId;
 
                 var ft = FragmentManager.BeginTransaction();
-                InfoTransCommentTab fragment = new InfoTransCommentTab();
-                fragment.fragment = new TransInfo();
-                fragment.fm = FragmentManager;
-                fragment.ft = ft;
-                ft.Replace(Resource.Id.fl_container, fragment.fragment);
+                ft.Replace(Resource.Id.fl_container, new TransInfo());
                 ft.Commit();
             }
             else
@@ -760,8 +740,8 @@ namespace BrideTia.Fragments
                 // The null filters concatenate as empty strings, so only csId and statusID carry
                 // values.
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/SearchTranscription?csId=" + GlobalSession.ClientStaffID + "&ptName=" + sPtName + "&ptId=" + ptId + "&DocTypeId=" + DocTypeId + "&LocId=" + LocId + "&TID=" + TID + "&Appo1=" + Appo1 + "&Appo2=" + Appo2 + "&CreatedON=" + CreatedON + "&CreatedON1=" + CreatedON1 + "&statusID=" + StatusId);
-                var serializer = await response.Content.ReadAsStringAsync();
-                lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(serializer);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                lstSource1 = JsonConvert.DeserializeObject<List<eRecordBusiness.Model.SearchTranscriptions>>(jsonString);
 
                 // The sortIndex comes from the saved setting: 0 orders by date, 1 by patient, 2 by
                 // TID, and any other value by AudioId.
@@ -819,7 +799,6 @@ namespace BrideTia.Fragments
         {
             dt = e.Date.ToString("MMMM dd, yyyy");
             txtAppodate.Text = e.Date.ToString("MM/dd/yyyy");
-            st = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
 
             // The session keeps day/month order, while the screen shows month/day. GetAudioInfo
             // converts between the two when it restores.
@@ -831,7 +810,6 @@ namespace BrideTia.Fragments
 
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
             txtAppodate.Text = DateTime.Now.ToString("MM/dd/yyyy");
-            st = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
 
             GlobalSession.TransInfoAppoDt = DateTime.Now.ToString("dd/MM/yyyy");
         }
@@ -878,9 +856,9 @@ namespace BrideTia.Fragments
             if (selectedCoAid > 0)
             {
 
-                Cosigne cc = GlobalSession.coauths.Where(c => c.ClientStaffID == selectedCoAid).FirstOrDefault();
+                Cosigne cosigner = GlobalSession.coauths.Where(c => c.ClientStaffID == selectedCoAid).FirstOrDefault();
 
-                if (cc != null && cc.ClientStaffID > 0)
+                if (cosigner != null && cosigner.ClientStaffID > 0)
                 {
                     GlobalSession.coauths.RemoveAll(a => a.ClientStaffID == selectedCoAid);
                     var adapter = new CoAuthCostomAdptr(GlobalSession.coauths, Activity);
@@ -1019,9 +997,9 @@ namespace BrideTia.Fragments
             // Assumes the adapter rows match GlobalSession.reffrs in order, as the adapter is
             // built from that list.
             selectedRefid = GlobalSession.reffrs[e.Position].ReffererID.Value;
-            var count = GlobalSession.reffrs.Where(x => x.ReffererID == selectedRefid && x.IsPrimaryAddressee == true);
+            var primaryMatches = GlobalSession.reffrs.Where(x => x.ReffererID == selectedRefid && x.IsPrimaryAddressee == true);
             // The "make primary" button is hidden when the tapped referrer is already primary.
-            if (count != null && count.Count() > 0)
+            if (primaryMatches != null && primaryMatches.Count() > 0)
             {
                 primaryRef.Visibility = ViewStates.Gone;
             }
@@ -1081,8 +1059,8 @@ namespace BrideTia.Fragments
             {
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/GetAllDictators?csid=" + GlobalSession.ClientStaffID);
-                var serializer = await response.Content.ReadAsStringAsync();
-                CoAuthList = JsonConvert.DeserializeObject<List<dictatorDetails>>(serializer);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                CoAuthList = JsonConvert.DeserializeObject<List<dictatorDetails>>(jsonString);
             }
             catch (System.Exception e)
             {
@@ -1242,7 +1220,7 @@ namespace BrideTia.Fragments
             buildr = new GuideView.Builder(Activity)
                         .SetTitle("Refresh")
                  .SetContentText("Refresh data \n from here")
-                       .SetTargetView(view1)
+                       .SetTargetView(refreshView)
                           .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                            .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
                          .SetGuideListener(this); //listener go to next showcase            
@@ -1317,8 +1295,8 @@ namespace BrideTia.Fragments
                 audioinfo = new AudioInfo();
                 HttpClient client = new HttpClient();
                 HttpResponseMessage response = await client.GetAsync(eRecordBusiness.Service.ServiceEndPoints.ServiceAt("https://records-host.example") + @"/EnableMobileService/api/eRecord/GetAudioInFo?audioid=" + audioid + "&tid=" + Tid);
-                var serializer = await response.Content.ReadAsStringAsync();
-                audioinfo = JsonConvert.DeserializeObject<AudioInfo>(serializer);
+                var jsonString = await response.Content.ReadAsStringAsync();
+                audioinfo = JsonConvert.DeserializeObject<AudioInfo>(jsonString);
 
                 if (audioinfo != null)
                 {
@@ -1479,7 +1457,6 @@ namespace BrideTia.Fragments
 
         void LogOut()
         {
-            string r = Helpers.Settings.SaveSkipPtSetting;
             // The prompt only appears while the setting is "Yes". Ticking "Do not ask me this
             // again" clears it, so later logouts skip the dialog.
             if (Helpers.Settings.SaveSkipPtSetting == "Yes")
@@ -1513,7 +1490,6 @@ namespace BrideTia.Fragments
 
         void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            string s = option[e.Which];
             bool isChecked = e.IsChecked;
             if (isChecked)
             {
@@ -1544,7 +1520,7 @@ namespace BrideTia.Fragments
                 case Resource.Id.fwd:
                     // The builder is reused, so title, text and gravity carry over from the
                     // previous step unless they are set again here.
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
