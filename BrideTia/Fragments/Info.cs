@@ -37,7 +37,6 @@ namespace BrideTia.Fragments
     {
         private AppCompatActivity activit;
         private View view;
-        private IMenuItem _item;
         private ProgressDialog progress;
         private TextView txtPtName, txtPtId, txtDob, txtAge, txtGender, textAppoDt, textAppoTime;
         private TextView txtAssociates, txtStatus, txTranscriptionist;
@@ -51,7 +50,6 @@ namespace BrideTia.Fragments
         public List<ClienStaff> DictatorsList { get; set; }
         public List<ClientLocations> LocationList { get; set; }
         public List<ClientDocumentsType> DocTypeList { get; set; }
-        List<string> Mlist;
         Spinner spinner, spinnerLocation;
         private ImageButton btnPlay, btnForward, btnBackward;
         private static SeekBar songProgressBar;
@@ -61,15 +59,13 @@ namespace BrideTia.Fragments
         int seekForwardTime = 5000;
         int seekBackwardTime = 5000;
         string pathSave = "";
-        bool isGrantedPermission = true, record = false, pause;
+        bool isGrantedPermission = true, pause;
         public static Handler mHandler;
         private Utilities utils;
         bool recording = false, isPlaying = false, enablBackWord = false;
         private MediaRecorder mediaRecorder;
-        private MediaPlayer mediaPlayer1;
-        private ImageView btnRecord, btnStopRecord, btnStart, btnStop, btnDelete, btnRecordStop;
+        private ImageView btnRecord, btnDelete, btnRecordStop;
         private Java.Util.Calendar mcurrentTime = Java.Util.Calendar.Instance;
-        Context ctx;
         private String time;
         Android.App.TimePickerDialog mTimePicker;
         DatePickerDialog dialog;
@@ -82,7 +78,6 @@ namespace BrideTia.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             view = inflater.Inflate(Resource.Layout.frg_info_patient_block, container, false);
-            ctx = Activity;
             activit = (AppCompatActivity)Activity;
             activit.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
