@@ -515,7 +515,6 @@ namespace BrideTia.Fragments
                     }
                     catch (Exception e)
                     {
-                        var x = e.InnerException?.ToString();
                         Android.Util.Log.Error("Pause Record", e.Message);
                     }
 
@@ -849,7 +848,6 @@ namespace BrideTia.Fragments
             // e.Position indexes LocationList directly, so the adapter must show the items in the
             // same order as the list.
             int locationID = LocationList[e.Position].LocationID;
-            string locationName = LocationList[e.Position].Location;
             selectedLoc = locationID.ToString();
         }
         void spinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
@@ -857,7 +855,6 @@ namespace BrideTia.Fragments
             // e.Position indexes DocTypeList directly, so the adapter must show the items in the
             // same order as the list.
             int typeID = DocTypeList[e.Position].DocumentTypeID;
-            string typeName = DocTypeList[e.Position].DocumentType;
             selectedDoc = typeID.ToString();
         }
         
@@ -972,7 +969,6 @@ namespace BrideTia.Fragments
                             txtAge.Text = Convert.ToString(DateTime.Now.Year - apnmts.patientdtlsappo.DOB.Value.Year);
                         }
                         txtGender.Text = apnmts.patientdtlsappo.Gender;
-                        string tempDt = apnmts.AppointmentDate.ToString();
                         textAppoDt.Text = Convert.ToDateTime(apnmts.AppointmentDate).ToShortDateString();
                         txtStatus.Text = apnmts.patientdtlsappo.StatusName;
                         txTranscriptionist.Text = apnmts.patientdtlsappo.Transcriptionist;
@@ -1096,7 +1092,6 @@ namespace BrideTia.Fragments
                         txtAge.Text = Convert.ToString(DateTime.Now.Year - Appointment.DOB.Value.Year);
                     }
                     txtGender.Text = Appointment.Gender;
-                    string tempDt = Appointment.AppointmentDate.ToString();
                     textAppoDt.Text = Convert.ToDateTime(Appointment.AppointmentDate).ToShortDateString();
                     BindTranscriptionData();
                     GlobalSession.AudioPath = Appointment.Path;
