@@ -336,8 +336,7 @@ namespace BrideTia.Fragments
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
             textAppoDt.Text = DateTime.Now.ToString("MM/dd/yyyy");
             Helpers.Settings.LastAppoDtSetting = dt;
-            var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
-            GlobalSession.AppointmentDateTime = date;
+            GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
             GlobalSession.AppointmentDate = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
         }
         void OnCancel(object sender, DialogClickEventArgs e)
@@ -357,8 +356,7 @@ namespace BrideTia.Fragments
                 dt = e.Date.ToString("MMMM dd, yyyy");
                 textAppoDt.Text = e.Date.ToString("MM/dd/yyyy");
                 Helpers.Settings.LastAppoDtSetting = dt;
-                var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
-                GlobalSession.AppointmentDateTime = date;
+                GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
                 GlobalSession.AppointmentDate = e.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 appoDtSet = false;
             }
@@ -847,15 +845,13 @@ namespace BrideTia.Fragments
         {
             // e.Position indexes LocationList directly, so the adapter must show the items in the
             // same order as the list.
-            int locationID = LocationList[e.Position].LocationID;
-            selectedLoc = locationID.ToString();
+            selectedLoc = LocationList[e.Position].LocationID.ToString();
         }
         void spinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             // e.Position indexes DocTypeList directly, so the adapter must show the items in the
             // same order as the list.
-            int typeID = DocTypeList[e.Position].DocumentTypeID;
-            selectedDoc = typeID.ToString();
+            selectedDoc = DocTypeList[e.Position].DocumentTypeID.ToString();
         }
         
         /// <summary>
@@ -894,8 +890,7 @@ namespace BrideTia.Fragments
                 param = new Dictionary<string, string>();
                 param.Add("ClientStaffID", Convert.ToString(ClientStaffID));
                 LocationList = JsonConvert.DeserializeObject<List<ClientLocations>>(ServiceEndPoints.EnableGetServiceEndPoint(ServiceEndPoints.EndPointGetQueryString("GetLocations", param)));
-                CustomLocationSpinnerAdpter CT = new CustomLocationSpinnerAdpter(LocationList, Activity);
-                spinnerLocation.Adapter = CT;
+                spinnerLocation.Adapter = new CustomLocationSpinnerAdpter(LocationList, Activity);
             }
             catch (Exception ex)
             {
@@ -921,8 +916,7 @@ namespace BrideTia.Fragments
                 param = new Dictionary<string, string>();
                 param.Add("ClientStaffID", Convert.ToString(ClientStaffID));
                 DocTypeList = JsonConvert.DeserializeObject<List<ClientDocumentsType>>(ServiceEndPoints.EnableGetServiceEndPoint(ServiceEndPoints.EndPointGetQueryString("GetDocumentTypes", param)));
-                CustomDocTypeSpinnerAdpter CT = new CustomDocTypeSpinnerAdpter(DocTypeList, Activity);
-                spinner.Adapter = CT;
+                spinner.Adapter = new CustomDocTypeSpinnerAdpter(DocTypeList, Activity);
             }
             catch (Exception ex)
             {
@@ -1269,8 +1263,7 @@ namespace BrideTia.Fragments
                                             if (btnPress == "Upload")
                                             {
                                                 GlobalSession.AudioRecordPath = string.Empty;
-                                                var MenuActivity = new Intent(Activity, typeof(AppoTFolderSettTab));
-                                                StartActivity(MenuActivity);
+                                                StartActivity(new Intent(Activity, typeof(AppoTFolderSettTab)));
                                             }
                                             else
                                             {
@@ -1289,8 +1282,7 @@ namespace BrideTia.Fragments
                                                 enablBackWord = false;
                                                 recording = false;
                                                 btnRecord.SetImageResource(Resource.Drawable.ic_mic);
-                                                var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
-                                                GlobalSession.AppointmentDateTime = date;
+                                                GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
                                                 dictComplete = false;                                               
                                                 btnPlay.Visibility = ViewStates.Gone;
                                                 btnForward.Visibility = ViewStates.Gone;
@@ -1692,8 +1684,7 @@ namespace BrideTia.Fragments
 
             Utilities U = new Utilities();
 
-            string durationString = U.milliSecondsToTimer(duration);
-            return durationString;
+            return U.milliSecondsToTimer(duration);
 
         }
 
