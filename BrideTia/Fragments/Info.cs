@@ -62,7 +62,7 @@ namespace BrideTia.Fragments
         bool isGrantedPermission = true, pause;
         public static Handler mHandler;
         private Utilities utils;
-        bool recording = false, isPlaying = false, enablBackWord = false;
+        bool recording = false, isPlaying = false, seekEnabled = false;
         private MediaRecorder mediaRecorder;
         private ImageView btnRecord, btnDelete, btnRecordStop;
         private Java.Util.Calendar mcurrentTime = Java.Util.Calendar.Instance;
@@ -370,7 +370,7 @@ namespace BrideTia.Fragments
         {
             // The clamp keeps a seek from going below zero. For example, at 3000 ms a 5000 ms step
             // back lands at 0.
-            if (enablBackWord)
+            if (seekEnabled)
             {
                 if (GlobalSession.IsUploaded)
                 {
@@ -406,7 +406,7 @@ namespace BrideTia.Fragments
 
         private void btnForward_Click(object sender, EventArgs e)
         {
-            if (enablBackWord)
+            if (seekEnabled)
             {
                 if (GlobalSession.IsUploaded)
                 {
@@ -471,7 +471,7 @@ namespace BrideTia.Fragments
                 }
             }
             // Forward and backward seeks are ignored until Play has been pressed at least once.
-            enablBackWord = true;
+            seekEnabled = true;
         }
 
         private void btnDelete_Click(object sender, EventArgs e)
@@ -763,7 +763,7 @@ namespace BrideTia.Fragments
                         songTotalDurationLabel.Text = "00:00";
                         btnstatus.Text = "Deleted";
                         Toast.MakeText(Activity, "Dictation deleted", ToastLength.Short).Show();
-                        enablBackWord = false;
+                        seekEnabled = false;
                         recording = false;
                         btnRecord.SetImageResource(Resource.Drawable.ic_mic);
                         dictComplete = false;
@@ -1279,7 +1279,7 @@ namespace BrideTia.Fragments
                                                 songTotalDurationLabel.Text = "00:00";
                                                 btnstatus.Text = "Uploaded";
                                                 Toast.MakeText(Activity, "Dictation uploaded", ToastLength.Short).Show();
-                                                enablBackWord = false;
+                                                seekEnabled = false;
                                                 recording = false;
                                                 btnRecord.SetImageResource(Resource.Drawable.ic_mic);
                                                 GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
