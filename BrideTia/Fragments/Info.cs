@@ -1208,7 +1208,7 @@ namespace BrideTia.Fragments
                     if (!string.IsNullOrEmpty(selectedLoc))
                     {
                         // Playback and the timer loop stop before the file is moved, because
-                        // ConvertFileAndUpload renames the recording.
+                        // MoveFileAndUpload renames the recording.
                         mHandler.RemoveCallbacks(mUpdateTimeTask);
                         mp.Stop();
                         progress.SetMessage("Upoading... ");
@@ -1232,7 +1232,7 @@ namespace BrideTia.Fragments
                                         {
                                             System.IO.Directory.CreateDirectory(GlobalSession.AudioToUpload);
                                         }
-                                        // mp3FilePath is passed to ConvertFileAndUpload, but the
+                                        // mp3FilePath is passed to MoveFileAndUpload, but the
                                         // file name that gets uploaded is built there from the
                                         // clock.
                                         string mp3FilePath = GlobalSession.AudioToUpload + "/" + fileIDSplit[0] + ".mp3";
@@ -1241,7 +1241,7 @@ namespace BrideTia.Fragments
                                         // await touches the views.
                                         Task<bool> upload = Task<bool>.Factory.StartNew(() =>
                                         {
-                                            return ConvertFileAndUpload(fi.FullName, mp3FilePath);
+                                            return MoveFileAndUpload(fi.FullName, mp3FilePath);
                                         });
                                         await upload;
                                         if (upload.Result)                                           
@@ -1449,17 +1449,17 @@ namespace BrideTia.Fragments
         }
         /// <summary>
         /// The recording is moved, not copied, to the upload folder as "0_" plus the clock down to
-        /// milliseconds, for example "0_20240307_142501123.mp3". After an upload the path in waveFile
+        /// milliseconds, for example "0_20240307_142501123.mp3". After an upload the path in recordingPath
         /// no longer exists.
         /// </summary>
-        private bool ConvertFileAndUpload(string waveFile, string mp3File)
+        private bool MoveFileAndUpload(string recordingPath, string mp3File)
         {
             string clientIDForUpload = "0_";
             string currTime = DateTime.Now.ToString("yyyyMMdd_HHmmssfff");
             string filePathForUpload , mp3FileName;
             clientIDForUpload += currTime;
             filePathForUpload = GlobalSession.AudioToUpload + "/" + clientIDForUpload + ".mp3";
-            System.IO.File.Move(waveFile, filePathForUpload);
+            System.IO.File.Move(recordingPath, filePathForUpload);
             var audioLength = Validation.GetFileTimeDuration(filePathForUpload);
             List <UploadDictationFromDevice> lstObjectToUpload = new List<UploadDictationFromDevice>();
             lstObjectToUpload.Add(new UploadDictationFromDevice
@@ -1468,7 +1468,7 @@ namespace BrideTia.Fragments
                 FileName = clientIDForUpload + ".mp3",
                 FilePathForDB = "\\\\" + selectedClient + "\\\\" + clientIDForUpload + ".mp3",
                 FileDuration = audioLength,
-                FileActualName = waveFile,
+                FileActualName = recordingPath,
                 AuthorID = selectedClient,
                 WorkTypeID = selectedDoc,
                 FolderType = selectedLoc
@@ -1484,7 +1484,7 @@ namespace BrideTia.Fragments
             }
             else
             {
-                System.IO.File.Move(filePathForUpload, waveFile);
+                System.IO.File.Move(filePathForUpload, recordingPath);
                 return false;
             }
         }
