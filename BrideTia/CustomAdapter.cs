@@ -26,11 +26,11 @@ namespace BrideTia
     {
         private Android.App.Activity activity;
 
-        public List<Appointments> persons;
-        public CustomAdapter(List<Appointments> _person, Android.App.Activity _activity)
+        public List<Appointments> appointments;
+        public CustomAdapter(List<Appointments> _appointments, Android.App.Activity _activity)
         {
 
-            persons = _person;
+            appointments = _appointments;
             activity = _activity;
         }
 
@@ -38,13 +38,13 @@ namespace BrideTia
         {
             get
             {
-                return persons.Count;
+                return appointments.Count;
             }
         }
 
         public override Java.Lang.Object GetItem(int position) { return null; }
 
-        public override long GetItemId(int position) { return persons[position].AppointmentID; }
+        public override long GetItemId(int position) { return appointments[position].AppointmentID; }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -59,9 +59,9 @@ namespace BrideTia
             var imgUploaded = view.FindViewById<ImageView>(Resource.Id.AppoUploaded);
 
 
-            if (persons[position].Uploaded != null)
+            if (appointments[position].Uploaded != null)
             {
-                if (persons[position].Uploaded == true)
+                if (appointments[position].Uploaded == true)
                 {
                     imgUploaded.Visibility = ViewStates.Visible;
                 }
@@ -77,7 +77,7 @@ namespace BrideTia
 
 
 
-            if (string.IsNullOrEmpty(persons[position].PatientName))
+            if (string.IsNullOrEmpty(appointments[position].PatientName))
             {
 
                 txtPtName.Text = "New Appo";
@@ -85,10 +85,10 @@ namespace BrideTia
             }
             else
             {
-                txtPtName.Text = persons[position].PatientName;
+                txtPtName.Text = appointments[position].PatientName;
             }
 
-            if (persons[position].Transcriptionstatusid > 1 || !string.IsNullOrEmpty(persons[position].CheckedOutTo))
+            if (appointments[position].Transcriptionstatusid > 1 || !string.IsNullOrEmpty(appointments[position].CheckedOutTo))
             {
                 imgDelete.Visibility = ViewStates.Invisible;
                 imgedit.Visibility = ViewStates.Invisible;
@@ -99,8 +99,8 @@ namespace BrideTia
                 imgedit.Visibility = ViewStates.Invisible;
             }
 
-            txtTime.Text = persons[position].AppointmentTime.Substring(0, 5);
-            txtAppoId.Text = persons[position].AppointmentID.ToString();
+            txtTime.Text = appointments[position].AppointmentTime.Substring(0, 5);
+            txtAppoId.Text = appointments[position].AppointmentID.ToString();
 
             imgDelete.Tag = position;
             if (convertView == null)
@@ -109,7 +109,7 @@ namespace BrideTia
                 {
                     if (GlobalSession.isAbleToDelte)
                     {
-                        DeleteAppo(persons[(int)imgDelete.Tag].AppointmentID);
+                        DeleteAppo(appointments[(int)imgDelete.Tag].AppointmentID);
                     }
                 };
             }
