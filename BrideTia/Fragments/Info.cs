@@ -54,7 +54,7 @@ namespace BrideTia.Fragments
         private ImageButton btnPlay, btnForward, btnBackward;
         private static SeekBar songProgressBar;
         private static TextView songCurrentDurationLabel, songTotalDurationLabel;
-        private TextView btnMode, btnstatus;
+        private TextView lblMode, lblStatus;
         public static MediaPlayer mp;
         int seekForwardTime = 5000;
         int seekBackwardTime = 5000;
@@ -127,8 +127,8 @@ namespace BrideTia.Fragments
             songTotalDurationLabel = view.FindViewById(Resource.Id.lblTimeComplete) as TextView;
             songProgressBar = view.FindViewById(Resource.Id.songProgressBar) as SeekBar;
             songProgressBar.SetOnTouchListener(this);
-            btnMode = view.FindViewById(Resource.Id.mode) as TextView;
-            btnstatus = view.FindViewById(Resource.Id.status) as TextView;
+            lblMode = view.FindViewById(Resource.Id.mode) as TextView;
+            lblStatus = view.FindViewById(Resource.Id.status) as TextView;
             // The player is static, so one left over from an earlier instance is stopped and reset
             // before a fresh one replaces it.
             if (mp != null)
@@ -151,12 +151,12 @@ namespace BrideTia.Fragments
                 btnRecord.Visibility = ViewStates.Gone;
                 btnDelete.Visibility = ViewStates.Gone;
                 btnRecordStop.Visibility = ViewStates.Gone;
-                btnMode.Text = "Append";
+                lblMode.Text = "Append";
             }
             else
             {
                 btnRecord.Visibility = ViewStates.Visible;
-                btnMode.Text = "Insert";
+                lblMode.Text = "Insert";
                 btnPlay.Visibility = ViewStates.Gone;
                 btnForward.Visibility = ViewStates.Gone;
                 btnBackward.Visibility = ViewStates.Gone;
@@ -287,7 +287,7 @@ namespace BrideTia.Fragments
             spinnerLocation.ItemSelected += spinnerLocation_ItemSelected;
 
             GlobalSession.ForLanding = "Login";
-            btnMode.Visibility = ViewStates.Gone;
+            lblMode.Visibility = ViewStates.Gone;
 
             progress.Hide();
 
@@ -449,7 +449,7 @@ namespace BrideTia.Fragments
             {
                 mp.Pause();
                 btnPlay.SetImageResource(Resource.Drawable.play);
-                btnstatus.Text = "Pause";
+                lblStatus.Text = "Pause";
                 Toast.MakeText(Activity, "Player paused", ToastLength.Short).Show();
             }
             else
@@ -460,7 +460,7 @@ namespace BrideTia.Fragments
                     {
                         mp.Start();
                         btnPlay.SetImageResource(Resource.Drawable.pause);
-                        btnstatus.Text = "Playing";
+                        lblStatus.Text = "Playing";
                         Toast.MakeText(Activity, "Playing", ToastLength.Short).Show();
                     }
                 }
@@ -499,7 +499,7 @@ namespace BrideTia.Fragments
                     btnRecord.SetImageResource(Resource.Drawable.ic_mic_active);
                     pause = false;
                     Toast.MakeText(Activity, "Recording resumed", ToastLength.Short).Show();
-                    btnstatus.Text = "Recording resumed";
+                    lblStatus.Text = "Recording resumed";
                 }
                 else
                 {
@@ -509,7 +509,7 @@ namespace BrideTia.Fragments
                         btnRecord.SetImageResource(Resource.Drawable.ic_mic);
                         pause = true;
                         Toast.MakeText(Activity, "Recording paused", ToastLength.Short).Show();
-                        btnstatus.Text = "Recording paused";
+                        lblStatus.Text = "Recording paused";
                     }
                     catch (Exception e)
                     {
@@ -552,7 +552,7 @@ namespace BrideTia.Fragments
                     {
                         mediaRecorder.Prepare();
                         mediaRecorder.Start();
-                        btnstatus.Text = "Recording";
+                        lblStatus.Text = "Recording";
                         Toast.MakeText(Activity, "Recording... ", ToastLength.Short).Show();
                     }
                     catch (Exception ex)
@@ -605,7 +605,7 @@ namespace BrideTia.Fragments
                 btnForward.Visibility = ViewStates.Visible;
                 btnBackward.Visibility = ViewStates.Visible;
                 btnDelete.Visibility = ViewStates.Visible;
-                btnstatus.Text = "Dictation recorded";
+                lblStatus.Text = "Dictation recorded";
             }
         }
 
@@ -617,7 +617,7 @@ namespace BrideTia.Fragments
                 // and it is set here once the recorder has stopped.
                 mediaRecorder.Stop();
                 dictComplete = true;
-                btnstatus.Text = "R Stoped";
+                lblStatus.Text = "R Stoped";
                 Toast.MakeText(Activity, "Dictation recorded", ToastLength.Short).Show();                
             }
             catch (Exception ex)
@@ -656,7 +656,7 @@ namespace BrideTia.Fragments
                         // positions to percent through Utilities.
                         songProgressBar.Progress = 0;
                         songProgressBar.Max = 100;
-                        btnstatus.Text = "Playing";
+                        lblStatus.Text = "Playing";
                         Toast.MakeText(Activity, "Playing", ToastLength.Short).Show();
                         updateProgressBar();
                     }
@@ -676,7 +676,7 @@ namespace BrideTia.Fragments
                     btnPlay.SetImageResource(Resource.Drawable.pause);
                     songProgressBar.Progress = 0;
                     songProgressBar.Max = 100;
-                    btnstatus.Text = "Playing";
+                    lblStatus.Text = "Playing";
                     Toast.MakeText(Activity, "Playing", ToastLength.Short).Show();
                     updateProgressBar();
                 }
@@ -761,7 +761,7 @@ namespace BrideTia.Fragments
                         songProgressBar.Progress = 0;
                         songCurrentDurationLabel.Text = "00:00";
                         songTotalDurationLabel.Text = "00:00";
-                        btnstatus.Text = "Deleted";
+                        lblStatus.Text = "Deleted";
                         Toast.MakeText(Activity, "Dictation deleted", ToastLength.Short).Show();
                         seekEnabled = false;
                         recording = false;
@@ -1277,7 +1277,7 @@ namespace BrideTia.Fragments
                                                 mediaRecorder.Reset();
                                                 songCurrentDurationLabel.Text = "00:00";
                                                 songTotalDurationLabel.Text = "00:00";
-                                                btnstatus.Text = "Uploaded";
+                                                lblStatus.Text = "Uploaded";
                                                 Toast.MakeText(Activity, "Dictation uploaded", ToastLength.Short).Show();
                                                 seekEnabled = false;
                                                 recording = false;
@@ -1642,7 +1642,7 @@ namespace BrideTia.Fragments
             isPlaying = false;
             // Remove message Handler from updating progress bar
             mHandler.RemoveCallbacks(mUpdateTimeTask);
-            btnstatus.Text = "Play Completed";
+            lblStatus.Text = "Play Completed";
         }
         #endregion
         /// <summary>
