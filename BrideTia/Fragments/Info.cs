@@ -543,7 +543,7 @@ namespace BrideTia.Fragments
                     // container with AAC audio. The same path goes to
                     // GlobalSession.AudioRecordPath, which is the path UploadDictation later
                     // reads.
-                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath.ToString() + "/" + Guid.NewGuid().ToString() + "_audio.mp3";
+                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/" + Guid.NewGuid().ToString() + "_audio.mp3";
                     GlobalSession.AudioRecordPath = pathSave;
                     // MediaRecorder needs its source, format, encoder and output file set in that
                     // order before Prepare. Prepare must come before Start.
@@ -560,7 +560,7 @@ namespace BrideTia.Fragments
                         {
                             Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                             alertDialog.SetTitle("Error");
-                            alertDialog.SetMessage(ex.Message.ToString());
+                            alertDialog.SetMessage(ex.Message);
                             alertDialog.SetNeutralButton("Ok", delegate {
                                 alertDialog.Dispose();
                             });
@@ -576,7 +576,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -625,7 +625,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -704,7 +704,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -810,7 +810,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -898,7 +898,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -924,7 +924,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1053,7 +1053,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1134,7 +1134,7 @@ namespace BrideTia.Fragments
                             progress.Hide();
                             Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                             alertDialog.SetTitle("Error");
-                            alertDialog.SetMessage(ex.Message.ToString());
+                            alertDialog.SetMessage(ex.Message);
                             alertDialog.SetNeutralButton("Ok", delegate {
                                 alertDialog.Dispose();
                             });
@@ -1151,7 +1151,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1187,7 +1187,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1416,7 +1416,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1518,7 +1518,7 @@ namespace BrideTia.Fragments
                 // The appointment date and time are combined only when a time is set, from the
                 // session or the picker. The date part is whatever text GlobalSession.AppointmentDate
                 // holds at that point.
-                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + Convert.ToString(time);
+                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + time;
             }
             if (!string.IsNullOrEmpty(time))
             {
