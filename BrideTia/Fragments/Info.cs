@@ -37,7 +37,6 @@ namespace BrideTia.Fragments
     {
         private AppCompatActivity activit;
         private View view;
-        private IMenuItem _item;
         private ProgressDialog progress;
         private TextView txtPtName, txtPtId, txtDob, txtAge, txtGender, textAppoDt, textAppoTime;
         private TextView txtAssociates, txtStatus, txTranscriptionist;
@@ -51,25 +50,22 @@ namespace BrideTia.Fragments
         public List<ClienStaff> DictatorsList { get; set; }
         public List<ClientLocations> LocationList { get; set; }
         public List<ClientDocumentsType> DocTypeList { get; set; }
-        List<string> Mlist;
         Spinner spinner, spinnerLocation;
         private ImageButton btnPlay, btnForward, btnBackward;
         private static SeekBar songProgressBar;
         private static TextView songCurrentDurationLabel, songTotalDurationLabel;
-        private TextView btnMode, btnstatus;
+        private TextView lblMode, lblStatus;
         public static MediaPlayer mp;
         int seekForwardTime = 5000;
         int seekBackwardTime = 5000;
         string pathSave = "";
-        bool isGrantedPermission = true, record = false, pause;
+        bool isGrantedPermission = true, pause;
         public static Handler mHandler;
         private Utilities utils;
-        bool recording = false, isPlaying = false, enablBackWord = false;
+        bool recording = false, isPlaying = false, seekEnabled = false;
         private MediaRecorder mediaRecorder;
-        private MediaPlayer mediaPlayer1;
-        private ImageView btnRecord, btnStopRecord, btnStart, btnStop, btnDelete, btnRecordStop;
+        private ImageView btnRecord, btnDelete, btnRecordStop;
         private Java.Util.Calendar mcurrentTime = Java.Util.Calendar.Instance;
-        Context ctx;
         private String time;
         Android.App.TimePickerDialog mTimePicker;
         DatePickerDialog dialog;
@@ -82,7 +78,6 @@ namespace BrideTia.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             view = inflater.Inflate(Resource.Layout.frg_info_patient_block, container, false);
-            ctx = Activity;
             activit = (AppCompatActivity)Activity;
             activit.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
@@ -132,8 +127,8 @@ namespace BrideTia.Fragments
             songTotalDurationLabel = view.FindViewById(Resource.Id.lblTimeComplete) as TextView;
             songProgressBar = view.FindViewById(Resource.Id.songProgressBar) as SeekBar;
             songProgressBar.SetOnTouchListener(this);
-            btnMode = view.FindViewById(Resource.Id.mode) as TextView;
-            btnstatus = view.FindViewById(Resource.Id.status) as TextView;
+            lblMode = view.FindViewById(Resource.Id.mode) as TextView;
+            lblStatus = view.FindViewById(Resource.Id.status) as TextView;
             // The player is static, so one left over from an earlier instance is stopped and reset
             // before a fresh one replaces it.
             if (mp != null)
@@ -156,12 +151,12 @@ namespace BrideTia.Fragments
                 btnRecord.Visibility = ViewStates.Gone;
                 btnDelete.Visibility = ViewStates.Gone;
                 btnRecordStop.Visibility = ViewStates.Gone;
-                btnMode.Text = "Append";
+                lblMode.Text = "Append";
             }
             else
             {
                 btnRecord.Visibility = ViewStates.Visible;
-                btnMode.Text = "Insert";
+                lblMode.Text = "Insert";
                 btnPlay.Visibility = ViewStates.Gone;
                 btnForward.Visibility = ViewStates.Gone;
                 btnBackward.Visibility = ViewStates.Gone;
@@ -292,7 +287,7 @@ namespace BrideTia.Fragments
             spinnerLocation.ItemSelected += spinnerLocation_ItemSelected;
 
             GlobalSession.ForLanding = "Login";
-            btnMode.Visibility = ViewStates.Gone;
+            lblMode.Visibility = ViewStates.Gone;
 
             progress.Hide();
 
@@ -341,8 +336,7 @@ namespace BrideTia.Fragments
             dt = DateTime.Now.ToString("MMMM dd, yyyy");
             textAppoDt.Text = DateTime.Now.ToString("MM/dd/yyyy");
             Helpers.Settings.LastAppoDtSetting = dt;
-            var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
-            GlobalSession.AppointmentDateTime = date;
+            GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
             GlobalSession.AppointmentDate = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
         }
         void OnCancel(object sender, DialogClickEventArgs e)
@@ -362,8 +356,7 @@ namespace BrideTia.Fragments
                 dt = e.Date.ToString("MMMM dd, yyyy");
                 textAppoDt.Text = e.Date.ToString("MM/dd/yyyy");
                 Helpers.Settings.LastAppoDtSetting = dt;
-                var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
-                GlobalSession.AppointmentDateTime = date;
+                GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
                 GlobalSession.AppointmentDate = e.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 appoDtSet = false;
             }
@@ -377,7 +370,7 @@ namespace BrideTia.Fragments
         {
             // The clamp keeps a seek from going below zero. For example, at 3000 ms a 5000 ms step
             // back lands at 0.
-            if (enablBackWord)
+            if (seekEnabled)
             {
                 if (GlobalSession.IsUploaded)
                 {
@@ -413,7 +406,7 @@ namespace BrideTia.Fragments
 
         private void btnForward_Click(object sender, EventArgs e)
         {
-            if (enablBackWord)
+            if (seekEnabled)
             {
                 if (GlobalSession.IsUploaded)
                 {
@@ -456,7 +449,7 @@ namespace BrideTia.Fragments
             {
                 mp.Pause();
                 btnPlay.SetImageResource(Resource.Drawable.play);
-                btnstatus.Text = "Pause";
+                lblStatus.Text = "Pause";
                 Toast.MakeText(Activity, "Player paused", ToastLength.Short).Show();
             }
             else
@@ -467,7 +460,7 @@ namespace BrideTia.Fragments
                     {
                         mp.Start();
                         btnPlay.SetImageResource(Resource.Drawable.pause);
-                        btnstatus.Text = "Playing";
+                        lblStatus.Text = "Playing";
                         Toast.MakeText(Activity, "Playing", ToastLength.Short).Show();
                     }
                 }
@@ -478,7 +471,7 @@ namespace BrideTia.Fragments
                 }
             }
             // Forward and backward seeks are ignored until Play has been pressed at least once.
-            enablBackWord = true;
+            seekEnabled = true;
         }
 
         private void btnDelete_Click(object sender, EventArgs e)
@@ -506,7 +499,7 @@ namespace BrideTia.Fragments
                     btnRecord.SetImageResource(Resource.Drawable.ic_mic_active);
                     pause = false;
                     Toast.MakeText(Activity, "Recording resumed", ToastLength.Short).Show();
-                    btnstatus.Text = "Recording resumed";
+                    lblStatus.Text = "Recording resumed";
                 }
                 else
                 {
@@ -516,11 +509,10 @@ namespace BrideTia.Fragments
                         btnRecord.SetImageResource(Resource.Drawable.ic_mic);
                         pause = true;
                         Toast.MakeText(Activity, "Recording paused", ToastLength.Short).Show();
-                        btnstatus.Text = "Recording paused";
+                        lblStatus.Text = "Recording paused";
                     }
                     catch (Exception e)
                     {
-                        var x = e.InnerException?.ToString();
                         Android.Util.Log.Error("Pause Record", e.Message);
                     }
 
@@ -551,7 +543,7 @@ namespace BrideTia.Fragments
                     // container with AAC audio. The same path goes to
                     // GlobalSession.AudioRecordPath, which is the path UploadDictation later
                     // reads.
-                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath.ToString() + "/" + Guid.NewGuid().ToString() + "_audio.mp3";
+                    pathSave = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/" + Guid.NewGuid().ToString() + "_audio.mp3";
                     GlobalSession.AudioRecordPath = pathSave;
                     // MediaRecorder needs its source, format, encoder and output file set in that
                     // order before Prepare. Prepare must come before Start.
@@ -560,7 +552,7 @@ namespace BrideTia.Fragments
                     {
                         mediaRecorder.Prepare();
                         mediaRecorder.Start();
-                        btnstatus.Text = "Recording";
+                        lblStatus.Text = "Recording";
                         Toast.MakeText(Activity, "Recording... ", ToastLength.Short).Show();
                     }
                     catch (Exception ex)
@@ -568,7 +560,7 @@ namespace BrideTia.Fragments
                         {
                             Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                             alertDialog.SetTitle("Error");
-                            alertDialog.SetMessage(ex.Message.ToString());
+                            alertDialog.SetMessage(ex.Message);
                             alertDialog.SetNeutralButton("Ok", delegate {
                                 alertDialog.Dispose();
                             });
@@ -584,7 +576,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -613,7 +605,7 @@ namespace BrideTia.Fragments
                 btnForward.Visibility = ViewStates.Visible;
                 btnBackward.Visibility = ViewStates.Visible;
                 btnDelete.Visibility = ViewStates.Visible;
-                btnstatus.Text = "Dictation recorded";
+                lblStatus.Text = "Dictation recorded";
             }
         }
 
@@ -625,7 +617,7 @@ namespace BrideTia.Fragments
                 // and it is set here once the recorder has stopped.
                 mediaRecorder.Stop();
                 dictComplete = true;
-                btnstatus.Text = "R Stoped";
+                lblStatus.Text = "R Stoped";
                 Toast.MakeText(Activity, "Dictation recorded", ToastLength.Short).Show();                
             }
             catch (Exception ex)
@@ -633,7 +625,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -664,7 +656,7 @@ namespace BrideTia.Fragments
                         // positions to percent through Utilities.
                         songProgressBar.Progress = 0;
                         songProgressBar.Max = 100;
-                        btnstatus.Text = "Playing";
+                        lblStatus.Text = "Playing";
                         Toast.MakeText(Activity, "Playing", ToastLength.Short).Show();
                         updateProgressBar();
                     }
@@ -684,7 +676,7 @@ namespace BrideTia.Fragments
                     btnPlay.SetImageResource(Resource.Drawable.pause);
                     songProgressBar.Progress = 0;
                     songProgressBar.Max = 100;
-                    btnstatus.Text = "Playing";
+                    lblStatus.Text = "Playing";
                     Toast.MakeText(Activity, "Playing", ToastLength.Short).Show();
                     updateProgressBar();
                 }
@@ -712,7 +704,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -769,9 +761,9 @@ namespace BrideTia.Fragments
                         songProgressBar.Progress = 0;
                         songCurrentDurationLabel.Text = "00:00";
                         songTotalDurationLabel.Text = "00:00";
-                        btnstatus.Text = "Deleted";
+                        lblStatus.Text = "Deleted";
                         Toast.MakeText(Activity, "Dictation deleted", ToastLength.Short).Show();
-                        enablBackWord = false;
+                        seekEnabled = false;
                         recording = false;
                         btnRecord.SetImageResource(Resource.Drawable.ic_mic);
                         dictComplete = false;
@@ -818,7 +810,7 @@ namespace BrideTia.Fragments
                 {
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -853,17 +845,13 @@ namespace BrideTia.Fragments
         {
             // e.Position indexes LocationList directly, so the adapter must show the items in the
             // same order as the list.
-            int locationID = LocationList[e.Position].LocationID;
-            string locationName = LocationList[e.Position].Location;
-            selectedLoc = locationID.ToString();
+            selectedLoc = LocationList[e.Position].LocationID.ToString();
         }
         void spinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             // e.Position indexes DocTypeList directly, so the adapter must show the items in the
             // same order as the list.
-            int typeID = DocTypeList[e.Position].DocumentTypeID;
-            string typeName = DocTypeList[e.Position].DocumentType;
-            selectedDoc = typeID.ToString();
+            selectedDoc = DocTypeList[e.Position].DocumentTypeID.ToString();
         }
         
         /// <summary>
@@ -902,8 +890,7 @@ namespace BrideTia.Fragments
                 param = new Dictionary<string, string>();
                 param.Add("ClientStaffID", Convert.ToString(ClientStaffID));
                 LocationList = JsonConvert.DeserializeObject<List<ClientLocations>>(ServiceEndPoints.EnableGetServiceEndPoint(ServiceEndPoints.EndPointGetQueryString("GetLocations", param)));
-                CustomLocationSpinnerAdpter CT = new CustomLocationSpinnerAdpter(LocationList, Activity);
-                spinnerLocation.Adapter = CT;
+                spinnerLocation.Adapter = new CustomLocationSpinnerAdpter(LocationList, Activity);
             }
             catch (Exception ex)
             {
@@ -911,7 +898,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -929,8 +916,7 @@ namespace BrideTia.Fragments
                 param = new Dictionary<string, string>();
                 param.Add("ClientStaffID", Convert.ToString(ClientStaffID));
                 DocTypeList = JsonConvert.DeserializeObject<List<ClientDocumentsType>>(ServiceEndPoints.EnableGetServiceEndPoint(ServiceEndPoints.EndPointGetQueryString("GetDocumentTypes", param)));
-                CustomDocTypeSpinnerAdpter CT = new CustomDocTypeSpinnerAdpter(DocTypeList, Activity);
-                spinner.Adapter = CT;
+                spinner.Adapter = new CustomDocTypeSpinnerAdpter(DocTypeList, Activity);
             }
             catch (Exception ex)
             {
@@ -938,7 +924,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -977,7 +963,6 @@ namespace BrideTia.Fragments
                             txtAge.Text = Convert.ToString(DateTime.Now.Year - apnmts.patientdtlsappo.DOB.Value.Year);
                         }
                         txtGender.Text = apnmts.patientdtlsappo.Gender;
-                        string tempDt = apnmts.AppointmentDate.ToString();
                         textAppoDt.Text = Convert.ToDateTime(apnmts.AppointmentDate).ToShortDateString();
                         txtStatus.Text = apnmts.patientdtlsappo.StatusName;
                         txTranscriptionist.Text = apnmts.patientdtlsappo.Transcriptionist;
@@ -1068,7 +1053,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1101,7 +1086,6 @@ namespace BrideTia.Fragments
                         txtAge.Text = Convert.ToString(DateTime.Now.Year - Appointment.DOB.Value.Year);
                     }
                     txtGender.Text = Appointment.Gender;
-                    string tempDt = Appointment.AppointmentDate.ToString();
                     textAppoDt.Text = Convert.ToDateTime(Appointment.AppointmentDate).ToShortDateString();
                     BindTranscriptionData();
                     GlobalSession.AudioPath = Appointment.Path;
@@ -1150,7 +1134,7 @@ namespace BrideTia.Fragments
                             progress.Hide();
                             Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                             alertDialog.SetTitle("Error");
-                            alertDialog.SetMessage(ex.Message.ToString());
+                            alertDialog.SetMessage(ex.Message);
                             alertDialog.SetNeutralButton("Ok", delegate {
                                 alertDialog.Dispose();
                             });
@@ -1167,7 +1151,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1203,7 +1187,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1224,7 +1208,7 @@ namespace BrideTia.Fragments
                     if (!string.IsNullOrEmpty(selectedLoc))
                     {
                         // Playback and the timer loop stop before the file is moved, because
-                        // ConvertFileAndUpload renames the recording.
+                        // MoveFileAndUpload renames the recording.
                         mHandler.RemoveCallbacks(mUpdateTimeTask);
                         mp.Stop();
                         progress.SetMessage("Upoading... ");
@@ -1248,7 +1232,7 @@ namespace BrideTia.Fragments
                                         {
                                             System.IO.Directory.CreateDirectory(GlobalSession.AudioToUpload);
                                         }
-                                        // mp3FilePath is passed to ConvertFileAndUpload, but the
+                                        // mp3FilePath is passed to MoveFileAndUpload, but the
                                         // file name that gets uploaded is built there from the
                                         // clock.
                                         string mp3FilePath = GlobalSession.AudioToUpload + "/" + fileIDSplit[0] + ".mp3";
@@ -1257,7 +1241,7 @@ namespace BrideTia.Fragments
                                         // await touches the views.
                                         Task<bool> upload = Task<bool>.Factory.StartNew(() =>
                                         {
-                                            return ConvertFileAndUpload(fi.FullName, mp3FilePath);
+                                            return MoveFileAndUpload(fi.FullName, mp3FilePath);
                                         });
                                         await upload;
                                         if (upload.Result)                                           
@@ -1279,8 +1263,7 @@ namespace BrideTia.Fragments
                                             if (btnPress == "Upload")
                                             {
                                                 GlobalSession.AudioRecordPath = string.Empty;
-                                                var MenuActivity = new Intent(Activity, typeof(AppoTFolderSettTab));
-                                                StartActivity(MenuActivity);
+                                                StartActivity(new Intent(Activity, typeof(AppoTFolderSettTab)));
                                             }
                                             else
                                             {
@@ -1294,13 +1277,12 @@ namespace BrideTia.Fragments
                                                 mediaRecorder.Reset();
                                                 songCurrentDurationLabel.Text = "00:00";
                                                 songTotalDurationLabel.Text = "00:00";
-                                                btnstatus.Text = "Uploaded";
+                                                lblStatus.Text = "Uploaded";
                                                 Toast.MakeText(Activity, "Dictation uploaded", ToastLength.Short).Show();
-                                                enablBackWord = false;
+                                                seekEnabled = false;
                                                 recording = false;
                                                 btnRecord.SetImageResource(Resource.Drawable.ic_mic);
-                                                var date = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
-                                                GlobalSession.AppointmentDateTime = date;
+                                                GlobalSession.AppointmentDateTime = dt + " " + Convert.ToString(DateTime.Now.TimeOfDay);
                                                 dictComplete = false;                                               
                                                 btnPlay.Visibility = ViewStates.Gone;
                                                 btnForward.Visibility = ViewStates.Gone;
@@ -1434,7 +1416,7 @@ namespace BrideTia.Fragments
                     progress.Hide();
                     Android.App.AlertDialog.Builder alertDialog = new AlertDialog.Builder(Activity);
                     alertDialog.SetTitle("Error");
-                    alertDialog.SetMessage(ex.Message.ToString());
+                    alertDialog.SetMessage(ex.Message);
                     alertDialog.SetNeutralButton("Ok", delegate {
                         alertDialog.Dispose();
                     });
@@ -1467,17 +1449,17 @@ namespace BrideTia.Fragments
         }
         /// <summary>
         /// The recording is moved, not copied, to the upload folder as "0_" plus the clock down to
-        /// milliseconds, for example "0_20240307_142501123.mp3". After an upload the path in waveFile
+        /// milliseconds, for example "0_20240307_142501123.mp3". After an upload the path in recordingPath
         /// no longer exists.
         /// </summary>
-        private bool ConvertFileAndUpload(string waveFile, string mp3File)
+        private bool MoveFileAndUpload(string recordingPath, string mp3File)
         {
             string clientIDForUpload = "0_";
             string currTime = DateTime.Now.ToString("yyyyMMdd_HHmmssfff");
             string filePathForUpload , mp3FileName;
             clientIDForUpload += currTime;
             filePathForUpload = GlobalSession.AudioToUpload + "/" + clientIDForUpload + ".mp3";
-            System.IO.File.Move(waveFile, filePathForUpload);
+            System.IO.File.Move(recordingPath, filePathForUpload);
             var audioLength = Validation.GetFileTimeDuration(filePathForUpload);
             List <UploadDictationFromDevice> lstObjectToUpload = new List<UploadDictationFromDevice>();
             lstObjectToUpload.Add(new UploadDictationFromDevice
@@ -1486,7 +1468,7 @@ namespace BrideTia.Fragments
                 FileName = clientIDForUpload + ".mp3",
                 FilePathForDB = "\\\\" + selectedClient + "\\\\" + clientIDForUpload + ".mp3",
                 FileDuration = audioLength,
-                FileActualName = waveFile,
+                FileActualName = recordingPath,
                 AuthorID = selectedClient,
                 WorkTypeID = selectedDoc,
                 FolderType = selectedLoc
@@ -1502,7 +1484,7 @@ namespace BrideTia.Fragments
             }
             else
             {
-                System.IO.File.Move(filePathForUpload, waveFile);
+                System.IO.File.Move(filePathForUpload, recordingPath);
                 return false;
             }
         }
@@ -1536,7 +1518,7 @@ namespace BrideTia.Fragments
                 // The appointment date and time are combined only when a time is set, from the
                 // session or the picker. The date part is whatever text GlobalSession.AppointmentDate
                 // holds at that point.
-                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + Convert.ToString(time);
+                dictationMobile.AppointmentDate = GlobalSession.AppointmentDate + " " + time;
             }
             if (!string.IsNullOrEmpty(time))
             {
@@ -1660,7 +1642,7 @@ namespace BrideTia.Fragments
             isPlaying = false;
             // Remove message Handler from updating progress bar
             mHandler.RemoveCallbacks(mUpdateTimeTask);
-            btnstatus.Text = "Play Completed";
+            lblStatus.Text = "Play Completed";
         }
         #endregion
         /// <summary>
@@ -1702,8 +1684,7 @@ namespace BrideTia.Fragments
 
             Utilities U = new Utilities();
 
-            string durationString = U.milliSecondsToTimer(duration);
-            return durationString;
+            return U.milliSecondsToTimer(duration);
 
         }
 
