@@ -1531,11 +1531,11 @@ namespace BrideTia.Fragments
             // below.
             if (GlobalSession.AppointmentID > 0)
             {
-                uploadRes = ServiceEndPoints.EnablePostServiceEndPoint1("AddDictationMobileToDB", dictationMobile, typeof(Dictation));
+                uploadRes = ServiceEndPoints.ERecordPostServiceEndPoint("AddDictationMobileToDB", dictationMobile, typeof(Dictation));
             }
             else
             {
-                uploadRes = ServiceEndPoints.EnablePostServiceEndPoint1("AddBlankDictationMobileToDB", dictationMobile, typeof(Dictation));
+                uploadRes = ServiceEndPoints.ERecordPostServiceEndPoint("AddBlankDictationMobileToDB", dictationMobile, typeof(Dictation));
                 uploadRes = FormatString(uploadRes);
             }
 

@@ -20,7 +20,7 @@ namespace eRecordBusiness.Service
     public class ServiceEndPoints
     {
         static string endPointURL = ServiceAt("https://portal.example") + "/EnableMobileService/api/enable/";
-        static string endPointURL1 = ServiceAt("https://portal.example") + "/EnableMobileService/api/eRecord/";
+        static string eRecordEndPointURL = ServiceAt("https://portal.example") + "/EnableMobileService/api/eRecord/";
 
         private static string apiBaseUri = ServiceAt("https://portal.example") + "/EnableMobileService";
 
@@ -278,9 +278,9 @@ namespace eRecordBusiness.Service
         }
  
         /// <summary>
-        /// Identical to EnablePostServiceEndPoint except that it targets endPointURL1.
+        /// Identical to EnablePostServiceEndPoint except that it targets eRecordEndPointURL.
         /// </summary>
-        public static string EnablePostServiceEndPoint1(string methodName, object obj, Type clsType)
+        public static string ERecordPostServiceEndPoint(string methodName, object obj, Type clsType)
         {
             try
             {
@@ -299,11 +299,11 @@ namespace eRecordBusiness.Service
                 wc.Headers.Add("Authorization", "Bearer " + _accessToken);
                 wc.Headers["Content-type"] = "application/json";
                 string json = "'" + bodyText.Replace("'", "\\'") + "'";
-                return wc.UploadString(endPointURL1 + methodName, "POST", json);
+                return wc.UploadString(eRecordEndPointURL + methodName, "POST", json);
             }
             catch (Exception ex)
             {
-                Android.Util.Log.Error("EnablePostServiceEndPoint1", ex.Message);
+                Android.Util.Log.Error("ERecordPostServiceEndPoint", ex.Message);
                 return null;
             }
         }
