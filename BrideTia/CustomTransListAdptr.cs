@@ -31,16 +31,16 @@ namespace BrideTia
     public class CustomTransListAdptr : BaseAdapter
     {
 
-        public List<SearchTranscriptions> persons;
+        public List<SearchTranscriptions> transcriptions;
 
         private Android.App.Activity activity;
 
         private int? statID;
         private string pageTitle;
 
-        public CustomTransListAdptr(List<SearchTranscriptions> _person, Android.App.Activity _activity, int? _statID,string _pageTitle)
+        public CustomTransListAdptr(List<SearchTranscriptions> _transcriptions, Android.App.Activity _activity, int? _statID,string _pageTitle)
         {
-            persons = _person;
+            transcriptions = _transcriptions;
             activity = _activity;
             statID = _statID;
             pageTitle = _pageTitle;
@@ -48,12 +48,12 @@ namespace BrideTia
 
         public override int Count
         {
-            get { return persons.Count; }
+            get { return transcriptions.Count; }
         }
 
         public override Java.Lang.Object GetItem(int position) { return null; }
 
-        public override long GetItemId(int position) { return persons[position].AudioId; }
+        public override long GetItemId(int position) { return transcriptions[position].AudioId; }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -66,15 +66,15 @@ namespace BrideTia
             var txtAppoDate = view.FindViewById<TextView>(Resource.Id.AppPHisAppoDate);
             var txtFolderStatus = view.FindViewById<TextView>(Resource.Id.TransFolderStat);
 
-            txtPtName.Text = persons[position].Patient;
-            txtTransId.Text = persons[position].TID.ToString();
-            txtPId.Text = persons[position].PatientId.ToString();
-            txtAudioId.Text = persons[position].AudioId.ToString();
-            txtAppoDate.Text = persons[position].ApointmentDate.HasValue ? persons[position].ApointmentDate.Value.ToString("MM/dd/yyyy") : "" ;
+            txtPtName.Text = transcriptions[position].Patient;
+            txtTransId.Text = transcriptions[position].TID.ToString();
+            txtPId.Text = transcriptions[position].PatientId.ToString();
+            txtAudioId.Text = transcriptions[position].AudioId.ToString();
+            txtAppoDate.Text = transcriptions[position].ApointmentDate.HasValue ? transcriptions[position].ApointmentDate.Value.ToString("MM/dd/yyyy") : "" ;
 
-            if (persons[position].TransStatusid > 8)
+            if (transcriptions[position].TransStatusid > 8)
             {
-                txtFolderStatus.Text = "Folder " + persons[position].Status;
+                txtFolderStatus.Text = "Folder " + transcriptions[position].Status;
             }
             else
             {
