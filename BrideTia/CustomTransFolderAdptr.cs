@@ -26,13 +26,13 @@ namespace BrideTia
     class CustomTransFolderAdptr : BaseAdapter
     {
 
-        public List<ProductionVM> persons;
+        public List<ProductionVM> folders;
 
         private Android.App.Activity activity;
 
-        public CustomTransFolderAdptr(List<ProductionVM> _person, Android.App.Activity _activity)
+        public CustomTransFolderAdptr(List<ProductionVM> _folders, Android.App.Activity _activity)
         {
-            persons = _person;
+            folders = _folders;
             activity = _activity;
         }
 
@@ -40,13 +40,13 @@ namespace BrideTia
         {
             get
             {
-                return persons.Count;
+                return folders.Count;
             }
         }
 
         public override Java.Lang.Object GetItem(int position) { return null; }
 
-        public override long GetItemId(int position) { return persons[position].TranscriptionStatusID; }
+        public override long GetItemId(int position) { return folders[position].TranscriptionStatusID; }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -58,36 +58,36 @@ namespace BrideTia
             TextView txtCount = view.FindViewById<TextView>(Resource.Id.lbl_item_TranscFoldCount);
             ImageView img = view.FindViewById<ImageView>(Resource.Id.TFolderImg);
 
-            txtStatus.Text = persons[position].Status;
-            txtStatusId.Text = persons[position].TranscriptionStatusID.ToString();
-            txtCount.Text = "( " + persons[position].Count.ToString() + " )";
+            txtStatus.Text = folders[position].Status;
+            txtStatusId.Text = folders[position].TranscriptionStatusID.ToString();
+            txtCount.Text = "( " + folders[position].Count.ToString() + " )";
 
 
-            if (persons[position].TranscriptionStatusID == 17) //Queued 
+            if (folders[position].TranscriptionStatusID == 17) //Queued 
             {
                 img.SetImageResource(Resource.Drawable.TFolderQueued);
             }
-            else if (persons[position].TranscriptionStatusID == 18) //Transcribing
+            else if (folders[position].TranscriptionStatusID == 18) //Transcribing
             {
                 img.SetImageResource(Resource.Drawable.TFolderTranscribing);
             }
-            else if (persons[position].TranscriptionStatusID == 19)
+            else if (folders[position].TranscriptionStatusID == 19)
             {
                 img.SetImageResource(Resource.Drawable.charts);
             }
-            else if (persons[position].TranscriptionStatusID == 20) //Medico Legal
+            else if (folders[position].TranscriptionStatusID == 20) //Medico Legal
             {
                 img.SetImageResource(Resource.Drawable.TlegalMedico);
             }
-            else if (persons[position].TranscriptionStatusID == 21) //On Hold
+            else if (folders[position].TranscriptionStatusID == 21) //On Hold
             {
                 img.SetImageResource(Resource.Drawable.TFolderOnHold);
             }
-            else if (persons[position].TranscriptionStatusID == 22) //Deferred
+            else if (folders[position].TranscriptionStatusID == 22) //Deferred
             {
                 img.SetImageResource(Resource.Drawable.TFolderDeferred);
             }
-            else if (persons[position].TranscriptionStatusID == 23) //Complete
+            else if (folders[position].TranscriptionStatusID == 23) //Complete
             {
                 img.SetImageResource(Resource.Drawable.TFolderCompleted);
             }
