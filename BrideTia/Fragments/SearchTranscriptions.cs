@@ -429,7 +429,6 @@ namespace BrideTia.Fragments
             // Reads only the ID. The position indexes LocationList because the adapter was built
             // from that same list.
             int locId = LocationList[e.Position].LocationID;
-            string locName = LocationList[e.Position].Location;
             selectedLoc = locId;
         }
 
@@ -439,7 +438,6 @@ namespace BrideTia.Fragments
             // The position maps straight into DocTypeList, whose last entry is the added "None"
             // (ID 0).
             int DocId = DocTypeList[e.Position].DocumentTypeID;
-            string DocName = DocTypeList[e.Position].DocumentType;
             selectedDoc = DocId;
         }
         private void GetDocumentTypes(int ClientStaffID)
@@ -707,7 +705,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void LogOut()
         {
-            var skip = BrideTia.Helpers.Settings.SaveSkipPtSetting;
             if (BrideTia.Helpers.Settings.SaveSkipPtSetting == "Yes")
             {
                 logoutbuilder = new AlertDialog.Builder(Activity);
@@ -746,7 +743,6 @@ namespace BrideTia.Fragments
         /// </summary>
         void OnMultiChoiceClickListener(object sender, Android.Content.DialogMultiChoiceClickEventArgs e)
         {
-            var currentItem = option[e.Which];
             var currentItemChecked = e.IsChecked;
             if (currentItemChecked)
             {

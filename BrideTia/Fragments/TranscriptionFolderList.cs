@@ -117,8 +117,6 @@ namespace BrideTia.Fragments
             {
                 // e.Position indexes lstSource, which is the same list handed to the adapter, so
                 // positions match as long as the adapter shows the list in its own order.
-                var TId = lstSource[e.Position].TranscriptionStatusID.ToString();
-                var Date = lstSource[e.Position].Status;
 
                 // ********** Set global variable ************** //
                 GlobalSession.tStatusId = lstSource[e.Position].TranscriptionStatusID.ToString();
@@ -191,7 +189,6 @@ namespace BrideTia.Fragments
         }
         private void LogOut()
         {
-            var logoutSetting = Helpers.Settings.SaveSkipPtSetting;
             if (Helpers.Settings.SaveSkipPtSetting == "Yes")//Check if Log out should show confirm message
             {
                 #region Logout Dialog
@@ -226,7 +223,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            var item = option[e.Which];
             var isChecked = e.IsChecked;
             if (isChecked)
             {
