@@ -33,7 +33,6 @@ namespace BrideTia.Fragments
         private AppCompatActivity activit;
 
         ListView lvCustomListView;
-        List<tranndDeliverdManagement> lstSource;
         public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
 
         ProgressDialog progress;

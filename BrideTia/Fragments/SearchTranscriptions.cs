@@ -25,7 +25,6 @@ namespace BrideTia.Fragments
     {
         private ProgressDialog progress;
         AppCompatActivity activit;
-        List<SearchTranscriptions> lstSource;
         Spinner spinner;
         Spinner spinnerLocation;
         Dictionary<string, string> param;
@@ -58,9 +57,8 @@ namespace BrideTia.Fragments
         string calenderName = string.Empty;
         private GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1,view2,view3,view4,view5;
+        private View view1,view4,view5;
 
-        bool shown = true;
         int? statID = null;
         string[] option = new string[] { "Do not ask me this again" };
         /// <summary>

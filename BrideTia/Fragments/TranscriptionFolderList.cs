@@ -29,8 +29,7 @@ namespace BrideTia.Fragments
         ListView listView1;
         private List<ProductionVM> lstSource;
         ProgressDialog progress;
-        private View view1, view2, view3, view4, view5;
-        private IMenu menu1;
+        private View view1, view2, view3, view4;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder buildr;
         /// <summary>
