@@ -455,8 +455,8 @@ namespace BrideTia.Fragments
                 DocTypeList.Add(
                     new ClientDocumentsType { DocumentType = "None", DocumentTypeID = 0 }
                 );
-                CustomDocTypeSpinnerAdpter financialsSpinnerAdapter = new CustomDocTypeSpinnerAdpter(DocTypeList, this.Activity);
-                spinner.Adapter = financialsSpinnerAdapter;
+                CustomDocTypeSpinnerAdpter docTypeSpinnerAdapter = new CustomDocTypeSpinnerAdpter(DocTypeList, this.Activity);
+                spinner.Adapter = docTypeSpinnerAdapter;
                 int selposition = DocTypeList.Count - 1;
                 spinner.SetSelection(selposition);
             }
