@@ -716,8 +716,8 @@ namespace BrideTia.Fragments
                     // The session is reset before MainActivity starts, so the login screen begins
                     // with empty session values.
                     GlobalSession.ResetSessionValues();
-                    Intent ivoid = new Intent(Activity, typeof(MainActivity));
-                    StartActivity(ivoid); ;
+                    Intent intent = new Intent(Activity, typeof(MainActivity));
+                    StartActivity(intent); ;
                 });
                 logoutbuilder.SetNeutralButton("No", (a, c) =>
                 {
@@ -729,8 +729,8 @@ namespace BrideTia.Fragments
             else
             {
                 GlobalSession.ResetSessionValues();
-                Intent ivoid = new Intent(Activity, typeof(MainActivity));
-                StartActivity(ivoid); ;
+                Intent intent = new Intent(Activity, typeof(MainActivity));
+                StartActivity(intent); ;
             }
         }
 
