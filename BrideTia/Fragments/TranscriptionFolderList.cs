@@ -242,12 +242,12 @@ namespace BrideTia.Fragments
 
         public void Search()
         {
-            AppoTFolderSettTab patient = new AppoTFolderSettTab();
-            patient.fragment = new SearchTranscriptions(null);
-            patient.fm = this.FragmentManager;
-            patient.ft = patient.fm.BeginTransaction();
-            patient.ft.Replace(Resource.Id.contentFrame, patient.fragment);
-            patient.ft.Commit();
+            AppoTFolderSettTab tfol = new AppoTFolderSettTab();
+            tfol.fragment = new SearchTranscriptions(null);
+            tfol.fm = this.FragmentManager;
+            tfol.ft = tfol.fm.BeginTransaction();
+            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
+            tfol.ft.Commit();
 
 
         }
