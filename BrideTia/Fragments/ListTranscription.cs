@@ -103,7 +103,7 @@ namespace BrideTia.Fragments
             var view = inflater.Inflate(Resource.Layout.transcriptionList, container, false);
             // The status text is read before pageName is changed and is shown as the action bar
             // title.
-            string p = GlobalSession.tStatus;
+            string status = GlobalSession.tStatus;
 
             GlobalSession.pageName = "TranscriptionList";
             // create ProgressDialog
@@ -120,7 +120,7 @@ namespace BrideTia.Fragments
             // The cast assumes the host activity is an AppCompatActivity. Another host would throw
             // here.
             activit = (AppCompatActivity)Activity;
-            activit.SupportActionBar.Title = p;
+            activit.SupportActionBar.Title = status;
             activit.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
             //Bottom Navigation
