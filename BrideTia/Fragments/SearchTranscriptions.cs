@@ -182,7 +182,7 @@ namespace BrideTia.Fragments
             {
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", delegate
                 {
                     alertDialog.Dispose();
@@ -465,7 +465,7 @@ namespace BrideTia.Fragments
                 progress?.Hide();
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", delegate
                 {
                     alertDialog.Dispose();
@@ -497,7 +497,7 @@ namespace BrideTia.Fragments
                 progress?.Hide();
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", delegate
                 {
                     alertDialog.Dispose();
@@ -569,7 +569,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error1");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -592,7 +592,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error2");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -655,7 +655,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error3");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -677,7 +677,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error4");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();

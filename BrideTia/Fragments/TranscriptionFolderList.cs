@@ -178,7 +178,7 @@ namespace BrideTia.Fragments
                 progress.Hide();
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", (a, c) =>
                 {
                     alertDialog.Dispose();
