@@ -26,7 +26,7 @@ namespace BrideTia.Fragments
     public class TranscriptionFolderList : Android.App.Fragment, SmartDevelop.Ir.Eram.ShowCaseViewLib.Listeners.IGuideListener
     {
         AppCompatActivity activit;
-        ListView listView1;
+        ListView listView;
         private List<ProductionVM> lstSource;
         ProgressDialog progress;
         private View view1, view2, view3, view4;
@@ -88,9 +88,9 @@ namespace BrideTia.Fragments
             view2 = bnve.FindViewById(Resource.Id.action_search);
             view3 = bnve.FindViewById(Resource.Id.navigation_logout);
             view4 = bnve.FindViewById(Resource.Id.navigation_info);
-            listView1 = (ListView)view.FindViewById(Resource.Id.Productionlistview);
+            listView = (ListView)view.FindViewById(Resource.Id.Productionlistview);
             GetTranscFolderFromServer();
-            listView1.ItemClick += listView1_ItemClick;
+            listView.ItemClick += listView_ItemClick;
             return view;
         }
         public void ShowShowCaseView()
@@ -108,7 +108,7 @@ namespace BrideTia.Fragments
             mGuideView = buildr.Build();
             mGuideView.Show();
         }
-        private void listView1_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        private void listView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // The connection is checked before navigating; when offline, only an alert is shown
             // and the folder page is not opened.
@@ -168,7 +168,7 @@ namespace BrideTia.Fragments
                 // succeeds; otherwise the previous list and adapter stay as they were.
                 lstSource = JsonConvert.DeserializeObject<List<ProductionVM>>(jsonString);
                 CustomTransFolderAdptr adapt = new CustomTransFolderAdptr(lstSource, this.Activity);
-                listView1.Adapter = adapt;
+                listView.Adapter = adapt;
                 progress.Hide();
                 #endregion
             }
