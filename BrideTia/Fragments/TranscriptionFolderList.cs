@@ -167,8 +167,7 @@ namespace BrideTia.Fragments
                 // The list is replaced only when the status is a success and deserialization
                 // succeeds; otherwise the previous list and adapter stay as they were.
                 lstSource = JsonConvert.DeserializeObject<List<ProductionVM>>(jsonString);
-                CustomTransFolderAdptr adapt = new CustomTransFolderAdptr(lstSource, this.Activity);
-                listView.Adapter = adapt;
+                listView.Adapter = new CustomTransFolderAdptr(lstSource, this.Activity);
                 progress.Hide();
                 #endregion
             }
