@@ -25,7 +25,6 @@ namespace BrideTia.Fragments
     {
         private ProgressDialog progress;
         AppCompatActivity activit;
-        List<SearchTranscriptions> lstSource;
         Spinner spinner;
         Spinner spinnerLocation;
         Dictionary<string, string> param;
@@ -58,9 +57,8 @@ namespace BrideTia.Fragments
         string calenderName = string.Empty;
         private GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1,view2,view3,view4,view5;
+        private View view1,view4,view5;
 
-        bool shown = true;
         int? statID = null;
         string[] option = new string[] { "Do not ask me this again" };
         /// <summary>
@@ -184,7 +182,7 @@ namespace BrideTia.Fragments
             {
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", delegate
                 {
                     alertDialog.Dispose();
@@ -429,7 +427,6 @@ namespace BrideTia.Fragments
             // Reads only the ID. The position indexes LocationList because the adapter was built
             // from that same list.
             int locId = LocationList[e.Position].LocationID;
-            string locName = LocationList[e.Position].Location;
             selectedLoc = locId;
         }
 
@@ -439,7 +436,6 @@ namespace BrideTia.Fragments
             // The position maps straight into DocTypeList, whose last entry is the added "None"
             // (ID 0).
             int DocId = DocTypeList[e.Position].DocumentTypeID;
-            string DocName = DocTypeList[e.Position].DocumentType;
             selectedDoc = DocId;
         }
         private void GetDocumentTypes(int ClientStaffID)
@@ -459,8 +455,8 @@ namespace BrideTia.Fragments
                 DocTypeList.Add(
                     new ClientDocumentsType { DocumentType = "None", DocumentTypeID = 0 }
                 );
-                CustomDocTypeSpinnerAdpter financialsSpinnerAdapter = new CustomDocTypeSpinnerAdpter(DocTypeList, this.Activity);
-                spinner.Adapter = financialsSpinnerAdapter;
+                CustomDocTypeSpinnerAdpter docTypeSpinnerAdapter = new CustomDocTypeSpinnerAdpter(DocTypeList, this.Activity);
+                spinner.Adapter = docTypeSpinnerAdapter;
                 int selposition = DocTypeList.Count - 1;
                 spinner.SetSelection(selposition);
             }
@@ -469,7 +465,7 @@ namespace BrideTia.Fragments
                 progress?.Hide();
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", delegate
                 {
                     alertDialog.Dispose();
@@ -501,7 +497,7 @@ namespace BrideTia.Fragments
                 progress?.Hide();
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", delegate
                 {
                     alertDialog.Dispose();
@@ -573,7 +569,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error1");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -596,7 +592,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error2");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -659,7 +655,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error3");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -681,7 +677,7 @@ namespace BrideTia.Fragments
                     {
                         AlertDialog.Builder alertDialog = new AlertDialog.Builder(Context);
                         alertDialog.SetTitle("Error4");
-                        alertDialog.SetMessage(ex.Message.ToString());
+                        alertDialog.SetMessage(ex.Message);
                         alertDialog.SetNeutralButton("Ok", delegate
                         {
                             alertDialog.Dispose();
@@ -707,7 +703,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void LogOut()
         {
-            var skip = BrideTia.Helpers.Settings.SaveSkipPtSetting;
             if (BrideTia.Helpers.Settings.SaveSkipPtSetting == "Yes")
             {
                 logoutbuilder = new AlertDialog.Builder(Activity);
@@ -721,8 +716,8 @@ namespace BrideTia.Fragments
                     // The session is reset before MainActivity starts, so the login screen begins
                     // with empty session values.
                     GlobalSession.ResetSessionValues();
-                    Intent ivoid = new Intent(Activity, typeof(MainActivity));
-                    StartActivity(ivoid); ;
+                    Intent intent = new Intent(Activity, typeof(MainActivity));
+                    StartActivity(intent); ;
                 });
                 logoutbuilder.SetNeutralButton("No", (a, c) =>
                 {
@@ -734,8 +729,8 @@ namespace BrideTia.Fragments
             else
             {
                 GlobalSession.ResetSessionValues();
-                Intent ivoid = new Intent(Activity, typeof(MainActivity));
-                StartActivity(ivoid); ;
+                Intent intent = new Intent(Activity, typeof(MainActivity));
+                StartActivity(intent); ;
             }
         }
 
@@ -746,7 +741,6 @@ namespace BrideTia.Fragments
         /// </summary>
         void OnMultiChoiceClickListener(object sender, Android.Content.DialogMultiChoiceClickEventArgs e)
         {
-            var currentItem = option[e.Which];
             var currentItemChecked = e.IsChecked;
             if (currentItemChecked)
             {

@@ -26,11 +26,10 @@ namespace BrideTia.Fragments
     public class TranscriptionFolderList : Android.App.Fragment, SmartDevelop.Ir.Eram.ShowCaseViewLib.Listeners.IGuideListener
     {
         AppCompatActivity activit;
-        ListView listView1;
+        ListView listView;
         private List<ProductionVM> lstSource;
         ProgressDialog progress;
-        private View view1, view2, view3, view4, view5;
-        private IMenu menu1;
+        private View view1, view2, view3, view4;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder buildr;
         /// <summary>
@@ -89,9 +88,9 @@ namespace BrideTia.Fragments
             view2 = bnve.FindViewById(Resource.Id.action_search);
             view3 = bnve.FindViewById(Resource.Id.navigation_logout);
             view4 = bnve.FindViewById(Resource.Id.navigation_info);
-            listView1 = (ListView)view.FindViewById(Resource.Id.Productionlistview);
+            listView = (ListView)view.FindViewById(Resource.Id.Productionlistview);
             GetTranscFolderFromServer();
-            listView1.ItemClick += listView1_ItemClick;
+            listView.ItemClick += listView_ItemClick;
             return view;
         }
         public void ShowShowCaseView()
@@ -109,7 +108,7 @@ namespace BrideTia.Fragments
             mGuideView = buildr.Build();
             mGuideView.Show();
         }
-        private void listView1_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        private void listView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // The connection is checked before navigating; when offline, only an alert is shown
             // and the folder page is not opened.
@@ -117,8 +116,6 @@ namespace BrideTia.Fragments
             {
                 // e.Position indexes lstSource, which is the same list handed to the adapter, so
                 // positions match as long as the adapter shows the list in its own order.
-                var TId = lstSource[e.Position].TranscriptionStatusID.ToString();
-                var Date = lstSource[e.Position].Status;
 
                 // ********** Set global variable ************** //
                 GlobalSession.tStatusId = lstSource[e.Position].TranscriptionStatusID.ToString();
@@ -170,8 +167,7 @@ namespace BrideTia.Fragments
                 // The list is replaced only when the status is a success and deserialization
                 // succeeds; otherwise the previous list and adapter stay as they were.
                 lstSource = JsonConvert.DeserializeObject<List<ProductionVM>>(jsonString);
-                CustomTransFolderAdptr adapt = new CustomTransFolderAdptr(lstSource, this.Activity);
-                listView1.Adapter = adapt;
+                listView.Adapter = new CustomTransFolderAdptr(lstSource, this.Activity);
                 progress.Hide();
                 #endregion
             }
@@ -181,7 +177,7 @@ namespace BrideTia.Fragments
                 progress.Hide();
                 AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.Activity);
                 alertDialog.SetTitle("Error");
-                alertDialog.SetMessage(ex.Message.ToString());
+                alertDialog.SetMessage(ex.Message);
                 alertDialog.SetNeutralButton("Ok", (a, c) =>
                 {
                     alertDialog.Dispose();
@@ -191,7 +187,6 @@ namespace BrideTia.Fragments
         }
         private void LogOut()
         {
-            var logoutSetting = Helpers.Settings.SaveSkipPtSetting;
             if (Helpers.Settings.SaveSkipPtSetting == "Yes")//Check if Log out should show confirm message
             {
                 #region Logout Dialog
@@ -226,7 +221,6 @@ namespace BrideTia.Fragments
         /// </summary>
         private void OnMultiChoiceClickListener(object sender, DialogMultiChoiceClickEventArgs e)
         {
-            var item = option[e.Which];
             var isChecked = e.IsChecked;
             if (isChecked)
             {
@@ -247,12 +241,12 @@ namespace BrideTia.Fragments
 
         public void Search()
         {
-            AppoTFolderSettTab patient = new AppoTFolderSettTab();
-            patient.fragment = new SearchTranscriptions(null);
-            patient.fm = this.FragmentManager;
-            patient.ft = patient.fm.BeginTransaction();
-            patient.ft.Replace(Resource.Id.contentFrame, patient.fragment);
-            patient.ft.Commit();
+            AppoTFolderSettTab tfol = new AppoTFolderSettTab();
+            tfol.fragment = new SearchTranscriptions(null);
+            tfol.fm = this.FragmentManager;
+            tfol.ft = tfol.fm.BeginTransaction();
+            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
+            tfol.ft.Commit();
 
 
         }
