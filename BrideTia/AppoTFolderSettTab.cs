@@ -65,12 +65,11 @@ namespace BrideTia
             {
                 int statusId = Convert.ToInt32(GlobalSession.tStatusId);
                 tabLayout.GetTabAt(1).Select();
-                var fa = new AppoTFolderSettTab();
-                fa.fragment = new ListTranscription(GlobalSession.ClientStaffID, null, null, null, null, null, null, null, null, null, statusId);
-                fa.fm = this.FragmentManager;
-                fa.ft = fa.fm.BeginTransaction();
-                fa.ft.Replace(Resource.Id.simpleFrameLayout, fa.fragment);
-                fa.ft.Commit();
+                fragment = new ListTranscription(GlobalSession.ClientStaffID, null, null, null, null, null, null, null, null, null, statusId);
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
             }
             else
             {
@@ -110,34 +109,31 @@ namespace BrideTia
         {
             if (GlobalSession.pageName == "TranscriptionList")
             {
-                var fr = new AppoTFolderSettTab();
-                fr.fragment = new TranscriptionFolderList();
-                fr.fm = this.FragmentManager;
-                fr.ft = fr.fm.BeginTransaction();
+                fragment = new TranscriptionFolderList();
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
 
-                fr.ft.Replace(Resource.Id.simpleFrameLayout, fr.fragment);
-                fr.ft.Commit();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
             }
             if (GlobalSession.pageName == "ChangePassword")
             {
-                var fs = new AppoTFolderSettTab();
-                fs.fragment = new Settings();
-                fs.fm = this.FragmentManager;
-                fs.ft = fs.fm.BeginTransaction();
+                fragment = new Settings();
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
 
-                fs.ft.Replace(Resource.Id.simpleFrameLayout, fs.fragment);
-                fs.ft.Commit();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
             }
 
             if (GlobalSession.pageName == "SearchTranscription")
             {
-                var fs = new AppoTFolderSettTab();
-                fs.fragment = new TranscriptionFolderList();
-                fs.fm = this.FragmentManager;
-                fs.ft = fs.fm.BeginTransaction();
+                fragment = new TranscriptionFolderList();
+                fm = this.FragmentManager;
+                ft = fm.BeginTransaction();
 
-                fs.ft.Replace(Resource.Id.simpleFrameLayout, fs.fragment);
-                fs.ft.Commit();
+                ft.Replace(Resource.Id.simpleFrameLayout, fragment);
+                ft.Commit();
             }
         }
 

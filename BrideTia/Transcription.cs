@@ -367,12 +367,9 @@ namespace BrideTia
                 if (tId > 0)
                 {
                     await UpdateTranscriptionByTranscriptionId(tId, transcription);
-                    InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
-                    infofragment.fragment = new Transcription(); //your new fragment to replace with
-                    infofragment.fm = this.FragmentManager;
-                    infofragment.ft = infofragment.fm.BeginTransaction();
-                    infofragment.ft.Replace(Resource.Id.content_frame, infofragment.fragment);
-                    infofragment.ft.Commit();
+                    var ft = this.FragmentManager.BeginTransaction();
+                    ft.Replace(Resource.Id.content_frame, new Transcription());
+                    ft.Commit();
                 }
             }
         }
@@ -558,12 +555,9 @@ namespace BrideTia
 
         public void Back()
         {
-            AppoTFolderSettTab infofragment = new AppoTFolderSettTab();//your fragment.
-            infofragment.fragment = new BrideTia.Fragments.TranscriptionFolderList(); //your new fragment to replace with
-            infofragment.fm = this.FragmentManager;
-            infofragment.ft = infofragment.fm.BeginTransaction();
-            infofragment.ft.Replace(Resource.Id.content_frame, infofragment.fragment);
-            infofragment.ft.Commit();
+            var ft = this.FragmentManager.BeginTransaction();
+            ft.Replace(Resource.Id.content_frame, new BrideTia.Fragments.TranscriptionFolderList());
+            ft.Commit();
         }
 
 
@@ -656,12 +650,9 @@ namespace BrideTia
                 // because its OnCreateView reads the id from there.
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn + 1)).AudioId;
-                InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
-                infofragment.fragment = new Transcription(); //your new fragment to replace with
-                infofragment.fm = this.FragmentManager;
-                infofragment.ft = infofragment.fm.BeginTransaction();
-                infofragment.ft.Replace(Resource.Id.content_frame, infofragment.fragment);
-                infofragment.ft.Commit();
+                var ft = this.FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.content_frame, new Transcription());
+                ft.Commit();
             }
             else
             {
@@ -695,12 +686,9 @@ namespace BrideTia
 
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn + 1)).AudioId;
-                InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
-                infofragment.fragment = new Transcription(); //your new fragment to replace with
-                infofragment.fm = this.FragmentManager;
-                infofragment.ft = infofragment.fm.BeginTransaction();
-                infofragment.ft.Replace(Resource.Id.content_frame, infofragment.fragment);
-                infofragment.ft.Commit();
+                var ft = this.FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.content_frame, new Transcription());
+                ft.Commit();
             }
             else
             {
@@ -734,12 +722,9 @@ namespace BrideTia
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault((positn - 1)).AudioId;
                 
-                InfoTransCommentTab infofragment = new InfoTransCommentTab();//your fragment.
-                infofragment.fragment = new Transcription(); //your new fragment to replace with
-                infofragment.fm = this.FragmentManager;
-                infofragment.ft = infofragment.fm.BeginTransaction();
-                infofragment.ft.Replace(Resource.Id.content_frame, infofragment.fragment);
-                infofragment.ft.Commit();
+                var ft = this.FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.content_frame, new Transcription());
+                ft.Commit();
             }
             else
             {

@@ -217,14 +217,11 @@ namespace BrideTia.Fragments
                 // load.
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(position + 1).AudioId;
-                InfoTransCommentTab obj = new InfoTransCommentTab();
                 // A fresh Comments fragment replaces this one, so the menu, the edit state and the
                 // comments are rebuilt for the new tId.
-                obj.fragment = new Comments();
-                obj.fm = FragmentManager;
-                obj.ft = obj.fm.BeginTransaction();
-                obj.ft.Replace(Resource.Id.transContentFrame, obj.fragment);
-                obj.ft.Commit();
+                var ft = FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.transContentFrame, new Comments());
+                ft.Commit();
             }
             else
             {
@@ -251,12 +248,9 @@ namespace BrideTia.Fragments
                 tId = newList.ElementAtOrDefault(position - 1).TID.Value;
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(position - 1).AudioId;
-                InfoTransCommentTab obj = new InfoTransCommentTab();
-                obj.fragment = new Comments();
-                obj.fm = FragmentManager;
-                obj.ft = obj.fm.BeginTransaction();
-                obj.ft.Replace(Resource.Id.transContentFrame, obj.fragment);
-                obj.ft.Commit();
+                var ft = FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.transContentFrame, new Comments());
+                ft.Commit();
             }
             else
             {
@@ -376,12 +370,9 @@ namespace BrideTia.Fragments
                 tId = newList.ElementAtOrDefault(position + 1).TID.Value;
                 GlobalSession.TID = tId;
                 GlobalSession.AdoID = newList.ElementAtOrDefault(position + 1).AudioId;
-                InfoTransCommentTab obj = new InfoTransCommentTab();
-                obj.fragment = new Comments();
-                obj.fm = FragmentManager;
-                obj.ft = obj.fm.BeginTransaction();
-                obj.ft.Replace(Resource.Id.transContentFrame, obj.fragment);
-                obj.ft.Commit();
+                var ft = FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.transContentFrame, new Comments());
+                ft.Commit();
             }
             else
             {

@@ -485,14 +485,9 @@ namespace BrideTia.Fragments
         /// </summary>
         public void Search()
         {
-            AppoTFolderSettTab appo1 = new AppoTFolderSettTab();
-            appo1.fragment = new SearchTranscriptions(statID);
-            appo1.fm = FragmentManager;
-            appo1.ft = appo1.fm.BeginTransaction();
-
-            appo1.ft.Replace(Resource.Id.content_frame, appo1.fragment);
-
-            appo1.ft.Commit();
+            var ft = FragmentManager.BeginTransaction();
+            ft.Replace(Resource.Id.content_frame, new SearchTranscriptions(statID));
+            ft.Commit();
         }
 
         //Logout

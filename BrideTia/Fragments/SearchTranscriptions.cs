@@ -509,12 +509,9 @@ namespace BrideTia.Fragments
 
         public void Back()
         {
-            AppoTFolderSettTab fragment = new AppoTFolderSettTab();
-            fragment.fragment = new TranscriptionFolderList();
-            fragment.fm = FragmentManager;
-            fragment.ft = fragment.fm.BeginTransaction();
-            fragment.ft.Replace(Resource.Id.FragmentPlaceHolder, fragment.fragment);
-            fragment.ft.Commit();
+            var ft = FragmentManager.BeginTransaction();
+            ft.Replace(Resource.Id.FragmentPlaceHolder, new TranscriptionFolderList());
+            ft.Commit();
         }
         public void Search()
         {
@@ -688,14 +685,10 @@ namespace BrideTia.Fragments
             }
             // Swaps the placeholder content for the result list, passing null for every filter
             // left unset. statID passes through, which keeps any status scope.
-            AppoTFolderSettTab fragment = new AppoTFolderSettTab();
-            fragment.fragment = new ListTranscription(GlobalSession.ClientStaffID, ptName, ptId, doctypeID, locationID, TranscriptionID,
-                ApptDtStart, ApptDtEnd, DictDtStart, DictDtEnd, statID);
-
-            fragment.fm = FragmentManager;
-            fragment.ft = fragment.fm.BeginTransaction();
-            fragment.ft.Replace(Resource.Id.FragmentPlaceHolder, fragment.fragment);
-            fragment.ft.Commit();
+            var ft = FragmentManager.BeginTransaction();
+            ft.Replace(Resource.Id.FragmentPlaceHolder, new ListTranscription(GlobalSession.ClientStaffID, ptName, ptId, doctypeID, locationID, TranscriptionID,
+                ApptDtStart, ApptDtEnd, DictDtStart, DictDtEnd, statID));
+            ft.Commit();
         }
         /// <summary>
         /// The confirmation dialog appears only when the setting is "Yes". Any other value,

@@ -127,12 +127,9 @@ namespace BrideTia.Fragments
         /// </summary>
         private void ImgChangPass_Click(object sender, EventArgs e)
         {
-            AppoTFolderSettTab tfol = new AppoTFolderSettTab();
-            tfol.fragment = new Fragments.ChangePassword();
-            tfol.fm = this.FragmentManager;
-            tfol.ft = tfol.fm.BeginTransaction();
-            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
-            tfol.ft.Commit();
+            var ft = this.FragmentManager.BeginTransaction();
+            ft.Replace(Resource.Id.contentFrame, new Fragments.ChangePassword());
+            ft.Commit();
         }
 
         /// <summary>

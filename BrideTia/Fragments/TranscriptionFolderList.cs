@@ -121,14 +121,11 @@ namespace BrideTia.Fragments
                 GlobalSession.tStatusId = lstSource[e.Position].TranscriptionStatusID.ToString();
                 GlobalSession.tStatus = lstSource[e.Position].Status;
 
-                AppoTFolderSettTab tfol = new AppoTFolderSettTab();
                 // Only the staff id and the status id are passed; the null arguments leave every
                 // other filter unset.
-                tfol.fragment = new Fragments.ListTranscription(GlobalSession.ClientStaffID, null, null, null, null, null, null, null, null, null, lstSource[e.Position].TranscriptionStatusID);
-                tfol.fm = this.FragmentManager;
-                tfol.ft = tfol.fm.BeginTransaction();
-                tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
-                tfol.ft.Commit();
+                var ft = this.FragmentManager.BeginTransaction();
+                ft.Replace(Resource.Id.contentFrame, new Fragments.ListTranscription(GlobalSession.ClientStaffID, null, null, null, null, null, null, null, null, null, lstSource[e.Position].TranscriptionStatusID));
+                ft.Commit();
             }
             else
             {
@@ -241,12 +238,9 @@ namespace BrideTia.Fragments
 
         public void Search()
         {
-            AppoTFolderSettTab tfol = new AppoTFolderSettTab();
-            tfol.fragment = new SearchTranscriptions(null);
-            tfol.fm = this.FragmentManager;
-            tfol.ft = tfol.fm.BeginTransaction();
-            tfol.ft.Replace(Resource.Id.contentFrame, tfol.fragment);
-            tfol.ft.Commit();
+            var ft = this.FragmentManager.BeginTransaction();
+            ft.Replace(Resource.Id.contentFrame, new SearchTranscriptions(null));
+            ft.Commit();
 
 
         }
