@@ -61,7 +61,7 @@ namespace BrideTia
         private View refreshView;
         private View logoutView;
         bool shown;
-        IMenu menu1;
+        IMenu optionsMenu;
         private AppCompatActivity activit;
 
         private AlertDialog.Builder logoutbuilder;
@@ -203,7 +203,7 @@ namespace BrideTia
                 editItem.SetIcon(Resource.Drawable.honeycomb_tab_active);
                 // The menu is kept so that OnDismiss can trigger the edit item when the help tour
                 // gets there.
-                menu1 = menu;
+                optionsMenu = menu;
                 base.OnCreateOptionsMenu(menu, inflater);
                 // For status ids above 22 the items at positions 2 and 3 are hidden. A null statID
                 // compares as false, so nothing is hidden.
@@ -511,7 +511,7 @@ namespace BrideTia
 
                     break;
                 case Resource.Id.bar_Logout:
-                    menu1.PerformIdentifierAction(Resource.Id.action_edit, MenuPerformFlags.None);
+                    optionsMenu.PerformIdentifierAction(Resource.Id.action_edit, MenuPerformFlags.None);
                     return;
             }
             //Now after the button click we have Built the GuideView and Show to the user

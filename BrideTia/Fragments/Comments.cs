@@ -48,7 +48,7 @@ namespace BrideTia.Fragments
         View view2;
         View view4;
         bool shown = false;
-        IMenu menu1;
+        IMenu optionsMenu;
         IMenu imenu;
         private AppCompatActivity activit;
         public List<eRecordBusiness.Model.SearchTranscriptions> lstSource1;
@@ -403,7 +403,7 @@ namespace BrideTia.Fragments
             var editItem = menu.GetItem(4);
             editItem.SetIcon(Resource.Drawable.edit1);
 
-            menu1 = menu;
+            optionsMenu = menu;
 
             int? statusId = Convert.ToInt32(GlobalSession.tStatusId);
 
@@ -654,7 +654,7 @@ namespace BrideTia.Fragments
                     // The tour reaches this point through PerformIdentifierAction. It routes into
                     // OnOptionsItemSelected while shown is still true, so the edit guide appears
                     // instead of edit mode toggling.
-                    menu1.PerformIdentifierAction(Resource.Id.action_edit, MenuPerformFlags.None);
+                    optionsMenu.PerformIdentifierAction(Resource.Id.action_edit, MenuPerformFlags.None);
                     return;
             }
 

@@ -84,7 +84,7 @@ namespace BrideTia.Fragments
         private bool edit = false;
         private IMenuItem itm;
         private bool shown;
-        private IMenu menu1;
+        private IMenu optionsMenu;
 
         public List<ReffererList> ReffererList { get; set; }
         public List<ReffererList> ReffererListSearch { get; set; }
@@ -497,7 +497,7 @@ namespace BrideTia.Fragments
                 inflater.Inflate(Resource.Menu.top_menu, menu);
                 itm = menu.GetItem(4);
                 itm.SetIcon(Resource.Drawable.pencil);
-                menu1 = menu;
+                optionsMenu = menu;
                 if (statusId > 22)
                 {
                     IMenuItem completeItem = menu.GetItem(2);
@@ -1546,10 +1546,10 @@ namespace BrideTia.Fragments
                 case Resource.Id.llReffererButton:
                     // The tour ends by toggling edit mode through the menu. Because shown is still
                     // true at this point, OnOptionsItemSelected shows the "Edit" guide instead of
-                    // toggling. Status ids of 16 or below have no edit menu (menu1 is unset), so
+                    // toggling. Status ids of 16 or below have no edit menu (optionsMenu is unset), so
                     // the tour ends here.
-                    shown = menu1 != null;
-                    menu1?.PerformIdentifierAction(Resource.Id.editTrans, 0);
+                    shown = optionsMenu != null;
+                    optionsMenu?.PerformIdentifierAction(Resource.Id.editTrans, 0);
                     return;
                 default:
                     break;
