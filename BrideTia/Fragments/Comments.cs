@@ -44,9 +44,9 @@ namespace BrideTia.Fragments
         private EditText txtComments;
         private GuideView mGuideView;
         private GuideView.Builder buildr;
-        View view1;
-        View view2;
-        View view4;
+        View refreshView;
+        View logoutView;
+        View editView;
         bool shown = false;
         IMenu optionsMenu;
         IMenu imenu;
@@ -126,8 +126,8 @@ namespace BrideTia.Fragments
                 }
             };
             //Child View
-            view1 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_ref);
-            view2 = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_logout);
+            refreshView = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_ref);
+            logoutView = navigation.FindViewById(Resource.Id.bot_menu_items_transinfo_comm_logout);
 
             // Only a positive session TID is taken. Otherwise tId stays null and no comments are
             // requested.
@@ -158,7 +158,7 @@ namespace BrideTia.Fragments
             buildr = new GuideView.Builder(Activity);
             buildr.SetTitle("Refresh");
             buildr.SetContentText("Refresh comment data \n from here");
-            buildr.SetTargetView(view1);
+            buildr.SetTargetView(refreshView);
             buildr.SetGravity(Configs.Gravity.Center);
             buildr.SetDismissType(Configs.DismissType.Outside);
             buildr.SetGuideListener(this);
@@ -432,12 +432,12 @@ namespace BrideTia.Fragments
                 shown = false;
                 if (val == 1)
                 {
-                    view4 = Activity.FindViewById(Resource.Id.action_edit);
+                    editView = Activity.FindViewById(Resource.Id.action_edit);
 
                     var editGuide = new GuideView.Builder(Activity);
                     editGuide.SetTitle("Edit/Update");
                     editGuide.SetContentText("Edit comments \n  from here");
-                    editGuide.SetTargetView(view4);
+                    editGuide.SetTargetView(editView);
                     editGuide.SetGravity(Configs.Gravity.Center);
                     editGuide.SetDismissType(Configs.DismissType.Outside);
 
@@ -645,7 +645,7 @@ namespace BrideTia.Fragments
                     // Build is called after the target is changed so the builder holds the logout
                     // view before the texts are replaced. The guide that is shown is built again
                     // after the switch.
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(Configs.Gravity.Center);

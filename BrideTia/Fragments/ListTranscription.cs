@@ -52,11 +52,10 @@ namespace BrideTia.Fragments
         string[] option = { "Do not ask me this again" };
         GuideView mGuideView;
         GuideView.Builder buildr;
-        View view1;
-        View view2;
-        View view3;
-        View view4;
-        View view5;
+        View refreshView;
+        View searchView;
+        View sortView;
+        View logoutView;
         AlertDialog.Builder builder;
         AlertDialog alert;
         AlertDialog.Builder logoutbuilder;
@@ -158,11 +157,10 @@ namespace BrideTia.Fragments
             };
 
 
-            view1 = navigation.FindViewById(Resource.Id.action_refresh);
-            view2 = navigation.FindViewById(Resource.Id.action_search);
-            view3 = navigation.FindViewById(Resource.Id.action_sort);
-            view4 = navigation.FindViewById(Resource.Id.action_logout);
-            view5 = navigation.FindViewById(Resource.Id.help);
+            refreshView = navigation.FindViewById(Resource.Id.action_refresh);
+            searchView = navigation.FindViewById(Resource.Id.action_search);
+            sortView = navigation.FindViewById(Resource.Id.action_sort);
+            logoutView = navigation.FindViewById(Resource.Id.action_logout);
             lvCustomListView = (ListView)view.FindViewById(Resource.Id.myList);
 
             // The load starts before the saved sort index is read below. If the request completes
@@ -192,7 +190,7 @@ namespace BrideTia.Fragments
             buildr = new GuideView.Builder(Activity)
                 .SetTitle("Refresh")
                 .SetContentText("Refresh transcription list \n from here")
-                .SetTargetView(view1)
+                .SetTargetView(refreshView)
                 .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                 .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
                 .SetGuideListener(this);
@@ -213,19 +211,19 @@ namespace BrideTia.Fragments
                     // The title, text and gravity are set after this Build call. They only take
                     // effect through the Build at the end of the method, so that Build must stay
                     // after the switch.
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(searchView).Build();
                     buildr.SetTitle("Search");
                     buildr.SetContentText("Search transcription \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
                     break;
                 case Resource.Id.action_search:
-                    buildr.SetTargetView(view3).Build();
+                    buildr.SetTargetView(sortView).Build();
                     buildr.SetTitle("Sort");
                     buildr.SetContentText("Sort transcription list \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
                     break;
                 case Resource.Id.action_sort:
-                    buildr.SetTargetView(view4).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);

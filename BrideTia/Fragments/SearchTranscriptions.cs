@@ -57,7 +57,7 @@ namespace BrideTia.Fragments
         string calenderName = string.Empty;
         private GuideView mGuideView;
         private GuideView.Builder buildr;
-        private View view1,view4,view5;
+        private View backView,logoutView;
 
         int? statID = null;
         string[] option = new string[] { "Do not ask me this again" };
@@ -166,9 +166,8 @@ namespace BrideTia.Fragments
             };
             // Guide targets are the bottom bar's item views. They are looked up after
             // removeShiftMode so that each target matches the item as the bar shows it.
-            view1 = bottomView.FindViewById(Resource.Id.menu_back);
-            view4 = bottomView.FindViewById(Resource.Id.menu_logout);
-            view5 = bottomView.FindViewById(Resource.Id.menu_tip);
+            backView = bottomView.FindViewById(Resource.Id.menu_back);
+            logoutView = bottomView.FindViewById(Resource.Id.menu_logout);
 
             return view;
         }
@@ -199,7 +198,7 @@ namespace BrideTia.Fragments
             buildr = new GuideView.Builder(this.Activity)
              .SetTitle("Back")
              .SetContentText("Go to previous page\n from here")
-             .SetTargetView(view1)
+             .SetTargetView(backView)
              .SetGravity(Gravity.Center)
              .SetDismissType(DismissType.Outside)
              .SetGuideListener(this);
@@ -758,7 +757,7 @@ namespace BrideTia.Fragments
                 case Resource.Id.menu_back:
                     // Builds once only to apply the new target. The tip that is actually shown is
                     // built again below, after the title, text and gravity are updated.
-                    buildr.SetTargetView(view4).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(Gravity.Center);

@@ -29,7 +29,7 @@ namespace BrideTia.Fragments
         ListView listView;
         private List<ProductionVM> lstSource;
         ProgressDialog progress;
-        private View view1, view2, view3, view4;
+        private View refreshView, searchView, logoutView;
         private SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView mGuideView;
         SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder buildr;
         /// <summary>
@@ -84,10 +84,9 @@ namespace BrideTia.Fragments
                         break;
                 }
             };
-            view1 = bnve.FindViewById(Resource.Id.navigation_new);
-            view2 = bnve.FindViewById(Resource.Id.action_search);
-            view3 = bnve.FindViewById(Resource.Id.navigation_logout);
-            view4 = bnve.FindViewById(Resource.Id.navigation_info);
+            refreshView = bnve.FindViewById(Resource.Id.navigation_new);
+            searchView = bnve.FindViewById(Resource.Id.action_search);
+            logoutView = bnve.FindViewById(Resource.Id.navigation_logout);
             listView = (ListView)view.FindViewById(Resource.Id.Productionlistview);
             GetTranscFolderFromServer();
             listView.ItemClick += listView_ItemClick;
@@ -101,7 +100,7 @@ namespace BrideTia.Fragments
             buildr = new SmartDevelop.Ir.Eram.ShowCaseViewLib.GuideView.Builder(Activity)
                 .SetTitle("Refresh")
                 .SetContentText("Refresh folder from \n  here")
-                .SetTargetView(view1)
+                .SetTargetView(refreshView)
                 .SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center)
                 .SetDismissType(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.DismissType.Outside)
               .SetGuideListener(this);
@@ -254,13 +253,13 @@ namespace BrideTia.Fragments
             switch (view.Id)
             {
                 case Resource.Id.navigation_new:
-                    buildr.SetTargetView(view2).Build();
+                    buildr.SetTargetView(searchView).Build();
                     buildr.SetTitle("Search");
                     buildr.SetContentText("Search transcription \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
                     break;
                 case Resource.Id.action_search:
-                    buildr.SetTargetView(view3).Build();
+                    buildr.SetTargetView(logoutView).Build();
                     buildr.SetTitle("Logout");
                     buildr.SetContentText("Go to new login \n from here");
                     buildr.SetGravity(SmartDevelop.Ir.Eram.ShowCaseViewLib.Configs.Gravity.Center);
